@@ -1,0 +1,218 @@
+using Microsoft.Win32;
+using System;
+using System.Diagnostics;
+
+namespace ZenreVex.Core.Tool
+{
+    /// <summary>
+    /// Manages start-at-login entries in the Windows Run registry key.
+    /// </summary>
+    public class AutoStart
+    {
+        /// <summary>
+        /// 是否自启
+        /// </summary>
+        /// <param name="onOff">自启开关</param>
+        /// <returns></returns>
+        public static bool SetMeStart(bool onOff)
+        {
+            // The executable file name is used as the Run value name, and the full executable path
+            // is used as its data.
+            string Key = Process.GetCurrentProcess().MainModule.ModuleName;
+            //应用程序路径
+            string appPath = Process.GetCurrentProcess().MainModule.FileName;
+            return SetAutoStart(onOff, Key, appPath);
+        }
+
+        /// <summary>
+        /// Writes the entry only when it is missing and should exist, and removes it only when it
+        /// exists and should not; otherwise returns true without touching the registry.
+        /// </summary>
+        public static bool SetAutoStart(bool onOff, string appName, string appPath)
+        {
+            bool b = true;
+            //不存在，还想开机自启，就设置
+            if (!IsExistKey_LocalMachine(appName, appPath) & onOff)
+                b = SelfRunning_LocalMachine(onOff, appName, appPath);
+
+            //存在，但是不想开机自启，就删除
+            else if (IsExistKey_LocalMachine(appName, appPath) && !onOff)
+                b = SelfRunning_LocalMachine(onOff, appName, appPath);
+
+            return b;
+        }
+        /// <summary>
+        /// 查询键是否存在
+        /// </summary>
+        /// <param name="keyName"></param>
+        private static bool IsExistKey_LocalMachine(string keyName, string appPath)
+        {
+            try
+            {
+                bool result = false;
+                RegistryKey LM = Registry.LocalMachine;
+                // Opened writable, so reading alone still needs write access to HKLM.
+                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", true);
+                //如果该项不存在的话，则创建该子项 
+                if (R_local == null)
+                {
+                    // Fallback chain: each CreateSubKey is called on a separately opened parent.
+                    RegistryKey rk = LM.CreateSubKey("SOFTWARE");
+                    RegistryKey sk1 = LM.CreateSubKey("WOW6432Node");
+                    RegistryKey xLM = rk.CreateSubKey("Microsoft");
+                    RegistryKey aa = sk1.CreateSubKey("Windows");
+                    RegistryKey bb = xLM.CreateSubKey("CurrentVersion");
+                    R_local = aa.CreateSubKey("Run");
+                }
+                //判断该注册表项是否存在 
+                string[] runList = R_local.GetValueNames();
+                foreach (var item in runList)
+                {
+                    //大写
+                    if (item.ToUpper() == keyName.ToUpper())
+                    {
+                        string path = (string)R_local.GetValue(item);
+                        if (path.ToUpper() == appPath.ToUpper())
+                        {
+                            result = true;
+                            return result;
+                        }
+                    }
+                }
+                return result;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 注册表管理开机自启
+        /// SELFRUNNING 
+        /// </summary>
+        /// <param name="isStart">是否自启</param>
+        /// <returns></returns>
+        private static bool SelfRunning_LocalMachine(bool isStart, string exeName, string path)
+        {
+            try
+            {
+                RegistryKey LM = Registry.LocalMachine;
+                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", true);
+                //如果该项不存在的话，则创建该子项
+                if (R_local == null)
+                {
+                    R_local = LM.CreateSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run");
+                }
+                if (isStart)
+                {
+                    // A null path is stored as an empty string rather than throwing.
+                    R_local.SetValue(exeName, path ?? "");
+                    R_local.Close();
+                }
+                else
+                {
+                    string[] runList = R_local.GetValueNames();
+                    foreach (var item in runList)
+                    {
+                        if (item.ToUpper() == exeName.ToUpper())
+                        {
+                            // Removes the value by the requested name; the registry matches value
+                            // names without regard to case.
+                            R_local.DeleteValue(exeName);
+                            R_local.Close();
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                string error = e.Message;
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 查询键是否存在
+        /// </summary>
+        /// <param name="keyName"></param>
+        private static bool IsExistKey(string keyName, string appPath)
+        {
+            try
+            {
+                bool result = false;
+                RegistryKey LM = Registry.CurrentUser;
+                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                //如果该项不存在的话，则创建该子项 
+                if (R_local == null)
+                    R_local = LM.CreateSubKey("SOFTWARE").CreateSubKey("Microsoft").CreateSubKey("Windows").CreateSubKey("CurrentVersion").CreateSubKey("Run");
+                //判断该注册表项是否存在 
+                string[] runList = R_local.GetValueNames();
+                foreach (var item in runList)
+                {
+                    //大写
+                    if (item.ToUpper() == keyName.ToUpper())
+                    {
+                        string path = (string)R_local.GetValue(item);
+                        if ("\"" + path.ToUpper() + "\"" == appPath.ToUpper())
+                        {
+                            result = true;
+                            return result;
+                        }
+                    }
+                }
+                return result;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 注册表管理开机自启
+        /// SELFRUNNING 
+        /// </summary>
+        /// <param name="isStart">是否自启</param>
+        /// <returns></returns>
+        private static bool SelfRunning(bool isStart, string exeName, string path)
+        {
+            try
+            {
+                RegistryKey LM = Registry.CurrentUser;
+                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                //如果该项不存在的话，则创建该子项
+                if (R_local == null)
+                {
+                    R_local = LM.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
+                }
+                if (isStart)
+                {
+                    // Quotes the path so it still works when it contains spaces.
+                    R_local.SetValue(exeName, "\"" + path + "\"");
+                    R_local.Close();
+                }
+                else
+                {
+                    string[] runList = R_local.GetValueNames();
+                    foreach (var item in runList)
+                    {
+                        if (item.ToUpper() == exeName.ToUpper())
+                        {
+                            R_local.DeleteValue(exeName);
+                            R_local.Close();
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                string error = e.Message;
+                return false;
+            }
+            return true;
+        }
+
+    }
+}
