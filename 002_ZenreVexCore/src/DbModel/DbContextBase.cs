@@ -23,12 +23,12 @@ namespace ZenreVex.Core.DbModel
         /// </summary>
         public virtual bool ReSaveSystemSettingsInfo(SystemSettings data)
         {
-            // Settings live in a single row keyed 0, so the id is forced before every update.
+            // Settings live in a single row keyed 0, so the id is forced before every save.
             data.settingsId = 0;
             SystemSettings_DTO dto = mapper.Map<SystemSettings_DTO>(data);
             // Blocks on the async call; calling this from a thread the connection needs can
-            // deadlock. Update returns 0 when no row 0 exists, so nothing is inserted.
-            var t = _db.UpdateAsync(dto);
+            // deadlock. The first save inserts row 0, later saves replace it.
+            var t = _db.InsertOrReplaceAsync(dto);
             t.Wait();
             return t.Result > 0;
         }

@@ -50,11 +50,6 @@ namespace ZenreVex.Core.Interfaces
         void Set_WaterResistanceLevel(Enum_Motor_Index_Flag MotorId, int level);
 
         void Set_EccSpeedLevel(Enum_Motor_Index_Flag MotorId, int level);
-        void Set_RandomDisturbance(Enum_Motor_Index_Flag MotorId, int level);
-        /// <summary>
-        /// Only cyclic disturbance takes a period besides its level.
-        /// </summary>
-        void Set_CycleDisturbance(Enum_Motor_Index_Flag MotorId, int level, double cycletime);
 
         void Set_Pruduct(Enum_Product_Type type);
 

@@ -6,6 +6,10 @@ namespace ZenreVex.Core.Model
     public enum EnumDeviceStatus
     {
         /// <summary>
+        /// 无设备
+        /// </summary>
+        Failure,
+        /// <summary>
         /// 启动中
         /// </summary>
         Starting,   

@@ -23,7 +23,7 @@ namespace ZenreVex.Core.Tool
         /// </summary>
         /// <param name="color"></param>
         /// <returns></returns>
-        public static string ToHexWithAlpha(Color color)
+        public static string ToHexWithAlpha(this Color color)
         {
             // Color.ToString yields "#AARRGGBB", with alpha first.
             return color.ToString();

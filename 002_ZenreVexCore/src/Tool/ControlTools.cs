@@ -10,7 +10,7 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace ZenreVex.Core.Tool
 {
-    public class ControlTools
+    public static class ControlTools
     {
         /// <summary>
         /// 获取子控件数组
@@ -44,7 +44,7 @@ namespace ZenreVex.Core.Tool
         /// <typeparam name="T"></typeparam>
         /// <param name="parentObj"></param>
         /// <returns></returns>
-        public static T GetChildObject<T>(DependencyObject parentObj, string name) where T : FrameworkElement
+        public static T GetChildObject<T>(this DependencyObject parentObj, string name) where T : FrameworkElement
         {
             DependencyObject child = null;
             T grandChild = null;

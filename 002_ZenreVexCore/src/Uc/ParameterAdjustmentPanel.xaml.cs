@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents.DocumentStructures;
 using ZenreVex.Core.Model;
-using ZenreVex.Core.Service;
 
 namespace ZenreVex.Core.Uc
 {

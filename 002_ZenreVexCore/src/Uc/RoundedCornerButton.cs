@@ -1,4 +1,3 @@
-using ZenreVex.Core.Service;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -1,5 +1,5 @@
 using ZenreVex.Core;
-using ZenreVex.Core.DBModel;
+using ZenreVex.Core.DbModel;
 using ZenreVex.Core.Device;
 
 using System.Diagnostics.CodeAnalysis;

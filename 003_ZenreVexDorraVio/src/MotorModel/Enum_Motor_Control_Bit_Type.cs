@@ -10,6 +10,8 @@ namespace ZenreVex.DorraVio.MotorModel
         StrengthAdd,//2
         StrengthMinus,//3
         PullEnable,//4
-        GroupIndexCleared
+        GroupIndexCleared,
+        In,
+        Out,
     }
 }

@@ -1068,7 +1068,7 @@ namespace ZenreVex.DorraVio.MotorModel
             // are set, or neither is, TS is None and En, St and Ti keep their default values.
             if (bIn && !bOut)
             {
-                d1.TS = Enum_Rt_Data_Type.In;
+                d1.TS = Enum_Rt_Data_Type.Con;
                 // Scales by 0.1 and takes the absolute value after rounding, so a negative raw
                 // value shows as positive. For example, -1234 gives 123.4.
                 d1.En = (float)Math.Abs(Math.Round(iD14_EnergeIn * 0.1, 2));
@@ -1081,14 +1081,14 @@ namespace ZenreVex.DorraVio.MotorModel
             }
             else if (!bIn && bOut)
             {
-                d1.TS = Enum_Rt_Data_Type.Out;
+                d1.TS = Enum_Rt_Data_Type.Ecc;
                 d1.En = (float)Math.Abs(Math.Round(iD15_EnergeOut * 0.1, 2));
                 d1.St = (float)Math.Round((iD19_PullOut * 0.1) / gValue, 2);
                 d1.Ti = (float)Math.Round((iD11_CoastOut * 10.0f) / 1000.0f, 2);
             }
             else
             {
-                d1.TS = Enum_Rt_Data_Type.None;
+                d1.TS = Enum_Rt_Data_Type.Standby;
             }
             // Goes from 0.1 units to whole units and then divides by 1000, rounded to 2 places.
             // For example, a raw 12345 gives 1234.5, then 1.23.
@@ -1108,21 +1108,21 @@ namespace ZenreVex.DorraVio.MotorModel
             // M2 follows the same rules, using the D2 In and Out bits and the D21 to D36 fields.
             if (bIn2 && !bOut2)
             {
-                d2.TS = Enum_Rt_Data_Type.In;
+                d2.TS = Enum_Rt_Data_Type.Con;
                 d2.En = (float)Math.Abs(Math.Round(iD30_EnergeIn * 0.1, 2));
                 d2.St = (float)Math.Round((iD33_PullIn * 0.1) / gValue, 2);
                 d2.Ti = (float)Math.Round((iD26_CoastIn * 10.0f) / 1000.0f, 2);
             }
             else if (!bIn2 && bOut2)
             {
-                d2.TS = Enum_Rt_Data_Type.Out;
+                d2.TS = Enum_Rt_Data_Type.Ecc;
                 d2.En = (float)Math.Abs(Math.Round(iD31_EnergeOut * 0.1, 2));
                 d2.St = (float)Math.Round((iD35_PullOut * 0.1) / gValue, 2);
                 d2.Ti = (float)Math.Round((iD27_CoastOut * 10.0f) / 1000.0f, 2);
             }
             else
             {
-                d2.TS = Enum_Rt_Data_Type.None;
+                d2.TS = Enum_Rt_Data_Type.Standby;
             }
             // The position, RFD, power, speed and count fields are filled whatever the direction,
             // even when TS is None.

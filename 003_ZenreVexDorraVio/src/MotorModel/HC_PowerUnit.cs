@@ -46,8 +46,8 @@ namespace ZenreVex.DorraVio.MotorModel
         private bool risingCheck1 = false;
         private bool risingCheck2 = false;
 
-        private Enum_Motor_Status _motor1Status = Enum_Motor_Status.Iddle;
-        private Enum_Motor_Status _motor2Status = Enum_Motor_Status.Iddle;
+        private Enum_Motor_Status _motor1Status = Enum_Motor_Status.StandBy;
+        private Enum_Motor_Status _motor2Status = Enum_Motor_Status.StandBy;
 
         private HC_In_Message _motorInMessage = new HC_In_Message();
         private HC_Out_Message _motorOutMessage = new HC_Out_Message();
@@ -95,8 +95,8 @@ namespace ZenreVex.DorraVio.MotorModel
         {
             if (MotorControlEventHandler == null)
                 return;
-            var tempStr = message.type == Enum_Motor_Event_Type.Calib_Status_Change ? ", CalibStatus:" : "";
-            var tempStr2 = message.type == Enum_Motor_Event_Type.Calib_Status_Change ? message.CalibStatus.ToString() : "";
+            var tempStr = message.type == Enum_Motor_Event_Type.AutoCalib ? ", CalibStatus:" : "";
+            var tempStr2 = message.type == Enum_Motor_Event_Type.AutoCalib ? message.CalibStatus.ToString() : "";
 
             LogHelper.Debug($"MotorControl Message: MotorID:{message.MotorId}, " +
                 $"MessgeType:{message.type}{tempStr}{tempStr2}");
@@ -429,7 +429,7 @@ namespace ZenreVex.DorraVio.MotorModel
                         connectedFlag = false;
 
                         Console.WriteLine($"isonline:{isOnline},isTimeOut:{isTimeOut}");
-                        SendConnectionMessage(Enum_Motor_Event_Type.Plc_Connection_Abnormal, ref _lsatConnectEvent);
+                        SendConnectionMessage(Enum_Motor_Event_Type.Motor_Disconnect, ref _lsatConnectEvent);
 
                         Disconnect();
                         if (!Reset())
@@ -450,7 +450,7 @@ namespace ZenreVex.DorraVio.MotorModel
                         if (readData.iD0_Header == 0x7F7F7F7F)
                         {
                             LogHelper.Trace(readData.ToString());
-                            SendConnectionMessage(Enum_Motor_Event_Type.Plc_Connection_Ok, ref _lsatConnectEvent);
+                            SendConnectionMessage(Enum_Motor_Event_Type.Motor_Connect, ref _lsatConnectEvent);
                             UpdateMotorPosInfo(readData);
                             AddRealDataToQueue(readData);
                             UpdateAlarmInfo(readData);
@@ -546,7 +546,7 @@ namespace ZenreVex.DorraVio.MotorModel
         private void MotorTrainingDataRecv(Enum_Motor_Index_Flag motorId, RtReadData rtData, ref Enum_Rt_Data_Type prevDataType, ref int prevDataIndex, ref bool risingCheck)
         {
             // One pull cycle is over, the stop signal is still valid, and the action area is very small, just stop the hardware directly.
-            if (rtData.TS == Enum_Rt_Data_Type.Stop && prevDataType != Enum_Rt_Data_Type.Stop && rtData.Co > prevDataIndex)
+            if (rtData.TS == Enum_Rt_Data_Type.Standby && prevDataType != Enum_Rt_Data_Type.Standby && rtData.Co > prevDataIndex)
             {
                 OnePullEnd(motorId);
 
@@ -556,27 +556,27 @@ namespace ZenreVex.DorraVio.MotorModel
             }
 
             // The end of the last pull cycle is not a stop (meaning the packet was lost)
-            if (prevDataType != Enum_Rt_Data_Type.Stop && rtData.TS != Enum_Rt_Data_Type.EndAccMax && rtData.Co > prevDataIndex)
+            if (prevDataType != Enum_Rt_Data_Type.Standby && rtData.TS != Enum_Rt_Data_Type.Ecc && rtData.Co > prevDataIndex)
             {
                 OnePullEnd(motorId);
             }
 
             // Start Signal
-            if ((rtData.TS == Enum_Rt_Data_Type.Start && prevDataType != Enum_Rt_Data_Type.Start && rtData.Co > prevDataIndex)
-                || (rtData.TS == Enum_Rt_Data_Type.Start && prevDataType == Enum_Rt_Data_Type.Stop && rtData.Co == prevDataIndex))
+            if ((rtData.TS == Enum_Rt_Data_Type.Con && prevDataType != Enum_Rt_Data_Type.Con && rtData.Co > prevDataIndex)
+                || (rtData.TS == Enum_Rt_Data_Type.Con && prevDataType == Enum_Rt_Data_Type.Standby && rtData.Co == prevDataIndex))
             {
                 NewPullStart(motorId);
             }
 
             // risingCheck is armed by a Start sample and cleared here, so Ecc_Rising_Check fires
             // at most once per pull, on the first EndAccMax after a Start.
-            if (risingCheck && rtData.TS == Enum_Rt_Data_Type.EndAccMax) // Maximum eccentric force
+            if (risingCheck && rtData.TS == Enum_Rt_Data_Type.Ecc) // Maximum eccentric force
             {
                 risingCheck = false;
                 EccRisingCheck(motorId);
             }
 
-            if (rtData.TS == Enum_Rt_Data_Type.Start)
+            if (rtData.TS == Enum_Rt_Data_Type.Con)
             {
                 risingCheck = true;
             }
@@ -587,23 +587,23 @@ namespace ZenreVex.DorraVio.MotorModel
             // counter, so a raw Co of 4 is stored as 4 and published as 5.
             rtData.Co = rtData.Co + 1;
 
-            if (rtData.TS != Enum_Rt_Data_Type.Stop)
+            if (rtData.TS != Enum_Rt_Data_Type.Standby)
                 PublishTrainingDataMessage(new MotorTrainingDataEvent { MotorId = motorId, TrainingData = rtData });
         }
 
         private void NewPullStart(Enum_Motor_Index_Flag motorId)
         {
-            PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.New_Pull_Start, MotorId = motorId });
+            PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.OnePullStarted, MotorId = motorId });
         }
 
         private void OnePullEnd(Enum_Motor_Index_Flag motorId)
         {
-            PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.One_Pull_End, MotorId = motorId });
+            PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.OnePullFinished, MotorId = motorId });
         }
 
         private void EccRisingCheck(Enum_Motor_Index_Flag motorId)
         {
-            PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Ecc_Rising_Check, MotorId = motorId });
+            PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.EccStarted, MotorId = motorId });
         }
 
         /// <summary>
@@ -685,19 +685,19 @@ namespace ZenreVex.DorraVio.MotorModel
             if (message.bEthercatCommunicationAbnormal || message.bEthercatCommunicationAbnormal2 ||
             message.bPlcDataException || message.bPlcDataException2)
             {
-                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.System_Message_Recv_Error);
+                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.Motor_Alarm_OffLine);
             }
             if (message.bStrengthBeyondLimit || message.bStrengthBeyondLimit2)
             {
-                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.Strength_Beyond_Limit);
+                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.Motor_Alarm_OverStrength);
             }
             if (message.bRopeOverStroke || message.bRopeOverStroke2)
             {
-                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.Over_Stroke);
+                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.Motor_Alarm_OverStroke);
             }
             if (message.EmergencyStop || message.EmergencyStop2)
             {
-                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.External_Emergency_Stop);
+                MotorErrorCodeAnalyzer.SetErrorFlag(ref tempErrorCode, Enum_Motor_Alarm.Motor_Alarm_EmergencyStop);
             }
 
             if (tempErrorCode != _motorAlarm)
@@ -727,45 +727,45 @@ namespace ZenreVex.DorraVio.MotorModel
         private void UpdateMotorStatus(HC_In_Message message)
         {
 
-            if (_motor1Status == Enum_Motor_Status.Running)
+            if (_motor1Status == Enum_Motor_Status.Training)
                 motor1ExitTimeoutDT = DateTime.Now;
 
-            if (_motor2Status == Enum_Motor_Status.Running)
+            if (_motor2Status == Enum_Motor_Status.Training)
                 motor2ExitTimeoutDT = DateTime.Now;
 
-            if (!motor1ExitTimeoutChecking && _motor1Status == Enum_Motor_Status.Existing)
+            if (!motor1ExitTimeoutChecking && _motor1Status == Enum_Motor_Status.ExitTraiing)
                 motor1ExitTimeoutChecking = true;
 
             //退出超时发出通知。
             if (motor1ExitTimeoutChecking && ToolClass.TimeDiff(motor1ExitTimeoutDT) > motor1TimeOut)
             {
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Mode_Exit_Timeout, MotorId = Enum_Motor_Index_Flag.Motor1 });
-                _motor1Status = Enum_Motor_Status.Running;
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.ExitTrainingModeTimeout, MotorId = Enum_Motor_Index_Flag.Motor1 });
+                _motor1Status = Enum_Motor_Status.Training;
                 this.motor1ExitTimeoutChecking = false;
             }
 
-            if (!motor2ExitTimeoutChecking && _motor2Status == Enum_Motor_Status.Existing)
+            if (!motor2ExitTimeoutChecking && _motor2Status == Enum_Motor_Status.ExitTraiing)
                 motor2ExitTimeoutChecking = true;
 
             if (motor2ExitTimeoutChecking && ToolClass.TimeDiff(motor2ExitTimeoutDT) > motor2TimeOut)
             {
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Mode_Exit_Timeout, MotorId = Enum_Motor_Index_Flag.Motor2 });
-                _motor2Status = Enum_Motor_Status.Running;
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.ExitTrainingModeTimeout, MotorId = Enum_Motor_Index_Flag.Motor2 });
+                _motor2Status = Enum_Motor_Status.Training;
                 this.motor2ExitTimeoutChecking = false;
             }
 
             //如果是退出状态，并且意味着训练完成，切换上电系统无训练状态, 
-            if (_motor1Status == Enum_Motor_Status.Existing && message.iD9_TrainingMode == 100 && _motorOutMessage.iD12TrainingMode == 100)
+            if (_motor1Status == Enum_Motor_Status.ExitTraiing && message.iD9_TrainingMode == 100 && _motorOutMessage.iD12TrainingMode == 100)
             {
-                _motor1Status = Enum_Motor_Status.Iddle;
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Back_Iddle, MotorId = Enum_Motor_Index_Flag.Motor1 });
+                _motor1Status = Enum_Motor_Status.StandBy;
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.ExitTrainingModeSuccess, MotorId = Enum_Motor_Index_Flag.Motor1 });
                 motor1ExitTimeoutChecking = false;
             }
 
-            if (_motor2Status == Enum_Motor_Status.Existing && message.iD25_TrainingMode == 100 && _motorOutMessage.iD25TrainingMode == 100)
+            if (_motor2Status == Enum_Motor_Status.ExitTraiing && message.iD25_TrainingMode == 100 && _motorOutMessage.iD25TrainingMode == 100)
             {
-                _motor2Status = Enum_Motor_Status.Iddle;
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Back_Iddle, MotorId = Enum_Motor_Index_Flag.Motor2 });
+                _motor2Status = Enum_Motor_Status.StandBy;
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.ExitTrainingModeSuccess, MotorId = Enum_Motor_Index_Flag.Motor2 });
                 motor2ExitTimeoutChecking = false;
             }
         }
@@ -773,32 +773,32 @@ namespace ZenreVex.DorraVio.MotorModel
         private void UpdateCalibStatus(HC_In_Message data)
         {
             //如果是等待训练状态，记录当前时间, 否则一直更新等待训练状态的时间
-            if (_motor1Status == Enum_Motor_Status.Iddle)
+            if (_motor1Status == Enum_Motor_Status.StandBy)
                 motor1EnterTimeoutDT = DateTime.Now;
-            if (_motor2Status == Enum_Motor_Status.Iddle)
+            if (_motor2Status == Enum_Motor_Status.StandBy)
                 motor2EnterTimeoutDT = DateTime.Now;
 
-            if (!motor1EnterTimeoutChecking && _motor1Status == Enum_Motor_Status.Prepare)
+            if (!motor1EnterTimeoutChecking && _motor1Status == Enum_Motor_Status.EnterTraining)
                 motor1EnterTimeoutChecking = true;
             //超时发出通知。
             if (motor1EnterTimeoutChecking && ToolClass.TimeDiff(motor1EnterTimeoutDT) > motor1TimeOut)
             {
                 //模式进入超时
                 this.PublishControlMessage(new MotorControlEvent
-                { type = Enum_Motor_Event_Type.Mode_Enter_Timeout, MotorId = Enum_Motor_Index_Flag.Motor1, });
+                { type = Enum_Motor_Event_Type.EnterTrainingModeTimeout, MotorId = Enum_Motor_Index_Flag.Motor1, });
 
                 //复位
                 this.ResetCalibVar();
             }
 
-            if (!motor2EnterTimeoutChecking && this._motor2Status == Enum_Motor_Status.Prepare)
+            if (!motor2EnterTimeoutChecking && this._motor2Status == Enum_Motor_Status.EnterTraining)
                 motor2EnterTimeoutChecking = true;
 
             if (motor2EnterTimeoutChecking && ToolClass.TimeDiff(motor2EnterTimeoutDT) > motor2TimeOut)
             {
                 //模式进入超时
                 this.PublishControlMessage(new MotorControlEvent
-                { type = Enum_Motor_Event_Type.Mode_Enter_Timeout, MotorId = Enum_Motor_Index_Flag.Motor2 });
+                { type = Enum_Motor_Event_Type.EnterTrainingModeTimeout, MotorId = Enum_Motor_Index_Flag.Motor2 });
 
                 ResetCalibVar();
             }
@@ -818,7 +818,7 @@ namespace ZenreVex.DorraVio.MotorModel
             // replaced with this same frame.
             if (mode1_SetStatuts)
             {
-                _motor1Status = Enum_Motor_Status.Prepare;
+                _motor1Status = Enum_Motor_Status.EnterTraining;
 
                 GoTrainingMotorStatusChange
                (_motorInMessage.bSetStartIn, _motorInMessage.bSetStartOut, _motorInMessage.bSetStartInEnd, _motorInMessage.bSetStartOutEnd,
@@ -828,15 +828,15 @@ namespace ZenreVex.DorraVio.MotorModel
                (Enum_Motor_WorkMode)_motorOutMessage.iD12TrainingMode, (Enum_Motor_WorkMode)data.iD9_TrainingMode);
                 //电机切换上电系统工作模式, 判断PLC下发的模式命令与当前执行的上电系统模式是否相同,来触发不同的校准逻辑
             }
-            else if (mode1_ActStatuts && _motor1Status == Enum_Motor_Status.Prepare)
+            else if (mode1_ActStatuts && _motor1Status == Enum_Motor_Status.EnterTraining)
             {
                 step1 = 0;
-                _motor1Status = Enum_Motor_Status.Running;
+                _motor1Status = Enum_Motor_Status.Training;
                 SetCalibConFlag(Enum_Motor_Index_Flag.Motor1, false, 0);
                 SetCalibEccFlag(Enum_Motor_Index_Flag.Motor1, false, 0);
                 PublishControlMessage(new MotorControlEvent
-                { type = Enum_Motor_Event_Type.Calib_Status_Change, MotorId = Enum_Motor_Index_Flag.Motor1, CalibStatus = Enum_Calib_Status.校准结束 });
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Back_Train, MotorId = Enum_Motor_Index_Flag.Motor1 });
+                { type = Enum_Motor_Event_Type.AutoCalib, MotorId = Enum_Motor_Index_Flag.Motor1, CalibStatus = Enum_Calib_Status.Calib_Finished });
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.EnterTrainingModeSuccess, MotorId = Enum_Motor_Index_Flag.Motor1 });
 
                 motor1EnterTimeoutChecking = false;
             }
@@ -844,7 +844,7 @@ namespace ZenreVex.DorraVio.MotorModel
 
             if (mode2_SetStatuts)
             {
-                _motor2Status = Enum_Motor_Status.Prepare;
+                _motor2Status = Enum_Motor_Status.EnterTraining;
 
                 GoTrainingMotorStatusChange
                 (_motorInMessage.bSetStartIn2, _motorInMessage.bSetStartOut2, _motorInMessage.bSetStartInEnd2, _motorInMessage.bSetStartOutEnd2,
@@ -853,15 +853,15 @@ namespace ZenreVex.DorraVio.MotorModel
                 _motorOutMessage.bAutoCalibFlag2, calibFinished2,
                 (Enum_Motor_WorkMode)_motorOutMessage.iD25TrainingMode, (Enum_Motor_WorkMode)data.iD25_TrainingMode);
             }
-            else if (mode2_ActStatuts && _motor2Status == Enum_Motor_Status.Prepare)
+            else if (mode2_ActStatuts && _motor2Status == Enum_Motor_Status.EnterTraining)
             {
                 step2 = 0;
-                _motor2Status = Enum_Motor_Status.Running;
+                _motor2Status = Enum_Motor_Status.Training;
                 SetCalibConFlag(Enum_Motor_Index_Flag.Motor2, false, 0);
                 SetCalibEccFlag(Enum_Motor_Index_Flag.Motor2, false, 0);
                 PublishControlMessage(new MotorControlEvent
-                { type = Enum_Motor_Event_Type.Calib_Status_Change, MotorId = Enum_Motor_Index_Flag.Motor2, CalibStatus = Enum_Calib_Status.校准结束 });
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Back_Train, MotorId = Enum_Motor_Index_Flag.Motor2 });
+                { type = Enum_Motor_Event_Type.AutoCalib, MotorId = Enum_Motor_Index_Flag.Motor2, CalibStatus = Enum_Calib_Status.Calib_Finished });
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.EnterTrainingModeSuccess, MotorId = Enum_Motor_Index_Flag.Motor2 });
 
                 motor2EnterTimeoutChecking = false;
             }
@@ -878,8 +878,8 @@ namespace ZenreVex.DorraVio.MotorModel
             _motorOutMessage.iD25TrainingMode = 100;
             motor1EnterTimeoutChecking = false;
             motor2EnterTimeoutChecking = false;
-            _motor1Status = Enum_Motor_Status.Iddle;
-            _motor2Status = Enum_Motor_Status.Iddle;
+            _motor1Status = Enum_Motor_Status.StandBy;
+            _motor2Status = Enum_Motor_Status.StandBy;
         }
 
         /// <summary>
@@ -899,8 +899,8 @@ namespace ZenreVex.DorraVio.MotorModel
             {
                 if (setMode != actMode)
                 {
-                    tempStatus = Enum_Calib_Status.未进入训练;
-                    SendCalibMessage(Enum_Motor_Event_Type.Calib_Status_Change, motorId, tempStatus, ref calibStatus);
+                    tempStatus = Enum_Calib_Status.Calib_NotStart;
+                    SendCalibMessage(Enum_Motor_Event_Type.AutoCalib, motorId, tempStatus, ref calibStatus);
                 }
                 return;
             }
@@ -908,8 +908,8 @@ namespace ZenreVex.DorraVio.MotorModel
             // All four bits are clear at step 0, so the sequence is reported as initialising.
             if (!bSetStartIn && !bSetStartInEnd && !bSetStartOut && !bSetStartOutEnd && step == 0 && calibFlag)
             {
-                tempStatus = Enum_Calib_Status.初始化校准;
-                SendCalibMessage(Enum_Motor_Event_Type.Calib_Status_Change, motorId, tempStatus, ref calibStatus);
+                tempStatus = Enum_Calib_Status.Calib_Start_GoHome;
+                SendCalibMessage(Enum_Motor_Event_Type.AutoCalib, motorId, tempStatus, ref calibStatus);
             }
 
             //当校正命令位变位时
@@ -917,7 +917,7 @@ namespace ZenreVex.DorraVio.MotorModel
             {
                 if (bSetStartIn && !bSetStartInEnd && step == 0)
                 {
-                    tempStatus = Enum_Calib_Status.等待向心就绪;
+                    tempStatus = Enum_Calib_Status.Calib_Wait_Pull_Con;
                     // Only the local parameter changes here. The calibFinished1/2 fields are
                     // untouched.
                     calibFinished = false;
@@ -926,7 +926,7 @@ namespace ZenreVex.DorraVio.MotorModel
                 else if (bSetStartIn && bSetStartInEnd && step == 1)
                 {
                     step = step + 1;
-                    tempStatus = Enum_Calib_Status.完成向心校准;
+                    tempStatus = Enum_Calib_Status.Calib_Con_Finished;
                     // The concentric start position is taken from the motor position at the moment
                     // the controller signals the end of the concentric calibration.
                     SetCalibConFlag(motorId, true, actMotorPos);
@@ -934,21 +934,21 @@ namespace ZenreVex.DorraVio.MotorModel
                 else if (bSetStartOut && !bSetStartOutEnd && step == 2)
                 {
                     step = step + 1;
-                    tempStatus = Enum_Calib_Status.等待离心就绪;
+                    tempStatus = Enum_Calib_Status.Calib_Wait_Pull_Ecc;
                 }
                 else if (bSetStartOut && bSetStartOutEnd && step == 3)
                 {
                     step = step + 1;
-                    tempStatus = Enum_Calib_Status.完成离心校准;
+                    tempStatus = Enum_Calib_Status.Calib_Ecc_Finished;
                     SetCalibEccFlag(motorId, true, actMotorPos);
                 }
                 else if (step == 4 && bSetStartIn && bSetStartInEnd && bSetStartOut && bSetStartOutEnd)
                 {
                     step = step + 1;
-                    tempStatus = Enum_Calib_Status.重方标定;
+                    tempStatus = Enum_Calib_Status.Calib_Wait_GoHome;
                 }
 
-                SendCalibMessage(Enum_Motor_Event_Type.Calib_Status_Change, motorId, tempStatus, ref calibStatus);
+                SendCalibMessage(Enum_Motor_Event_Type.AutoCalib, motorId, tempStatus, ref calibStatus);
             }
         }
 
@@ -1010,7 +1010,7 @@ namespace ZenreVex.DorraVio.MotorModel
             //电机1运行速度增加
             if (TrigCheck.GetBit(Motor1ControlRTrigFlag, _motorInMessage.GetControlBitMask(Enum_Motor_Control_Bit_Type.SpeedAdd)))
             {
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.SpeedAdd, MotorId = Enum_Motor_Index_Flag.All });
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Btn_SpeedAdded, MotorId = Enum_Motor_Index_Flag.All });
                 this.SpeedAddBit(true);
             }
             if (TrigCheck.GetBit(Motor1ControlFTrigFlag, _motorInMessage.GetControlBitMask(Enum_Motor_Control_Bit_Type.SpeedAdd)))
@@ -1020,7 +1020,7 @@ namespace ZenreVex.DorraVio.MotorModel
 
             if (TrigCheck.GetBit(Motor1ControlRTrigFlag, _motorInMessage.GetControlBitMask(Enum_Motor_Control_Bit_Type.SpeedMinus)))
             {
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.SpeedMinus, MotorId = Enum_Motor_Index_Flag.All });
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Btn_SpeedReduced, MotorId = Enum_Motor_Index_Flag.All });
                 this.SpeedMinusBit(true);
             }
 
@@ -1032,7 +1032,7 @@ namespace ZenreVex.DorraVio.MotorModel
             //电机1强度增加
             if (TrigCheck.GetBit(Motor1ControlRTrigFlag, _motorInMessage.GetControlBitMask(Enum_Motor_Control_Bit_Type.StrengthAdd)))
             {
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.StrengthAdd, MotorId = Enum_Motor_Index_Flag.All });
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Btn_StrengthAdded, MotorId = Enum_Motor_Index_Flag.All });
                 this.StrengthAddBit(true);
             }
 
@@ -1043,7 +1043,7 @@ namespace ZenreVex.DorraVio.MotorModel
 
             if (TrigCheck.GetBit(Motor1ControlRTrigFlag, _motorInMessage.GetControlBitMask(Enum_Motor_Control_Bit_Type.StrengthMinus)))
             {
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.StrengthMinus, MotorId = Enum_Motor_Index_Flag.All });
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Btn_StrengthReduced, MotorId = Enum_Motor_Index_Flag.All });
                 this.StrengthMinusBit(true);
             }
 
@@ -1054,7 +1054,7 @@ namespace ZenreVex.DorraVio.MotorModel
 
             if (TrigCheck.GetBit(Motor1ControlRTrigFlag, _motorInMessage.GetControlBitMask(Enum_Motor_Control_Bit_Type.PullEnable)))
             {
-                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.PullChanged, MotorId = Enum_Motor_Index_Flag.All });
+                PublishControlMessage(new MotorControlEvent { type = Enum_Motor_Event_Type.Btn_PullEnable, MotorId = Enum_Motor_Index_Flag.All });
 
             }
 
@@ -1206,12 +1206,12 @@ namespace ZenreVex.DorraVio.MotorModel
             if (motorId == Enum_Motor_Index_Flag.Motor1)
             {
                 _motorOutMessage.iD12TrainingMode = 100;//退出训练
-                _motor1Status = Enum_Motor_Status.Existing;//等待下位机退出训练
+                _motor1Status = Enum_Motor_Status.ExitTraiing;//等待下位机退出训练
             }
             else
             {
                 _motorOutMessage.iD25TrainingMode = 100;//退出训练
-                _motor2Status = Enum_Motor_Status.Existing;//等待下位机退出训练
+                _motor2Status = Enum_Motor_Status.ExitTraiing;//等待下位机退出训练
             }
         }
 
@@ -1219,15 +1219,15 @@ namespace ZenreVex.DorraVio.MotorModel
         {
             if (MotorId == Enum_Motor_Index_Flag.Motor1)
             {
-                _motorOutMessage.bTestMode_Power = testMode == Enum_Test_Mode_Type.Power;
-                _motorOutMessage.bTestMode_Speed = testMode == Enum_Test_Mode_Type.Speed;
-                _motorOutMessage.bTestMode_Strength = testMode == Enum_Test_Mode_Type.Strength;
+                _motorOutMessage.bTestMode_Power = testMode == Enum_Test_Mode_Type.power;
+                _motorOutMessage.bTestMode_Speed = testMode == Enum_Test_Mode_Type.speed;
+                _motorOutMessage.bTestMode_Strength = testMode == Enum_Test_Mode_Type.strength;
             }
             else
             {
-                _motorOutMessage.bTestMode_Power2 = testMode == Enum_Test_Mode_Type.Power;
-                _motorOutMessage.bTestMode_Speed2 = testMode == Enum_Test_Mode_Type.Speed;
-                _motorOutMessage.bTestMode_Strength2 = testMode == Enum_Test_Mode_Type.Strength;
+                _motorOutMessage.bTestMode_Power2 = testMode == Enum_Test_Mode_Type.power;
+                _motorOutMessage.bTestMode_Speed2 = testMode == Enum_Test_Mode_Type.speed;
+                _motorOutMessage.bTestMode_Strength2 = testMode == Enum_Test_Mode_Type.strength;
             }
         }
 
