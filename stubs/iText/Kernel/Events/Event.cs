@@ -1,0 +1,37 @@
+/*
+ * Stand-in for iText 7 (iText.Kernel.Events), handing the work on to PDFsharp: the page-event
+ * types a handler is written against. Nothing in this stand-in raises events.
+ */
+using iText.Kernel.Pdf;
+
+namespace iText.Kernel.Events;
+
+public abstract class Event
+{
+}
+
+public interface IEventHandler
+{
+    void HandleEvent(Event even);
+}
+
+/// <summary>An event about one page of a document.</summary>
+public class PdfDocumentEvent : Event
+{
+    private readonly PdfPage page;
+
+    public PdfDocumentEvent(PdfPage page)
+    {
+        this.page = page;
+    }
+
+    public PdfDocument GetDocument()
+    {
+        return page.GetDocument();
+    }
+
+    public PdfPage GetPage()
+    {
+        return page;
+    }
+}
