@@ -9,7 +9,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using ZenreVex.Core.Model;
-using ZenreVex.Core.ViewModel;
 using RalraRia.Messenger;
 using System;
 using System.Collections.Generic;
@@ -74,10 +73,10 @@ namespace RalraRia.ViewModel
             // Language types other than enUS and zhCN leave the current language unchanged.
             switch (languageType)
             {
-                case LanguageType.enUS://英文
+                case LanguageType.en_US://英文
                     Change2English();
                     break;
-                case LanguageType.zhCN://中文
+                case LanguageType.zh_CN://中文
                     Change2Chinese();
                     break;
             }
@@ -88,7 +87,7 @@ namespace RalraRia.ViewModel
             ApplyLanguage(_LangResourceUriTemplate, _productName, "zh_cn");
             CnColor = _selectedColorBrush;
             UsColor = _unSelectedColorBursh;
-            WeakReferenceMessenger.Default.Send(new LanguageChangedMessenger(LanguageType.zhCN));
+            WeakReferenceMessenger.Default.Send(new LanguageChangedMessenger(LanguageType.zh_CN));
             WeakReferenceMessenger.Default.Send(new SaveConfigToFileMessenger(true));
         }
         [RelayCommand]
@@ -97,7 +96,7 @@ namespace RalraRia.ViewModel
             ApplyLanguage(_LangResourceUriTemplate, _productName, "en_us");
             UsColor = _selectedColorBrush;
             CnColor = _unSelectedColorBursh;
-            WeakReferenceMessenger.Default.Send(new LanguageChangedMessenger(LanguageType.enUS));
+            WeakReferenceMessenger.Default.Send(new LanguageChangedMessenger(LanguageType.en_US));
             WeakReferenceMessenger.Default.Send(new SaveConfigToFileMessenger(true));
         }
         static void ApplyLanguage(String packUriTemplate, String swType, String langName)

@@ -249,10 +249,10 @@ namespace RalraRia.ViewModel
         {
             switch (e.type)
             {
-                case Enum_Motor_Event_Type.MotorRestart:
+                case Enum_Motor_Event_Type.Motor_Connect:
                     TrainingData.DeviceOnline = true;
                     break;
-                case Enum_Motor_Event_Type.MotorStop:
+                case Enum_Motor_Event_Type.Motor_Disconnect:
                     TrainingData.DeviceOnline = false;
                     break;
                 default:
@@ -424,6 +424,9 @@ namespace RalraRia.ViewModel
                     case EnumUcType.RTData:
                     case EnumUcType.AboutView:
                     case EnumUcType.SystemSettingView:
+                    case EnumUcType.TrainingView:
+                    case EnumUcType.HistoryView:
+                    case EnumUcType.PrintView:
                         currViewObjPath = host_ViewObjPath;
                         currViewModelObjPath = host_ViewModelObjPath;
                         break;

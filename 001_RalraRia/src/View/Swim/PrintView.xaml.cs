@@ -57,6 +57,7 @@ namespace RalraRia.View.Swim
         public PrintView()
         {
             InitializeComponent();
+            Loaded += (s, e) => (DataContext as PrintViewModel)?.ViewLoadCommand.Execute(rootGrid);
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
@@ -177,7 +178,7 @@ namespace RalraRia.View.Swim
         /// </summary>
         String SaveExcel(String path, List<CleanDeviceData> m1,List<CleanDeviceData> m2) {
             PrintViewModel vm = (PrintViewModel)this.DataContext;
-            using (ExcelPackage package = new ExcelPackage(path))
+            using (ExcelPackage package = new ExcelPackage(new FileInfo(path)))
             {
                 // 向工作表中添加数据
                 // 添加数据到第一个工作表

@@ -1,6 +1,8 @@
 /*
- * Code-behind for the settings user control, built entirely in its XAML.
+ * Code-behind for the settings user control, built entirely in its XAML; once loaded it hands its
+ * root grid to the view model's ViewLoadCommand.
  */
+using RalraRia.ViewModel.Swim;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -14,6 +16,7 @@ namespace RalraRia.View.Swim
         public SystemSettingView()
         {
             InitializeComponent();
+            Loaded += (s, e) => (DataContext as SystemSettingViewModel)?.ViewLoadCommand.Execute(rootGrid);
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
- * Code-behind for the training user control; what it shows is defined in its XAML, as this class
- * only runs InitializeComponent.
+ * Code-behind for the training user control; what it shows is defined in its XAML, and once loaded
+ * it hands its root grid to the view model's ViewLoadCommand.
  */
 using ZenreVex.Core.Model;
 using ZenreVex.Core.Uc;
@@ -19,6 +19,7 @@ namespace RalraRia.View.Swim
         public TrainingView()
         {
             InitializeComponent();
+            Loaded += (s, e) => (DataContext as TrainingViewModel)?.ViewLoadCommand.Execute(rootGrid);
         }
     }
 }

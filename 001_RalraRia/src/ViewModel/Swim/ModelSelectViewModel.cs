@@ -132,11 +132,11 @@ namespace RalraRia.ViewModel.Swim
         {
             switch (e.type)
             {
-                case Enum_Motor_Event_Type.ConnectSuccess:
+                case Enum_Motor_Event_Type.EnterTrainingModeSuccess:
                     // Any motor id other than FirstMotor counts as the second motor here. For
                     // example, FirstMotor connects and only flag 1 is set; SecondMotor then
                     // connects, both flags are true, and the view switches.
-                    if (e.MotorId == Enum_Motor_Index_Flag.FirstMotor)
+                    if (e.MotorId == Enum_Motor_Index_Flag.Motor1)
                     {
                         motor1EnterTrainingFlag = true;
                     }
@@ -154,22 +154,22 @@ namespace RalraRia.ViewModel.Swim
                     break;
                 // No MotorId check is made, so a timeout from either motor hides the wait overlay
                 // for both.
-                case Enum_Motor_Event_Type.ConnectTimeout:
+                case Enum_Motor_Event_Type.EnterTrainingModeTimeout:
                     WaitMessage1 = (string)Application.Current.Resources["Notice_ConnectTimeOut"];
                     WeakReferenceMessenger.Default.Send(new GlobalNoticeMessage(WaitMessage1));
                     WaitEnterViewShow = false;
                     break;
-                case Enum_Motor_Event_Type.CalibrationDeviceResult:// 校准结果
+                case Enum_Motor_Event_Type.AutoCalib:// 校准结果
                     // The status description is used as a resource key, so each calibration status
                     // needs a matching entry in the application resources.
                     string calibStatusDescription = e.CalibStatus.GetCachedDescription();
-                    if (e.MotorId == Enum_Motor_Index_Flag.FirstMotor)
+                    if (e.MotorId == Enum_Motor_Index_Flag.Motor1)
                     {
                         // The FirstMotor message is labelled right and the SecondMotor message
                         // left. Any other motor id gets no message.
                         WaitMessage1 = "右:" + (string)Application.Current.Resources[calibStatusDescription];
                     }
-                    else if (e.MotorId == Enum_Motor_Index_Flag.SecondMotor)
+                    else if (e.MotorId == Enum_Motor_Index_Flag.Motor2)
                     {
                         WaitMessage2 = "左:" + (string)Application.Current.Resources[calibStatusDescription];
                     }
@@ -231,8 +231,8 @@ namespace RalraRia.ViewModel.Swim
             // The null-forgiving operator adds no check, so this assumes PowerUnit is set whenever
             // DeviceOnline is true; a null PowerUnit would throw here. The overlay is shown only
             // after both start calls return.
-            PowerUnit!.Set_Start_Training(Enum_Motor_Index_Flag.FirstMotor, mode);
-            PowerUnit!.Set_Start_Training(Enum_Motor_Index_Flag.SecondMotor, mode);
+            PowerUnit!.Set_Start_Training(Enum_Motor_Index_Flag.Motor1, mode);
+            PowerUnit!.Set_Start_Training(Enum_Motor_Index_Flag.Motor2, mode);
 
             WaitEnterViewShow = true;
             WaitMessage1 = "请等待";

@@ -393,9 +393,9 @@ namespace RalraRia.ViewModel.Swim
         [RelayCommand]
         private void GoBack()
         {
-            // HalfTypeFour sessions switch to the mode selection view. All other print types send
+            // After-training prints switch to the mode selection view. All other print types send
             // a go-back message targeting that same view.
-            if (((Model.Swim.Swim_TrainingDataModel)TrainingData).PrintType == Model.Swim.Print.PrintType.HalfTypeFour)
+            if (((Model.Swim.Swim_TrainingDataModel)TrainingData).PrintType == Model.ENUM_PRINT_TYPE.AfterTrainingPrint)
             {
                 WeakReferenceMessenger.Default.Send<ChangeViewMessage>(new ChangeViewMessage(Model.EnumUcType.ModelSelectView));
             }

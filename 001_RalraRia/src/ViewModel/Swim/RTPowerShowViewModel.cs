@@ -6,9 +6,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using ZenreVex.Core.MotorModel;
 using ZenreVex.Core.Tool;
-using ZenreVex.HC_Engine;
-using ZenreVex.HC_Engine.Engine;
-using ZenreVex.DorraVio.MotorModel.MotorInterface;
 using RalraRia.Model;
 using RalraRia.View.Swim;
 using System;

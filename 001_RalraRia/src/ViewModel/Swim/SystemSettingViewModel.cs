@@ -8,14 +8,13 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using ZenreVex.Core.Common;
 using ZenreVex.Core.DbModel;
 using ZenreVex.Core.MotorModel;
 using ZenreVex.Core.Tool;
+using ZenreVex.DorraVio.MotorModel;
 using ZenreVex.DorraVio.MotorModel.DB;
 using RalraRia.Messenger;
 using RalraRia.Model;
-using RalraRia.Model.Plot;
 using RalraRia.View.Swim;
 using System;
 using System.Windows.Controls;
@@ -75,8 +74,8 @@ namespace RalraRia.ViewModel.Swim
                 HCSettingPanel settingPanel1 = ControlTools.GetChildObject<HCSettingPanel>(grid, "SettingPanel1");
                 HCSettingPanel settingPanel2 = ControlTools.GetChildObject<HCSettingPanel>(grid, "SettingPanel2");
 
-                this.motor1SetPanelDC = new HCSettingPanelViewModel(this.PowerUnit, Enum_Motor_Index_Flag.PowerMotor1);
-                this.motor2SetPanelDC = new HCSettingPanelViewModel(this.PowerUnit, Enum_Motor_Index_Flag.PowerMotor2);
+                this.motor1SetPanelDC = new HCSettingPanelViewModel(this.PowerUnit, Enum_Motor_Index_Flag.Motor1);
+                this.motor2SetPanelDC = new HCSettingPanelViewModel(this.PowerUnit, Enum_Motor_Index_Flag.Motor2);
 
                 settingPanel1.DataContext = this.motor1SetPanelDC;
                 settingPanel2.DataContext = this.motor2SetPanelDC;
@@ -104,7 +103,7 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         public override void UnsubscribeMotorMessage()
         {
-            Motors motors = this.PowerUnit;
+            HC_PowerUnit motors = this.PowerUnit;
 
             // Depends on ViewLoad having already created both panel view models; they are
             // unsubscribed before the base class.
@@ -116,7 +115,7 @@ namespace RalraRia.ViewModel.Swim
 
         public override void SubscribeMotorMessage()
         {
-            Motors motors = this.PowerUnit;
+            HC_PowerUnit motors = this.PowerUnit;
 
             base.SubscribeMotorMessage();
         }
@@ -139,11 +138,11 @@ namespace RalraRia.ViewModel.Swim
             // ReSaveSystemSettingsInfo.
             SystemSettings systemSettings  = new SystemSettings();
 
-            systemSettings.motor1_ConStartPos = this.PowerUnit.Get_StartConPos(Enum_Motor_Index_Flag.PowerMotor1);
-            systemSettings.motor2_ConStartPos = this.PowerUnit.Get_StartConPos(Enum_Motor_Index_Flag.PowerMotor2);
+            systemSettings.motor1_ConStartPos = this.PowerUnit.Get_StartConPos(Enum_Motor_Index_Flag.Motor1);
+            systemSettings.motor2_ConStartPos = this.PowerUnit.Get_StartConPos(Enum_Motor_Index_Flag.Motor2);
 
-            systemSettings.motor1_AutoCalib = this.PowerUnit.Get_AutoCalibFlag(Enum_Motor_Index_Flag.PowerMotor1);
-            systemSettings.motor2_AutoCalib = this.PowerUnit.Get_AutoCalibFlag(Enum_Motor_Index_Flag.PowerMotor2);
+            systemSettings.motor1_AutoCalib = this.PowerUnit.Get_AutoCalibFlag(Enum_Motor_Index_Flag.Motor1);
+            systemSettings.motor2_AutoCalib = this.PowerUnit.Get_AutoCalibFlag(Enum_Motor_Index_Flag.Motor2);
 
             _DbContext.ReSaveSystemSettingsInfo(systemSettings);
         }

@@ -13,9 +13,9 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using ZenreVex.Core.Tool;
 using ZenreVex.DorraVio.Model;
+using ZenreVex.DorraVio.Model.DB;
 using ZenreVex.DorraVio.MotorModel.DB;
 using ZenreVex.Core.Device;
-using ZenreVex.Core.Faz;
 using ZenreVex.Core.MotorModel;
 using ZenreVex.DorraVio;
 using ZenreVex.Core.Uc;
@@ -656,8 +656,8 @@ namespace RalraRia.ViewModel.Swim
         {
             switch (e.type)
             {
-                case Enum_Motor_Event_Type.EXIT_TRAINING_SUCCESS:
-                    if (e.MotorId == Enum_Motor_Index_Flag.MOTOR_1) motor1ExitSuccessed = true;
+                case Enum_Motor_Event_Type.ExitTrainingModeSuccess:
+                    if (e.MotorId == Enum_Motor_Index_Flag.Motor1) motor1ExitSuccessed = true;
                     else motor2ExitSuccessed = true;
                     if (motor1ExitSuccessed && motor2ExitSuccessed)
                     {
@@ -685,20 +685,20 @@ namespace RalraRia.ViewModel.Swim
                     break;
                 // On a connection timeout a fixed notice is broadcast and the wait overlay is
                 // hidden; the training screen itself stays open.
-                case Enum_Motor_Event_Type.TIME_CONN:
+                case Enum_Motor_Event_Type.ExitTrainingModeTimeout:
                     WaitMessage = "连接超时";
                     WeakReferenceMessenger.Default.Send(new GlobalNoticeMessage(WaitMessage));
                     WaitEnterViewShow = false;
                     break;
                 // PULL_START clears the arm's live stroke lines. The previous stroke must
                 // therefore already have been archived and turned into bars by PULL_END.
-                case Enum_Motor_Event_Type.PULL_START:
+                case Enum_Motor_Event_Type.OnePullStarted:
                     //新的一次动作开始了!需要清除画板上当前的路径图
                     NewPullStart(e.MotorId);
                     break;
-                case Enum_Motor_Event_Type.PULL_END:
+                case Enum_Motor_Event_Type.OnePullFinished:
                     //取决于left还是right,需要做不同的操作
-                    if (e.MotorId == Enum_Motor_Index_Flag.MOTOR_1)
+                    if (e.MotorId == Enum_Motor_Index_Flag.Motor1)
                     {
                         OnePullEnd(e.MotorId, RtData.Motor_Right, Motor1Data, ref motor1TimeCount);
                     }
@@ -710,8 +710,8 @@ namespace RalraRia.ViewModel.Swim
                 // ECC_START adds the elapsed time of the phase just finished to that arm's time
                 // offset. Later non-ECC samples then continue along the same x axis instead of
                 // restarting at zero.
-                case Enum_Motor_Event_Type.ECC_START:
-                    if (e.MotorId == Enum_Motor_Index_Flag.MOTOR_1)
+                case Enum_Motor_Event_Type.EccStarted:
+                    if (e.MotorId == Enum_Motor_Index_Flag.Motor1)
                     {
                         EccStart(RtData.Motor_Right, ref motor1ChartConTimeCount);
                     }
@@ -720,19 +720,19 @@ namespace RalraRia.ViewModel.Swim
                         EccStart(RtData.Motor_Left, ref motor2ChartConTimeCount);
                     }
                     break;
-                case Enum_Motor_Event_Type.START_TRAINING:
+                case Enum_Motor_Event_Type.EnterTrainingModeSuccess:
                     WeakReferenceMessenger.Default.Send(new GlobalNoticeMessage("开始训练"));
                     break;
-                case Enum_Motor_Event_Type.ECC_SPEED_UP:
+                case Enum_Motor_Event_Type.Btn_SpeedAdded:
                     EccSpeedLevel++;
                     break;
-                case Enum_Motor_Event_Type.ECC_SPEED_DOWN:
+                case Enum_Motor_Event_Type.Btn_SpeedReduced:
                     EccSpeedLevel--;
                     break;
-                case Enum_Motor_Event_Type.BOATING_UP:
+                case Enum_Motor_Event_Type.Btn_StrengthAdded:
                     BoatingLevel++;
                     break;
-                case Enum_Motor_Event_Type.BOATING_DOWN:
+                case Enum_Motor_Event_Type.Btn_StrengthReduced:
                     BoatingLevel--;
                     break;
             }
@@ -759,7 +759,7 @@ namespace RalraRia.ViewModel.Swim
             LogHelper.Debug(data.ToString());
             ///解析出数据来
             ///首先以离心时间为基准做累计
-            float sumTime = motorId == Enum_Motor_Index_Flag.MOTOR_1 ? (float)motor1ChartConTimeCount : (float)motor2ChartConTimeCount;
+            float sumTime = motorId == Enum_Motor_Index_Flag.Motor1 ? (float)motor1ChartConTimeCount : (float)motor2ChartConTimeCount;
 
             // Samples of type ECC keep their own time and are flagged isCon; all other samples are
             // shifted by sumTime. Example: the ECC phase ends at 1.2 s, ECC_START adds 1.2 to the
@@ -768,8 +768,8 @@ namespace RalraRia.ViewModel.Swim
             {
                 motorId = motorId,
                 disp = data.Pos,
-                timeFlag = data.TS == Enum_Rt_Data_Type.ECC ? data.Ti : data.Ti + sumTime,
-                isCon = data.TS == Enum_Rt_Data_Type.ECC,
+                timeFlag = data.TS == Enum_Rt_Data_Type.Ecc ? data.Ti : data.Ti + sumTime,
+                isCon = data.TS == Enum_Rt_Data_Type.Ecc,
                 strength = data.St,
                 speed = data.Sp,
                 power = data.Po,
@@ -778,16 +778,16 @@ namespace RalraRia.ViewModel.Swim
 
             // The arm is chosen once here; the real-time panel and the full sample list must
             // belong to the same side, or totals and averages would mix arms.
-            var rtMainModel = motorId == Enum_Motor_Index_Flag.MOTOR_1 ? RtData.Motor_Right : RtData.Motor_Left;
-            var motorData = motorId == Enum_Motor_Index_Flag.MOTOR_1 ? Motor1Data : Motor2Data;
+            var rtMainModel = motorId == Enum_Motor_Index_Flag.Motor1 ? RtData.Motor_Right : RtData.Motor_Left;
+            var motorData = motorId == Enum_Motor_Index_Flag.Motor1 ? Motor1Data : Motor2Data;
             CleanDataRecv(rtData, rtMainModel, motorData);
             // Only isCon samples are kept as the arm's last message; samples of the other type
             // never replace it.
-            if (motorId == Enum_Motor_Index_Flag.MOTOR_1 && rtData.isCon)
+            if (motorId == Enum_Motor_Index_Flag.Motor1 && rtData.isCon)
             {
                 this.motor1LastMessage = rtData;
             }
-            if (motorId == Enum_Motor_Index_Flag.MOTOR_2 && rtData.isCon)
+            if (motorId == Enum_Motor_Index_Flag.Motor2 && rtData.isCon)
             {
                 this.motor2LastMessage = rtData;
             }
@@ -800,14 +800,14 @@ namespace RalraRia.ViewModel.Swim
         {
             // Clears the arm's live lines, then resets its time offset and the RealTimePower peak.
             // Both then start from zero for the new stroke.
-            NewPullResetChart(motorId == Enum_Motor_Index_Flag.MOTOR_1);
+            NewPullResetChart(motorId == Enum_Motor_Index_Flag.Motor1);
             //每当一次动做刚开始的时候就要清零一次
-            if (motorId == Enum_Motor_Index_Flag.MOTOR_1)
+            if (motorId == Enum_Motor_Index_Flag.Motor1)
             {
                 this.motor1ChartConTimeCount = 0;
                 RtData.Motor_Right.RealTimePower = 0;
             }
-            if (motorId == Enum_Motor_Index_Flag.MOTOR_2)
+            if (motorId == Enum_Motor_Index_Flag.Motor2)
             {
                 this.motor2ChartConTimeCount = 0;
                 RtData.Motor_Left.RealTimePower = 0;
@@ -828,7 +828,7 @@ namespace RalraRia.ViewModel.Swim
             //2，累计划距
             motorRtData.TotalDisp += motorData.Where(o => o.count == motorData.LastOrDefault().count && o.isCon).LastOrDefault().disp;
             //当前运动界面的四组平均值数据的更新
-            if (motorId == Enum_Motor_Index_Flag.MOTOR_1)
+            if (motorId == Enum_Motor_Index_Flag.Motor1)
             {
                 //当前数据是右手的数据
                 UiData2(ref _rightTempData, Motor1Data);
@@ -841,13 +841,13 @@ namespace RalraRia.ViewModel.Swim
             //上方界面的图表更新
             UpdateUIData();
             //下方界面的数据更新
-            ArchiveChartPoint(motorId == Enum_Motor_Index_Flag.MOTOR_1);
+            ArchiveChartPoint(motorId == Enum_Motor_Index_Flag.Motor1);
             // Before this point, TotalPower has gained the highest isCon power of the stroke
             // identified by the last sample's count (0 if there is none), and TotalDisp the
             // distance of that stroke's last isCon sample. Archiving and bars both read the live
             // lines, so they must run before the next PULL_START clears them. Each adds exactly
             // one entry per stroke, so archive key k and bar x = k name the same stroke.
-            AddBarPointToChart(motorId == Enum_Motor_Index_Flag.MOTOR_1);
+            AddBarPointToChart(motorId == Enum_Motor_Index_Flag.Motor1);
 
             // TimeFlag only covers the current stroke, so its final value is added to the running
             // set time. Example: strokes ending at 1.5 s and 1.7 s give 3.2 s. With Count 10 and
@@ -1188,7 +1188,7 @@ namespace RalraRia.ViewModel.Swim
             // Each arm keeps three live lines in a fixed order used throughout the class: 0 power,
             // 1 speed, 2 distance. Power is speed × strength × 9.8, and x is the sample time
             // rounded to two decimals.
-            var targetUiData = rtData.motorId == Enum_Motor_Index_Flag.MOTOR_1 ? this.motrRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData;
+            var targetUiData = rtData.motorId == Enum_Motor_Index_Flag.Motor1 ? this.motrRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData;
 
             var x = Math.Round((double)rtData.timeFlag, 2);
             var y = (double)((rtData.speed) * rtData.strength * 9.8);
@@ -1332,8 +1332,8 @@ namespace RalraRia.ViewModel.Swim
             // Sends the exit command to both motors and shows the wait overlay. The view changes
             // only after EXIT_TRAINING_SUCCESS has arrived from both, in
             // PowerUnit_MotorControlEventHandler.
-            PowerUnit.Set_ExitTraining(Enum_Motor_Index_Flag.MOTOR_1);
-            PowerUnit.Set_ExitTraining(Enum_Motor_Index_Flag.MOTOR_2);
+            PowerUnit.Set_ExitTraining(Enum_Motor_Index_Flag.Motor1);
+            PowerUnit.Set_ExitTraining(Enum_Motor_Index_Flag.Motor2);
 
 
             WaitEnterViewShow = true;
@@ -1377,7 +1377,7 @@ namespace RalraRia.ViewModel.Swim
             // JSON string by this point.
             ClearUIShow();
             //清除芯片缓存
-            PowerUnit.Set_GroupIndexClear(Enum_Motor_Index_Flag.MOTOR_ALL, true);
+            PowerUnit.Set_GroupIndexClear(Enum_Motor_Index_Flag.All, true);
         }
         /// <summary>
         /// 保存当前的训练数据到数据库
@@ -1526,14 +1526,14 @@ namespace RalraRia.ViewModel.Swim
             // Strength 5 is sent to both motors for both boolean flags of Set_Strength. Levels are
             // truncated to int, so 3.7 is sent as 3. This runs at load and after every level
             // change.
-            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.MOTOR_1, true, 5);
-            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.MOTOR_1, false, 5);
-            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.MOTOR_2, true, 5);
-            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.MOTOR_2, false, 5);
-            PowerUnit.Set_EccSpeedLevel(Enum_Motor_Index_Flag.MOTOR_1, (int)EccSpeedLevel);
-            PowerUnit.Set_EccSpeedLevel(Enum_Motor_Index_Flag.MOTOR_2, (int)EccSpeedLevel);
-            PowerUnit.Set_WaterResistanceLevel(Enum_Motor_Index_Flag.MOTOR_1, (int)BoatingLevel);
-            PowerUnit.Set_WaterResistanceLevel(Enum_Motor_Index_Flag.MOTOR_2, (int)BoatingLevel);
+            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.Motor1, true, 5);
+            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.Motor1, false, 5);
+            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.Motor2, true, 5);
+            PowerUnit.Set_Strength(Enum_Motor_Index_Flag.Motor2, false, 5);
+            PowerUnit.Set_EccSpeedLevel(Enum_Motor_Index_Flag.Motor1, (int)EccSpeedLevel);
+            PowerUnit.Set_EccSpeedLevel(Enum_Motor_Index_Flag.Motor2, (int)EccSpeedLevel);
+            PowerUnit.Set_WaterResistanceLevel(Enum_Motor_Index_Flag.Motor1, (int)BoatingLevel);
+            PowerUnit.Set_WaterResistanceLevel(Enum_Motor_Index_Flag.Motor2, (int)BoatingLevel);
             LogHelper.Debug($"EccSpeed:{EccSpeedLevel}, Boating:{BoatingLevel}");
         }
         /// <summary>
