@@ -6,10 +6,6 @@ namespace ZenreVex.Core.Model
     public enum EnumDeviceStatus
     {
         /// <summary>
-        /// 无设备
-        /// </summary>
-        Failure,
-        /// <summary>
         /// 启动中
         /// </summary>
         Starting,   
@@ -25,5 +21,9 @@ namespace ZenreVex.Core.Model
         /// 待机
         /// </summary>
         Standy,     
+        /// <summary>
+        /// 无设备
+        /// </summary>
+        Failure,
     }
 }
