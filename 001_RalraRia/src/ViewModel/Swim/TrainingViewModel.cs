@@ -761,15 +761,15 @@ namespace RalraRia.ViewModel.Swim
             ///首先以离心时间为基准做累计
             float sumTime = motorId == Enum_Motor_Index_Flag.Motor1 ? (float)motor1ChartConTimeCount : (float)motor2ChartConTimeCount;
 
-            // Samples of type ECC keep their own time and are flagged isCon; all other samples are
-            // shifted by sumTime. Example: the ECC phase ends at 1.2 s, ECC_START adds 1.2 to the
+            // Samples of type Con keep their own time and are flagged isCon; all other samples are
+            // shifted by sumTime. Example: the Con phase ends at 1.2 s, EccStarted adds 1.2 to the
             // offset, and a following sample with Ti 0.3 gets timeFlag 1.5.
             CleanDeviceData rtData = new CleanDeviceData()
             {
                 motorId = motorId,
                 disp = data.Pos,
-                timeFlag = data.TS == Enum_Rt_Data_Type.Ecc ? data.Ti : data.Ti + sumTime,
-                isCon = data.TS == Enum_Rt_Data_Type.Ecc,
+                timeFlag = data.TS == Enum_Rt_Data_Type.Con ? data.Ti : data.Ti + sumTime,
+                isCon = data.TS == Enum_Rt_Data_Type.Con,
                 strength = data.St,
                 speed = data.Sp,
                 power = data.Po,
