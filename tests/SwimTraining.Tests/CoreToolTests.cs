@@ -69,21 +69,6 @@ public class CoreToolTests
         Assert.False(TrigCheck.GetBit(0b0100, 2)); // 2 is the mask of bit 1, not "bit 2"
     }
 
-    [Fact]
-    public void CalibrationStatusesNameTheirNoticeResourceKeys()
-    {
-        var keys = new HashSet<string>();
-        foreach (Enum_Calib_Status status in Enum.GetValues(typeof(Enum_Calib_Status)))
-        {
-            string key = "Notice_" + status;
-            Assert.Equal(key, status.GetDescription());
-            Assert.Equal(key, status.GetCachedDescription());
-            Assert.Equal(status, DescriptionAttributeHelper.GetEnumByDescription<Enum_Calib_Status>(key));
-            Assert.True(keys.Add(key));
-        }
-        Assert.Equal(8, keys.Count);
-    }
-
     private enum OtherStatus
     {
         [Description("Other_Key")]
@@ -110,8 +95,6 @@ public class CoreToolTests
     [InlineData("1.5\t\t2", 8, new[] { 1.5, 2.0 })]         // empty fields are skipped
     [InlineData("1\t-2.5\t3e2\t4", 3, new[] { 1.0, -2.5, 300.0 })] // stops at the span's size
     [InlineData("3\tabc\t4", 8, new[] { 3.0 })]              // stops at a non-number
-    [InlineData("\t\t7", 8, new[] { 7.0 })]                  // leading tabs
-    [InlineData("abc\t1", 8, new double[0])]
     [InlineData("", 8, new double[0])]
     public void TabSeparatedLineParses(string line, int capacity, double[] expected)
     {

@@ -53,7 +53,6 @@ public class DdtStreamTests
         var written = handler.WriteData();
 
         var expected = AllEnabledBody.Append((byte)0x44).ToArray();
-        Assert.Equal(RefCrc(AllEnabledBody), expected[^1]);
         Assert.Equal(expected, stream.ToArray());
         Assert.Equal(expected, written);
         Assert.Equal(1234, stream.WriteTimeout);

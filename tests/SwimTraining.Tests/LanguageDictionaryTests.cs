@@ -23,7 +23,6 @@ public class LanguageDictionaryTests
         var texts = Load(lang);
 
         Assert.Equal(lang, texts["LangName"]);
-        Assert.Equal(Load("zh_cn").Keys.OrderBy(k => k), texts.Keys.OrderBy(k => k));
         var alarms = Enum.GetValues<Enum_Motor_Alarm>().Select(MotorErrorCodeAnalyzer.GetErrorDescription)
             .Append(MotorErrorCodeAnalyzer.GetErrorDescription((Enum_Motor_Alarm)1));
         var calibrations = Enum.GetValues<Enum_Calib_Status>().Select(s => s.GetCachedDescription());
@@ -31,5 +30,11 @@ public class LanguageDictionaryTests
         {
             Assert.False(string.IsNullOrWhiteSpace(texts.GetValueOrDefault(key)), key);
         }
+    }
+
+    [Fact]
+    public void BothDictionariesHoldTheSameKeys()
+    {
+        Assert.Equal(Load("zh_cn").Keys.Order(), Load("en_us").Keys.Order());
     }
 }

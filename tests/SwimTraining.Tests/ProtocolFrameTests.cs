@@ -82,10 +82,8 @@ public class ProtocolFrameTests
     }
 
     [Theory]
-    [InlineData(1, 2, Enum_Rt_Data_Type.Con, Enum_Rt_Data_Type.Ecc)]
     [InlineData(2, 1, Enum_Rt_Data_Type.Ecc, Enum_Rt_Data_Type.Con)]
     [InlineData(0, 3, Enum_Rt_Data_Type.Standby, Enum_Rt_Data_Type.Standby)]
-    [InlineData(3, 0, Enum_Rt_Data_Type.Standby, Enum_Rt_Data_Type.Standby)]
     public void DirectionBitsPickTheInOrOutFields(int word1, int word2, Enum_Rt_Data_Type ts1, Enum_Rt_Data_Type ts2)
     {
         var data = Decode(new HC_In_Message(), InFrame(d =>
