@@ -243,12 +243,6 @@ namespace PowerUnitDevice
             frame[dataIndex + 15] = (int)Math.Round(_posMm * 10000);             // D20: motor position, 0.1 um
         }
 
-        public string Status()
-        {
-            return $"{_name}: mode {_reportedMode} (commanded {_commandedMode}), {_phase}, count {_count}, " +
-                $"position {_posMm:F0} mm, alarm 0x{Alarm:X2}";
-        }
-
         private bool LevelsChanged(int[] pc, int settingsIndex)
         {
             return pc[settingsIndex + StrengthIn] != _settings[StrengthIn] ||

@@ -26,7 +26,6 @@ namespace PowerUnitDevice
             "  strength+ m  press strength + (bit 4)\n" +
             "  strength- m  press strength - (bit 5)\n" +
             "  pull m       press pull enable (bit 6)\n" +
-            "  status       show both motors\n" +
             "  help         show this list\n" +
             "  quit         stop the stand-in";
 
@@ -115,8 +114,6 @@ namespace PowerUnitDevice
                 {
                     case "help":
                         return Help;
-                    case "status":
-                        return _motors[0].Status() + "\n" + _motors[1].Status();
                     case "alarm":
                         if (words.Length < 3 || !int.TryParse(words[2], out int bit) || bit < 0 || bit > 6)
                         {

@@ -66,10 +66,6 @@ public class Canvas
     /// </summary>
     public Canvas ShowTextAligned(string text, float x, float y, TextAlignment textAlign)
     {
-        if (font == null)
-        {
-            throw new InvalidOperationException("Call SetFont before ShowTextAligned.");
-        }
         XStringFormat format = textAlign switch
         {
             TextAlignment.CENTER => XStringFormats.BaseLineCenter,

@@ -45,27 +45,20 @@ public class Document
 
     /// <summary>
     /// Places the image below the previous one, its margins counted from the page margins and
-    /// the previous image. An image larger than the space inside the margins is shrunk to fit,
-    /// keeping its proportions, so that none of it falls off the page.
+    /// the previous image, at its own size.
     /// </summary>
     public Document Add(Image image)
     {
-        float areaWidth = pdf.DefaultPageSize.GetWidth() - 2 * Margin;
         float areaHeight = pdf.DefaultPageSize.GetHeight() - 2 * Margin;
-        double fit = Math.Min(1.0, Math.Min(
-            (areaWidth - image.MarginLeft) / image.Width,
-            (areaHeight - image.MarginTop) / image.Height));
-        double width = image.Width * fit;
-        double height = image.Height * fit;
-        if (page == null || (!pageEmpty && cursor + image.MarginTop + height > Margin + areaHeight))
+        if (page == null || (!pageEmpty && cursor + image.MarginTop + image.Height > Margin + areaHeight))
         {
             page?.Dispose();
             page = XGraphics.FromPdfPage(pdf.AddNewPage().Inner);
             cursor = Margin;
             pageEmpty = true;
         }
-        image.Draw(page, Margin + image.MarginLeft, cursor + image.MarginTop, width, height);
-        cursor += image.MarginTop + height;
+        image.Draw(page, Margin + image.MarginLeft, cursor + image.MarginTop, image.Width, image.Height);
+        cursor += image.MarginTop + image.Height;
         pageEmpty = false;
         return this;
     }

@@ -20,11 +20,6 @@ public class PdfDocumentEvent : Event
 {
     private readonly PdfPage page;
 
-    public PdfDocumentEvent(PdfPage page)
-    {
-        this.page = page;
-    }
-
     public PdfDocument GetDocument()
     {
         return page.GetDocument();

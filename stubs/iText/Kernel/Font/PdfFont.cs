@@ -92,11 +92,6 @@ internal class FontFileResolver : IFontResolver
     /// </summary>
     private static byte[] ExtractFace(byte[] file, int face)
     {
-        int numFonts = (int)ReadUInt32(file, 8);
-        if (face < 0 || face >= numFonts)
-        {
-            throw new ArgumentOutOfRangeException(nameof(face), $"The collection holds {numFonts} faces.");
-        }
         int directory = (int)ReadUInt32(file, 12 + 4 * face);
         int numTables = BinaryPrimitives.ReadUInt16BigEndian(file.AsSpan(directory + 4));
         int headerLength = 12 + 16 * numTables;
