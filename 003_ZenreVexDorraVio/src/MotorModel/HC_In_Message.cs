@@ -1065,7 +1065,7 @@ namespace ZenreVex.DorraVio.MotorModel
             RtReadData d1 = new RtReadData();
             RtReadData d2 = new RtReadData();
             // The direction comes from the In and Out bits of the M1 control word. When both bits
-            // are set, or neither is, TS is None and En, St and Ti keep their default values.
+            // are set, or neither is, TS is Standby and En, St and Ti keep their default values.
             if (bIn && !bOut)
             {
                 d1.TS = Enum_Rt_Data_Type.Con;
@@ -1125,7 +1125,7 @@ namespace ZenreVex.DorraVio.MotorModel
                 d2.TS = Enum_Rt_Data_Type.Standby;
             }
             // The position, RFD, power, speed and count fields are filled whatever the direction,
-            // even when TS is None.
+            // even when TS is Standby.
             d2.Pos = (float)Math.Round(iD21_RealConPos / 10.0 / 1000.0, 2);
             d2.RFD = (float)Math.Round(Math.Abs(iD34_RFD * 0.1), 2);
             d2.Po = (float)Math.Round(iD24_Power * 0.1, 2);

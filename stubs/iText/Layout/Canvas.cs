@@ -55,7 +55,7 @@ public class Canvas
     {
         float top = cursor - image.MarginTop;
         XPoint topLeft = pdfCanvas.ToGraphics(area.GetLeft() + image.MarginLeft, top);
-        image.Draw(pdfCanvas.Graphics, topLeft.X, topLeft.Y, image.Width, image.Height);
+        image.Draw(pdfCanvas.Graphics, topLeft.X, topLeft.Y);
         cursor = top - image.Height;
         return this;
     }

@@ -57,7 +57,7 @@ public class Document
             cursor = Margin;
             pageEmpty = true;
         }
-        image.Draw(page, Margin + image.MarginLeft, cursor + image.MarginTop, image.Width, image.Height);
+        image.Draw(page, Margin + image.MarginLeft, cursor + image.MarginTop);
         cursor += image.MarginTop + image.Height;
         pageEmpty = false;
         return this;

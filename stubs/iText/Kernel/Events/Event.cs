@@ -15,7 +15,7 @@ public interface IEventHandler
     void HandleEvent(Event even);
 }
 
-/// <summary>An event about one page of a document.</summary>
+/// <summary>An event about one page of a document; none is made here, as no event is raised.</summary>
 public class PdfDocumentEvent : Event
 {
     private readonly PdfPage page;

@@ -138,7 +138,7 @@ public class PdfPage
 
     public PdfResources GetResources()
     {
-        return new PdfResources(this);
+        return new PdfResources();
     }
 
     /// <summary>A new content stream drawn before, so beneath, the page's content.</summary>
@@ -171,10 +171,7 @@ public class PdfStream
 /// <summary>A page's resources; PDFsharp adds fonts and images to them as it draws.</summary>
 public class PdfResources
 {
-    internal PdfResources(PdfPage page)
+    internal PdfResources()
     {
-        Page = page;
     }
-
-    internal PdfPage Page { get; }
 }

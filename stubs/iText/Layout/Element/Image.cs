@@ -1,7 +1,7 @@
 /*
  * Stand-in for iText 7 (iText.Layout.Element), handing the work on to PDFsharp: an Image is a
  * picture with a size and margins, placed by a Document or Canvas and drawn with XGraphics;
- * Paragraph and Text hold text.
+ * Paragraph and Text are made but not laid out.
  */
 using iText.IO.Image;
 using iText.Layout.Properties;
@@ -25,11 +25,6 @@ public class Image
     internal float MarginLeft { get; private set; }
 
     internal float MarginTop { get; private set; }
-
-    /// <summary>
-    /// Kept as set. It aligns text inside the element, so it does not move the image itself.
-    /// </summary>
-    internal TextAlignment? TextAlignment { get; private set; }
 
     /// <summary>The width in points: one point per pixel, times the scale.</summary>
     internal float Width => absoluteWidth ?? data.Picture.PixelWidth * scaleX;
@@ -66,35 +61,30 @@ public class Image
         return this;
     }
 
+    /// <summary>Aligns text inside the element, so it does not move the image itself.</summary>
     public Image SetTextAlignment(TextAlignment alignment)
     {
-        TextAlignment = alignment;
         return this;
     }
 
-    /// <summary>Draws the picture with its top left at (x, y) in XGraphics coordinates.</summary>
-    internal void Draw(XGraphics graphics, double x, double y, double width, double height)
+    /// <summary>Draws the picture at its size with its top left at (x, y) in XGraphics coordinates.</summary>
+    internal void Draw(XGraphics graphics, double x, double y)
     {
-        graphics.DrawImage(data.Picture, x, y, width, height);
+        graphics.DrawImage(data.Picture, x, y, Width, Height);
     }
 }
 
+/// <summary>Made by PrintView but never added to a document, so it keeps nothing.</summary>
 public class Paragraph
 {
     public Paragraph(Text text)
     {
-        Text = text;
     }
-
-    internal Text Text { get; }
 }
 
 public class Text
 {
     public Text(string text)
     {
-        Value = text;
     }
-
-    internal string Value { get; }
 }
