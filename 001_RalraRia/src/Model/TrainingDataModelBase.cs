@@ -62,6 +62,7 @@ public partial class TrainingDataModelBase : ObservableObject
         get => userConfigFilePath;
         set
         {
+            userConfigFilePath = value;
             // The value is joined to the application base directory by plain string concatenation,
             // so it is treated as a path relative to that directory.
             string fileParh = AppDomain.CurrentDomain.BaseDirectory + value;

@@ -229,10 +229,12 @@ namespace RalraRia.View.Swim
         /// <summary>
         /// Uploads the file to a fixed folder on the server and returns the matching public URL.
         /// The URL is built from the file name alone, so two uploads with the same name share one
-        /// URL.
+        /// URL. The server account is not part of the program: it is read from the environment
+        /// variables SWIM_REPORT_SFTP_USER and SWIM_REPORT_SFTP_PASSWORD, and without them the
+        /// upload fails and is logged.
         /// </summary>
         private string SendFileToCloud(string filePath) {
-            SftpUploader.UploadFile("files.example", 22, "root", "<SFTP_PASSWORD>", filePath, "/home/soft/nginx/staticFile/WinPadApp/Swim_Report/");
+            SftpUploader.UploadFile("files.example", 22, Environment.GetEnvironmentVariable("SWIM_REPORT_SFTP_USER"), Environment.GetEnvironmentVariable("SWIM_REPORT_SFTP_PASSWORD"), filePath, "/home/soft/nginx/staticFile/WinPadApp/Swim_Report/");
             PrintViewModel vm = (PrintViewModel)this.DataContext;
             return "https://files.example/WinPadApp/Swim_Report/" + Path.GetFileName(filePath);
         }

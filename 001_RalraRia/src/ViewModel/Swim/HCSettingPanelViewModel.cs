@@ -36,7 +36,6 @@ namespace RalraRia.ViewModel.Swim
             get { return conStartPoint; }
             set
             {
-                conStartPoint = value;
                 SetProperty(ref conStartPoint, value);
                 if (_powerUnit != null)
                 {
@@ -51,7 +50,6 @@ namespace RalraRia.ViewModel.Swim
             get { return isAutoCalib; }
             set
             {
-                isAutoCalib = value;
                 SetProperty(ref isAutoCalib, value);
                 if (_powerUnit != null)
                 {

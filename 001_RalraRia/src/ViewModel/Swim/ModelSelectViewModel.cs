@@ -55,7 +55,7 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         private bool motor1EnterTrainingFlag = false;
         /// <summary>
-        /// These flags are set only by ConnectSuccess events and are cleared nowhere in this class.
+        /// These flags are set by ConnectSuccess events and cleared when a mode is started again.
         /// </summary>
         private bool motor2EnterTrainingFlag = false;
         
@@ -231,6 +231,9 @@ namespace RalraRia.ViewModel.Swim
             // The null-forgiving operator adds no check, so this assumes PowerUnit is set whenever
             // DeviceOnline is true; a null PowerUnit would throw here. The overlay is shown only
             // after both start calls return.
+            // Only the answers to this start count towards switching to the training view.
+            motor1EnterTrainingFlag = false;
+            motor2EnterTrainingFlag = false;
             PowerUnit!.Set_Start_Training(Enum_Motor_Index_Flag.Motor1, mode);
             PowerUnit!.Set_Start_Training(Enum_Motor_Index_Flag.Motor2, mode);
 

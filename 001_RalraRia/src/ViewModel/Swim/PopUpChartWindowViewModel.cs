@@ -136,6 +136,8 @@ namespace RalraRia.ViewModel.Swim
                     SeparatorsPaint = new SolidColorPaint(SKColors.Black) { StrokeThickness=1 }
                 }
             };
+            // The series are named by the data shown: PeakPower, PeakSpeed or StrokeDist.
+            YAxisName = "TrainingView_Popup_" + showDataType;
             // The collections must exist before AddDataPointToSeries, because each series keeps
             // the instance it is given.
             ShowDataLeftCollection = new ObservableCollection<ObservablePoint>();

@@ -419,8 +419,8 @@ namespace RalraRia.ViewModel.Swim
 
                     // Merges both motors into one row. MaxPower and maxSpeed take the larger isCon
                     // true maximum of the two motors, with MaxPower rounded to one decimal.
-                    // TimeCount groups samples by count and isCon, takes only the first group in
-                    // list order, and sums all of its timeFlag values as seconds. pullCount takes
+                    // TimeCount groups samples by count, one group a stroke, and sums each stroke's
+                    // last timeFlag, which is its whole length, as seconds. pullCount takes
                     // the larger distinct-stroke count. The raw samples of both motors are stored
                     // as a JSON list of two lists, motor 1 first.
                     var data = new HC_TrainingHistory()
@@ -432,16 +432,12 @@ namespace RalraRia.ViewModel.Swim
                         maxSpeed = Math.Max(ss.Motor1_Data.Count > 0 ? ss.Motor1_Data.Where(o => o.isCon == true).Select(o => o.speed).Max() : 0, ss.Motor2_Data.Count > 0 ? ss.Motor2_Data.Where(o => o.isCon == true).Select(o => o.speed).Max() : 0),
                         TimeCount = TimeSpan.FromSeconds(Math.Max(
             ss.Motor1_Data.Count > 0 ? ss.Motor1_Data
-                .GroupBy(o => new { o.count, o.isCon })
-                .Select(group => group.OrderByDescending(item => item.timeFlag))
-                .FirstOrDefault()!
-                .Select(item => item.timeFlag)
+                .GroupBy(o => o.count)
+                .Select(group => group.OrderByDescending(item => item.timeFlag).First().timeFlag)
                 .Sum() : 0,
             ss.Motor2_Data.Count > 0 ? ss.Motor2_Data
-                .GroupBy(o => new { o.count, o.isCon })
-                .Select(group => group.OrderByDescending(item => item.timeFlag))
-                .FirstOrDefault()!
-                .Select(item => item.timeFlag)
+                .GroupBy(o => o.count)
+                .Select(group => group.OrderByDescending(item => item.timeFlag).First().timeFlag)
                 .Sum() : 0)),
                         pullCount = Math.Max(ss.Motor1_Data.Count > 0 ? ss.Motor1_Data.GroupBy(o => o.count).Count() : 0, ss.Motor2_Data.Count > 0 ? ss.Motor2_Data.GroupBy(o => o.count).Count() : 0),
                         pointData = Newtonsoft.Json.JsonConvert.SerializeObject(new List<List<CleanDeviceData>>()

@@ -64,7 +64,8 @@ namespace RalraRia.ViewModel.Swim
         /// <summary>
         /// Bars sit at x = 1, 2, 3 and so on, so the window from 0.6 to 18.4 fits exactly 18 bars
         /// with a small margin on each side. AddBarPointToChart slides both limits by one for each
-        /// extra bar: bar 19 moves the window to 1.6 to 19.4.
+        /// extra bar number, whichever arm reaches it first: bar 19 moves the window to 1.6 to
+        /// 19.4.
         /// </summary>
         private const double barchartMaxLimit = 18.4;
         /// <summary>
@@ -73,6 +74,10 @@ namespace RalraRia.ViewModel.Swim
         /// which archived line to show.
         /// </summary>
         private bool chartPowerShow = true;
+        /// <summary>
+        /// Set while a bar click shows an archived stroke in place of the live lines.
+        /// </summary>
+        private bool archivedStrokeShown;
         private static int testi;
         /// <summary>
         /// 训练画面当前显示的界面类型
@@ -801,6 +806,11 @@ namespace RalraRia.ViewModel.Swim
             // Clears the arm's live lines, then resets its time offset and the RealTimePower peak.
             // Both then start from zero for the new stroke.
             NewPullResetChart(motorId == Enum_Motor_Index_Flag.Motor1);
+            if (archivedStrokeShown)
+            {
+                archivedStrokeShown = false;
+                ReInitChartShow(chartPowerShow);
+            }
             //每当一次动做刚开始的时候就要清零一次
             if (motorId == Enum_Motor_Index_Flag.Motor1)
             {
@@ -914,9 +924,10 @@ namespace RalraRia.ViewModel.Swim
             var avg1 = allDataForOnePull.Average();
             var avg2 = avgSpeedDataFor4Pull.Average();
             //当前的数据和上一次数据的对比
-            Attenuation.Atte_Power = (float)((avg1 - rtTemp.AvgPower) / rtTemp.AvgPower) * 100;
-            Attenuation.Atte_Speed = (float)((avg2 - rtTemp.AvgSpeed) / rtTemp.AvgSpeed) * 100;
-            Attenuation.Atte_Disp = (float)((max_disp - rtTemp.AvgDisp) / rtTemp.AvgDisp) * 100;
+            // An arm's first stroke has no earlier average to compare with, so it shows 0.
+            Attenuation.Atte_Power = rtTemp.AvgPower == 0 ? 0 : (float)((avg1 - rtTemp.AvgPower) / rtTemp.AvgPower) * 100;
+            Attenuation.Atte_Speed = rtTemp.AvgSpeed == 0 ? 0 : (float)((avg2 - rtTemp.AvgSpeed) / rtTemp.AvgSpeed) * 100;
+            Attenuation.Atte_Disp = rtTemp.AvgDisp == 0 ? 0 : (float)((max_disp - rtTemp.AvgDisp) / rtTemp.AvgDisp) * 100;
             //更新上次数据的值
             rtTemp.AvgPower = (rtTemp.AvgPower + avg1) / 2;
             rtTemp.PullMaxPower = allDataForOnePull.Max();
@@ -934,12 +945,13 @@ namespace RalraRia.ViewModel.Swim
         private void UpdateUIData()
         {
             //左右对比
-            Compare.Compare_Power = (float)(_leftTempData.AvgPower / _rightTempData.AvgPower) * 100;
+            // Until the right arm has a stroke there is nothing to compare with, so 0 is shown.
+            Compare.Compare_Power = _rightTempData.AvgPower == 0 ? 0 : (float)(_leftTempData.AvgPower / _rightTempData.AvgPower) * 100;
             // Left over right as a percentage: left 90 and right 100 give 90, and values above 100
             // mean the left side is higher.
-            Compare.Compare_Speed = (float)(_leftTempData.AvgSpeed / _rightTempData.AvgSpeed) * 100;
-            Compare.Compare_Disp = (float)(_leftTempData.AvgDisp / _rightTempData.AvgDisp) * 100;
-            Compare.Compare_TotalPower = (float)(RtData.Motor_Left.TotalPower / RtData.Motor_Right.TotalPower) * 100;
+            Compare.Compare_Speed = _rightTempData.AvgSpeed == 0 ? 0 : (float)(_leftTempData.AvgSpeed / _rightTempData.AvgSpeed) * 100;
+            Compare.Compare_Disp = _rightTempData.AvgDisp == 0 ? 0 : (float)(_leftTempData.AvgDisp / _rightTempData.AvgDisp) * 100;
+            Compare.Compare_TotalPower = RtData.Motor_Right.TotalPower == 0 ? 0 : (float)(RtData.Motor_Left.TotalPower / RtData.Motor_Right.TotalPower) * 100;
         }
 
         #endregion
@@ -1147,19 +1159,15 @@ namespace RalraRia.ViewModel.Swim
             // mode.
             int chartdataIndex = !chartPowerShow ? 1 : 0;
 
-            var targetUiData1 = motrRight_listOnePullChartHistoryData[chartdataIndex];
-            var targetUiData2 = motorLeft_listOnePullChartHistoryData[chartdataIndex];
+            // The archived points go into collections of their own, so the live lines of a stroke
+            // in progress keep their samples for its archive and bars.
+            var targetUiData1 = new ObservableCollection<ObservablePoint>();
+            var targetUiData2 = new ObservableCollection<ObservablePoint>();
 
             // Index k is looked up while it does not exceed the number of archived strokes.
             // Archive keys run from 1 to Count, so every bar number in that range is found.
             var historyData1 = motorRight_chartHistoryData.Count >= index ? motorRight_chartHistoryData[index][chartdataIndex] : null;
             var historyData2 = motorLeft_chartHistoryData.Count >= index ? motorLeft_chartHistoryData[index][chartdataIndex] : null;
-
-            // The live collections are cleared and refilled rather than swapped, so the line
-            // series bound to them redraw. New samples for that arm are appended to these same
-            // collections.
-            targetUiData1.Clear();
-            targetUiData2.Clear();
 
             if (historyData1 != null)
             {
@@ -1175,6 +1183,11 @@ namespace RalraRia.ViewModel.Swim
                     targetUiData2.Add(Point_Data);
                 }
             }
+            // The upper chart shows them until the next PULL_START puts the live lines back.
+            ChartSeries.Clear();
+            AddDataPointToSeries(ChartSeries, targetUiData1, true, true);
+            AddDataPointToSeries(ChartSeries, targetUiData2, true, false);
+            archivedStrokeShown = true;
         }
 
         /// <summary>
@@ -1225,12 +1238,17 @@ namespace RalraRia.ViewModel.Swim
             //如果已经大于18个点了,就要设置图表zoom和最大最小值的自动设置
             if (x > barchartMaxLimit)
             {
-                //设置限制范围,右边限制往前移动一位
-                BarchartXAxes[0].MinLimit = BarchartXAxes[0].MinLimit + 1;
-                // Both limits move together, so the window stays 17.8 wide and the newest bar
-                // stays at its right edge. Example: bar 20 moves it from 1.6 to 19.4 to 2.6 to
-                // 20.4.
-                BarchartXAxes[0].MaxLimit = BarchartXAxes[0].MaxLimit + 1;
+                // Both arms share the axis, so only the first arm to add bar x moves the window;
+                // the other arm's bar x already lies inside it.
+                if (x > (isMotorRight ? this.MotorLeft_barchartPeakPowerPoint : this.MotorRight_barchartPeakPowerPoint).Count)
+                {
+                    //设置限制范围,右边限制往前移动一位
+                    BarchartXAxes[0].MinLimit = BarchartXAxes[0].MinLimit + 1;
+                    // Both limits move together, so the window stays 17.8 wide and the newest bar
+                    // stays at its right edge. Example: bar 20 moves it from 1.6 to 19.4 to 2.6 to
+                    // 20.4.
+                    BarchartXAxes[0].MaxLimit = BarchartXAxes[0].MaxLimit + 1;
+                }
                 // Panning along X is enabled only once there are more bars than the window holds,
                 // so earlier strokes can be dragged back into view.
                 BarchartZooMode = LiveChartsCore.Measure.ZoomAndPanMode.X;
@@ -1376,6 +1394,8 @@ namespace RalraRia.ViewModel.Swim
             // to TrainingData. SaveToDb must run first, and it has already built its record and
             // JSON string by this point.
             ClearUIShow();
+            // The next group starts now, and its record takes this as its start time.
+            TrainingData.LastTrainingStartTime = DateTime.Now;
             //清除芯片缓存
             PowerUnit.Set_GroupIndexClear(Enum_Motor_Index_Flag.All, true);
         }
@@ -1404,11 +1424,13 @@ namespace RalraRia.ViewModel.Swim
                 // decimal.
                 history.MaxPower = Math.Round(Math.Max(data.Motor1_Data.Count > 0 ? data.Motor1_Data.Where(o => o.isCon).Select(o => o.power).Max() : 0, data.Motor2_Data.Count > 0 ? data.Motor2_Data.Where(o => o.isCon).Select(o => o.power).Max() : 0), 1);
                 history.maxSpeed = (double)Math.Max(data.Motor1_Data.Count > 0 ? data.Motor1_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0, data.Motor2_Data.Count > 0 ? data.Motor2_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0);
+                // A stroke's last timeFlag is its whole length, because the samples after the pull
+                // carry the pull's time as their offset; the strokes' lengths are summed per arm.
                 float timeCount = Math.Max(
-                                    data.Motor1_Data.Count > 0 ? data.Motor1_Data.GroupBy(o => new { o.count, o.isCon }).Select(group => group.OrderByDescending(item => item.timeFlag)).FirstOrDefault()
-                                    .Sum(item => item.timeFlag) : 0,
-                                    data.Motor2_Data.Count > 0 ? data.Motor2_Data.GroupBy(o => new { o.count, o.isCon }).Select(group => group.OrderByDescending(item => item.timeFlag)).FirstOrDefault()
-                                    .Sum(item => item.timeFlag) : 0);
+                                    data.Motor1_Data.Count > 0 ? data.Motor1_Data.GroupBy(o => o.count).Select(group => group.OrderByDescending(item => item.timeFlag).First().timeFlag)
+                                    .Sum() : 0,
+                                    data.Motor2_Data.Count > 0 ? data.Motor2_Data.GroupBy(o => o.count).Select(group => group.OrderByDescending(item => item.timeFlag).First().timeFlag)
+                                    .Sum() : 0);
                 history.TimeCount = TimeSpan.FromSeconds(timeCount);
                 // Each distinct count value is one stroke; the arm with more strokes sets
                 // pullCount.
@@ -1454,6 +1476,14 @@ namespace RalraRia.ViewModel.Swim
             Compare.Compare_Power = 0;
             Compare.Compare_Speed = 0;
             Compare.Compare_TotalPower = 0;
+            // The set time, the last averages of each arm and the bar window start again with the
+            // new group.
+            motor1TimeCount = 0;
+            motor2TimeCount = 0;
+            _rightTempData = new Rt_Temp_Data();
+            _leftTempData = new Rt_Temp_Data();
+            BarchartXAxes[0].MinLimit = barchartMinLimit;
+            BarchartXAxes[0].MaxLimit = barchartMaxLimit;
 
 
             // Clearing these lists also empties the lists held by TrainingData, since
