@@ -106,6 +106,23 @@ public class CoreToolTests
         Assert.Equal(expected, values[..count]);
     }
 
+    [Fact]
+    public void WrittenFileHoldsTheLastMessageAlone()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        try
+        {
+            ToolClass.WriteStringToFile(path, "{\"IpAddress\":\"127.0.0.1\",\"Port\":6000}");
+            ToolClass.WriteStringToFile(path, "{\"Port\":1}");
+
+            Assert.Equal("{\"Port\":1}", ToolClass.ReadStringFromFile(path));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
     // 30 bytes in byte mode need version 4 (33 x 33 modules) at ECC level H; at level L version 2
     // (25 x 25) would do.
     private const string ReportUrl = "https://example.com/report.pdf";

@@ -51,18 +51,19 @@ namespace ZenreVex.Core.Tool
             {
                 bool result = false;
                 RegistryKey LM = Registry.LocalMachine;
-                // Opened writable, so reading alone still needs write access to HKLM.
-                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", true);
+                // Opened read-only, so a user without write access to HKLM still learns whether
+                // the entry is there.
+                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", false);
                 //如果该项不存在的话，则创建该子项 
                 if (R_local == null)
                 {
-                    // Fallback chain: each CreateSubKey is called on a separately opened parent.
+                    // Fallback chain: each key is created under the one before it.
                     RegistryKey rk = LM.CreateSubKey("SOFTWARE");
-                    RegistryKey sk1 = LM.CreateSubKey("WOW6432Node");
-                    RegistryKey xLM = rk.CreateSubKey("Microsoft");
-                    RegistryKey aa = sk1.CreateSubKey("Windows");
-                    RegistryKey bb = xLM.CreateSubKey("CurrentVersion");
-                    R_local = aa.CreateSubKey("Run");
+                    RegistryKey sk1 = rk.CreateSubKey("WOW6432Node");
+                    RegistryKey xLM = sk1.CreateSubKey("Microsoft");
+                    RegistryKey aa = xLM.CreateSubKey("Windows");
+                    RegistryKey bb = aa.CreateSubKey("CurrentVersion");
+                    R_local = bb.CreateSubKey("Run");
                 }
                 //判断该注册表项是否存在 
                 string[] runList = R_local.GetValueNames();

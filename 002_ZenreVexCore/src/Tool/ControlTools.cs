@@ -144,7 +144,9 @@ namespace ZenreVex.Core.Tool
         /// <returns></returns>
         public static Bitmap ImageSourceToBitmap(ImageSource imageSource)
         {
-            var bitMapSource = (BitmapSource)imageSource;
+            // Converted to the bitmap's 32-bit premultiplied layout, so any source format copies
+            // as the right colours.
+            var bitMapSource = new FormatConvertedBitmap((BitmapSource)imageSource, PixelFormats.Pbgra32, null, 0);
             var bitMap = new Bitmap(bitMapSource.PixelWidth, bitMapSource.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
 
             var data = bitMap.LockBits(new Rectangle(Point.Empty, bitMap.Size),
@@ -166,7 +168,7 @@ namespace ZenreVex.Core.Tool
             bmp.Render(ui);
             int left = (int)Math.Max(0.5 * (bigX - width), 0);
             int top = (int)Math.Max(0.5 * (BigY - height), 0);
-            Bitmap bm = ImageSourceToBitmap(new CroppedBitmap(BitmapFrame.Create(bmp), new Int32Rect(left, top, width, height)));
+            using Bitmap bm = ImageSourceToBitmap(new CroppedBitmap(BitmapFrame.Create(bmp), new Int32Rect(left, top, width, height)));
             // With no format given, Bitmap.Save writes PNG.
             bm.Save(fileName);
         }

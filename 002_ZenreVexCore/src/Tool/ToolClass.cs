@@ -171,15 +171,14 @@ namespace ZenreVex.Core.Tool
         //获取时间差
         public static int TimeDiff(DateTime timeBefore)
         {
-            // The cast to int overflows for spans longer than about 24.8 days.
+            // Spans longer than about 24.8 days give int.MaxValue, since the conversion saturates.
             return (int)(DateTime.Now - timeBefore).TotalMilliseconds; //返回执行相隔的毫秒数
         }
         public static void WriteStringToFile(string filePath, string Message)
         {
             LogHelper.Debug($"Write String To File:Path:{filePath}{Environment.NewLine}Message:{Message}");
-            // OpenOrCreate does not truncate, so a shorter message leaves the tail of older
-            // content in the file.
-            using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+            // Create empties an existing file, so the file holds the message alone.
+            using (FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite))
             {
                 byte[] messageBytes = Encoding.Default.GetBytes(Message);
                 fs.Write(messageBytes, 0, messageBytes.Length);
@@ -299,8 +298,9 @@ namespace ZenreVex.Core.Tool
                 {
                     Directory.CreateDirectory(path);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    LogHelper.Error($"Folder {path} could not be created: {ex.Message}");
                 }
             }
         }

@@ -137,20 +137,20 @@ namespace ZenreVex.Core.Uc
         }
         private void OnPlusClick(object sender, RoutedEventArgs e)
         {
-            // Steps by exactly 1 and ignores ButtonStepValue; from 9.5 with a maximum of 10 this
+            // Steps by ButtonStepValue; with a step of 1, from 9.5 with a maximum of 10 this
             // gives 10.5, which OnActValueChanged then clamps to 10.
             if (ActValue2 < MaxValue)
-            ActValue2++;
+            ActValue2 += ButtonStepValue;
         }
 
         private void OnMinusClick(object sender, RoutedEventArgs e)
         {
-            // Mirror of the plus button: steps down by 1, and OnActValueChanged clamps any
-            // undershoot back to MinValue.
+            // Mirror of the plus button: steps down by ButtonStepValue, and OnActValueChanged
+            // clamps any undershoot back to MinValue.
             if (ActValue2 > MinValue)
                 
             
-            ActValue2--;
+            ActValue2 -= ButtonStepValue;
         }
     }
 }

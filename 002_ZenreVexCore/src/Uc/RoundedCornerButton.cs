@@ -154,11 +154,16 @@ namespace ZenreVex.Core.Uc
 
             if (parent is Panel panel)
             {
-                // Only direct Children of that Panel are cleared, so buttons nested deeper in
-                // other containers keep their state.
-                foreach (var child in panel.Children)
+                // Each child of that Panel is either a button or a wrapper holding one button, such
+                // as an item container or a Border; buttons in a nested Panel keep their state.
+                foreach (DependencyObject child in panel.Children)
                 {
-                    if (child is RoundedCornerButton btn && btn != this)
+                    DependencyObject item = child;
+                    while (!(item is RoundedCornerButton) && !(item is Panel) && VisualTreeHelper.GetChildrenCount(item) == 1)
+                    {
+                        item = VisualTreeHelper.GetChild(item, 0);
+                    }
+                    if (item is RoundedCornerButton btn && btn != this)
                     {
                         btn.IsSelected = false;
                     }
