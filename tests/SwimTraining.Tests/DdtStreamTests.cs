@@ -82,6 +82,26 @@ public class DdtStreamTests
     }
 
     [Fact]
+    public void DefaultForcesFitAndForcesBeyondAFieldAreSentAsItsLargestValue()
+    {
+        // The 4 kg default goes out as 800 = 0x0320; 400 kg would be 80000, past 16 bits.
+        var main = new DDTSendData_Main();
+        Assert.Equal(new byte[] { 0x20, 0x03, 0x20, 0x03 }, main.GetWriteBytes()[3..7]);
+        main.US56_PullForce = 400;
+        Assert.Equal(new byte[] { 0x20, 0x03, 0xFF, 0xFF }, main.GetWriteBytes()[3..7]);
+
+        // The one-byte frame: 40 kg is 160, 64 kg would be 256 and 300 kg no byte at all.
+        var pos = new DDTSendData_PosSetting();
+        pos.UpdateSettingValue(new DDTSettingsDataModel
+        {
+            RetrievalForce = 40, PullForce = 64, RetrievalForce_Enable = true, PullForce_Enable = true,
+        });
+        Assert.Equal(new byte[] { 160, 255 }, pos.GetWriteBytes()[3..5]);
+        pos.UpdateSettingValue(new DDTSettingsDataModel { PullForce = 300, PullForce_Enable = true });
+        Assert.Equal(255, pos.GetWriteBytes()[4]);
+    }
+
+    [Fact]
     public void Crc8MaximMatchesTheStandardAndRejectsDamagedFrames()
     {
         Assert.Equal(0xA1, CRC8MAXIM.Calculate(Encoding.ASCII.GetBytes("123456789")));
@@ -99,7 +119,7 @@ public class DdtStreamTests
     private static readonly byte[] StatusPacket =
     {
         5, 6,
-        0x01, 0x2D, // M0 force 301 -> halved, remainder dropped: 150
+        0x01, 0x2D, // M0 force 301 -> halved: 150.5
         0xFF, 0x9C, // M0 speed -100 -> doubled: -200
         0x03, 0xE8, // M0 distance 1000 -> doubled: 2000
         12, 3,      // M0 pull count, M0 error
@@ -119,7 +139,7 @@ public class DdtStreamTests
         recv.ToRealTimeData(out var m0, true);
         recv.ToRealTimeData(out var m1, false);
 
-        Assert.Equal((150f, 2000f, 12, -2.0f), (m0.strength, m0.disp, m0.count, m0.speed));
+        Assert.Equal((150.5f, 2000f, 12, -2.0f), (m0.strength, m0.disp, m0.count, m0.speed));
         Assert.Equal((50f, 20f, 4, 12.34f), (m1.strength, m1.disp, m1.count, m1.speed));
         Assert.Equal(new byte[] { 5, 6, 3, 40, 2, 100, 30, 31, 1 },
             new[] { recv.MC_ID, recv.MC_Type, recv.M0ErrorCode, recv.DriverTemp, recv.M1ErrorCode,
@@ -135,7 +155,7 @@ public class DdtStreamTests
         recv.ReceiveFromDeviceData(new byte[23]);
 
         recv.ToRealTimeData(out var m0, true);
-        Assert.Equal((150f, 12), (m0.strength, m0.count));
+        Assert.Equal((150.5f, 12), (m0.strength, m0.count));
         Assert.Equal(5, recv.MC_ID);
     }
 }

@@ -173,9 +173,8 @@ namespace ZenreVex.DorraVio.Model
             // The packet stores 16-bit values big-endian, so the bytes are reversed on
             // little-endian hosts before conversion.
             if (BitConverter.IsLittleEndian) { Array.Reverse(tempBuffer); }
-            // Integer division: the raw value is halved and the remainder dropped before the float
-            // is stored, so raw 301 becomes 150.
-            f2_mForce = BitConverter.ToUInt16(tempBuffer, 0) / radiusFactor;
+            // The raw value is halved as a float, so raw 301 becomes 150.5.
+            f2_mForce = BitConverter.ToUInt16(tempBuffer, 0) / (float)radiusFactor;
 
             Buffer.BlockCopy(buffer, 4, tempBuffer, 0, 2);
             if (BitConverter.IsLittleEndian) { Array.Reverse(tempBuffer); }
@@ -192,7 +191,7 @@ namespace ZenreVex.DorraVio.Model
 
             Buffer.BlockCopy(buffer, 10, tempBuffer, 0, 2);
             if (BitConverter.IsLittleEndian) { Array.Reverse(tempBuffer); }
-            f10_m1Force = BitConverter.ToUInt16(tempBuffer, 0) / radiusFactor;
+            f10_m1Force = BitConverter.ToUInt16(tempBuffer, 0) / (float)radiusFactor;
 
             Buffer.BlockCopy(buffer, 12, tempBuffer, 0, 2);
             if (BitConverter.IsLittleEndian) { Array.Reverse(tempBuffer); }

@@ -37,14 +37,14 @@ namespace ZenreVex.DorraVio.Model
             get { return b2_McMode; }
             set { b2_McMode = value; }
         }
-        ushort us34_RetrievalForce = 800;
+        ushort us34_RetrievalForce = defaultStrength;
 
         public ushort US34_RetrievalForce
         {
             get { return us34_RetrievalForce; }
             set { us34_RetrievalForce = value; }
         }
-        ushort us56_PullForce = 800;
+        ushort us56_PullForce = defaultStrength;
         /// <summary>
         /// 拉力值
         /// </summary>
@@ -106,13 +106,13 @@ namespace ZenreVex.DorraVio.Model
             span[index] = b1_Type;
             index++;
             span[index] = b2_McMode;
-            // Force is doubled and divided by 0.01, so 800 becomes 160000, which wraps as an
-            // unsigned 16-bit value; forces above 327 overflow.
-            tempBytes = BitConverter.GetBytes((ushort)(us34_RetrievalForce * radiusFactor / strengthFactor));
+            // Force is doubled and divided by 0.01, so the default 4 becomes 800; forces above
+            // 327 would pass the 16-bit range and are sent as its largest value.
+            tempBytes = BitConverter.GetBytes((ushort)Math.Min(ushort.MaxValue, us34_RetrievalForce * radiusFactor / strengthFactor));
             // BitConverter uses the host byte order, which on little-endian hosts puts the low
             // byte first.
             bs.AddRange(tempBytes);
-            tempBytes = BitConverter.GetBytes((ushort)(us56_PullForce * radiusFactor / strengthFactor));
+            tempBytes = BitConverter.GetBytes((ushort)Math.Min(ushort.MaxValue, us56_PullForce * radiusFactor / strengthFactor));
             bs.AddRange(tempBytes);
             bs.Add(b7_IsokineticRatio);
             bs.Add(b8_resv);

@@ -77,9 +77,9 @@ namespace ZenreVex.DorraVio.Model
             if (data.MId_Enable) { b0_mId = data.MId; }
             if (data.Type_Enable) { B1_Type = data.Type; }
             if (data.McMode_Enable) { B2_McMode = data.McMode; }
-            // The force values are truncated to one byte here.
-            if (data.RetrievalForce_Enable) { B3_RetrievalForce = (byte)data.RetrievalForce; }
-            if (data.PullForce_Enable) { B4_PullForce = (byte)data.PullForce; }
+            // The force values are limited to one byte here.
+            if (data.RetrievalForce_Enable) { B3_RetrievalForce = (byte)Math.Min(byte.MaxValue, data.RetrievalForce); }
+            if (data.PullForce_Enable) { B4_PullForce = (byte)Math.Min(byte.MaxValue, data.PullForce); }
             if (data.IsoRadio_Enable) { B5_IsokineticRatio = data.Isokinetic; }
             if (data.OrignPos_Enable) { B6_OriginPos = data.OriginPos; }
             if (data.BirdPos_Enable) { B7_BirdPos = data.BirdPos; }
@@ -89,10 +89,10 @@ namespace ZenreVex.DorraVio.Model
         public byte[] GetWriteBytes()
         {
             // Each force is doubled and divided by 0.5, so the default 16 becomes 64, and any
-            // force above 63 overflows the byte.
+            // force above 63 would pass the byte and is sent as 255.
             return new List<byte>() { b0_mId, b1_Type, b2_McMode, 
-                (byte)(b3_RetrievalForce*radiusFactor/strengthFactor),
-                (byte)(b4_PullForce *radiusFactor/strengthFactor),
+                (byte)Math.Min(byte.MaxValue, b3_RetrievalForce*radiusFactor/strengthFactor),
+                (byte)Math.Min(byte.MaxValue, b4_PullForce *radiusFactor/strengthFactor),
                 b5_IsokineticRatio,b6_OriginPos,b7_BirdPos,b8_ElasticRatio}.ToArray();
         }
         public override string ToString()

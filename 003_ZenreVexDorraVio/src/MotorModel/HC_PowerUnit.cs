@@ -344,6 +344,8 @@ namespace ZenreVex.DorraVio.MotorModel
                 MainCommunicationThread.Interrupt();
                 MainCommunicationThread.Join();
             }
+            // Both threads have ended, so the connection to the unit can be closed.
+            Disconnect();
         }
 
         private void Disconnect()
@@ -650,8 +652,8 @@ namespace ZenreVex.DorraVio.MotorModel
             byte[] bufferData = new byte[_readLength];
 
             // Exactly _readLength bytes are requested in one Read call, so each frame is assumed
-            // to arrive as a single fixed-size block.
-            if (_tcpClient != null && _stream != null && _tcpClient.Available > _readLength)
+            // to arrive as a single fixed-size block; one whole frame waiting is enough.
+            if (_tcpClient != null && _stream != null && _tcpClient.Available >= _readLength)
             {
                 _stream.Read(bufferData, 0, _readLength);
                 readData.ReceiveFromPlcData(bufferData);
@@ -773,9 +775,11 @@ namespace ZenreVex.DorraVio.MotorModel
         private void UpdateCalibStatus(HC_In_Message data)
         {
             //如果是等待训练状态，记录当前时间, 否则一直更新等待训练状态的时间
-            if (_motor1Status == Enum_Motor_Status.StandBy)
+            // The enter timer runs from the last frame before a mode is commanded, whether the
+            // motor was standing by or already training.
+            if (_motor1Status != Enum_Motor_Status.EnterTraining)
                 motor1EnterTimeoutDT = DateTime.Now;
-            if (_motor2Status == Enum_Motor_Status.StandBy)
+            if (_motor2Status != Enum_Motor_Status.EnterTraining)
                 motor2EnterTimeoutDT = DateTime.Now;
 
             if (!motor1EnterTimeoutChecking && _motor1Status == Enum_Motor_Status.EnterTraining)
@@ -1273,9 +1277,10 @@ namespace ZenreVex.DorraVio.MotorModel
         /// <param name="isClear"></param>
         public void Set_GroupIndexClear(Enum_Motor_Index_Flag MotorId, bool isClear)
         {
+            // A request already raised stays as it is; otherwise the motor's flag follows isClear.
             if (MotorId == Enum_Motor_Index_Flag.Motor1)
             {
-                if (isClear == true && _motorOutMessage.bResetCountPlan == false)
+                if (isClear == true && _motorOutMessage.bResetCountPlan == true)
                 {
                     return;
                 }
@@ -1284,9 +1289,9 @@ namespace ZenreVex.DorraVio.MotorModel
                     _motorOutMessage.bResetCountPlan = isClear;
                 }
             }
-            else if (MotorId == Enum_Motor_Index_Flag.Motor2 && _motorOutMessage.bResetCountPlan2 == false)
+            else if (MotorId == Enum_Motor_Index_Flag.Motor2)
             {
-                if (isClear == true && _motorOutMessage.bResetCountPlan2 == false)
+                if (isClear == true && _motorOutMessage.bResetCountPlan2 == true)
                 {
                     return;
                 }

@@ -106,7 +106,7 @@ namespace ZenreVex.DorraVio.MotorModel.DB
 
         public int DeleteRecord(string guid)
         {
-            Task<int> r = _db.ExecuteScalarAsync<int>("Delete from TrainingHistory_DTO Where guid = ?;", guid);
+            Task<int> r = _db.ExecuteAsync("Delete from TrainingHistory_DTO Where guid = ?;", guid);
             r.Wait();
             return r.Result;
         }
