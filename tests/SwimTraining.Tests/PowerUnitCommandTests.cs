@@ -9,14 +9,12 @@ using ZenreVex.DorraVio.MotorModel;
 
 namespace SwimTraining.Tests;
 
-// The driver's commands as the frame it sends next holds them. Its socket loop publishes through
-// the WPF dispatcher, so it cannot run here; the frame and the read are reached directly.
+// Commands to the power unit's driver, seen in the frame it sends next, and its frame read. The
+// driver's socket loop publishes through the WPF dispatcher, so it cannot run here; the frame and
+// the read are reached directly.
 public class PowerUnitCommandTests
 {
     private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-    private static HC_Out_Message OutFrame(HC_PowerUnit unit) =>
-        (HC_Out_Message)typeof(HC_PowerUnit).GetField("_motorOutMessage", Private)!.GetValue(unit)!;
 
     [Fact]
     public void SettingPanelSendsItsValuesAndTellsTheView()
@@ -39,7 +37,7 @@ public class PowerUnitCommandTests
     public void CountResetIsRaisedAndConfirmedPerMotor()
     {
         var unit = new HC_PowerUnit();
-        var frame = OutFrame(unit);
+        var frame = (HC_Out_Message)typeof(HC_PowerUnit).GetField("_motorOutMessage", Private)!.GetValue(unit)!;
 
         unit.Set_GroupIndexClear(Enum_Motor_Index_Flag.Motor1, true);
         Assert.Equal((true, false), (frame.bResetCountPlan, frame.bResetCountPlan2));
