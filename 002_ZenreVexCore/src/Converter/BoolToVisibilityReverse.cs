@@ -25,9 +25,8 @@ namespace ZenreVex.Core.Converter
             }
             else if (value is string)
             {
-                string v = value.ToString();
                 // String values compare case-insensitively, so "True" also collapses.
-                switch (v.ToLower())
+                switch (value.ToString().ToLower())
                 {
                     case "true":
                         return Visibility.Collapsed;

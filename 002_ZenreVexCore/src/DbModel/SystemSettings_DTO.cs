@@ -11,7 +11,7 @@ namespace ZenreVex.Core.DbModel
     public class SystemSettings_DTO
     {
         /// <summary>
-        /// Primary key lets UpdateAsync find the single row by id 0.
+        /// Primary key lets InsertOrReplaceAsync replace the single row, id 0.
         /// </summary>
         [PrimaryKey, Column("settingsId")]
         public int settingsId { get; set; }

@@ -51,13 +51,13 @@ namespace ZenreVex.Core.Interfaces
 
         void Set_EccSpeedLevel(Enum_Motor_Index_Flag MotorId, int level);
 
-        void Set_Pruduct(Enum_Product_Type type);
+        void Set_Product(Enum_Product_Type type);
 
         /// <summary>
         /// Read-backs of the values set above, per motor.
         /// </summary>
         int Get_StartConPos(Enum_Motor_Index_Flag motorId);
-        int Get_StartECccPos(Enum_Motor_Index_Flag motorId);
+        int Get_StartEccPos(Enum_Motor_Index_Flag motorId);
         bool Get_AutoCalibFlag(Enum_Motor_Index_Flag motorId);
 
     }

@@ -1,7 +1,7 @@
 namespace ZenreVex.Core.Model
 {
     /// <summary>
-    /// Transport kinds listed; none is referenced in these files.
+    /// Transport kinds.
     /// </summary>
     public enum EnumProtocol
     {

@@ -22,7 +22,7 @@ namespace ZenreVex.Core.MotorModel
         /// </summary>
         EnterTrainingModeTimeout = 3,
         /// <summary>
-        /// 指令超时：动力单元 成功退出训练模式
+        /// 动力单元 成功退出训练模式
         /// </summary>
         ExitTrainingModeSuccess = 4,
         /// <summary>

@@ -42,11 +42,11 @@ public class RtReadData
         set { rfd = value; }
     }
 
-    private float energe;
+    private float energy;
     public float En
     {
-        get { return energe; }
-        set { energe = value; }
+        get { return energy; }
+        set { energy = value; }
     }
 
     private int count;
@@ -73,7 +73,7 @@ public class RtReadData
                $"pos:{pos.ToString("F2")} " +
                $"speed:{speed.ToString("F2")} " +
                $"rfd:{rfd.ToString("F2")} " +
-               $"energe:{energe.ToString("F2")}  " +
+               $"energe:{energy.ToString("F2")}  " +
                $"count:{count.ToString("F2")}  " +
                $"time:{time.ToString("F2")}  ";
     }

@@ -18,10 +18,10 @@ namespace ZenreVex.Core.Tool
         {
             // The executable file name is used as the Run value name, and the full executable path
             // is used as its data.
-            string Key = Process.GetCurrentProcess().MainModule.ModuleName;
+            string appName = Process.GetCurrentProcess().MainModule.ModuleName;
             //应用程序路径
             string appPath = Process.GetCurrentProcess().MainModule.FileName;
-            return SetAutoStart(onOff, Key, appPath);
+            return SetAutoStart(onOff, appName, appPath);
         }
 
         /// <summary>
@@ -30,16 +30,16 @@ namespace ZenreVex.Core.Tool
         /// </summary>
         public static bool SetAutoStart(bool onOff, string appName, string appPath)
         {
-            bool b = true;
+            bool succeeded = true;
             //不存在，还想开机自启，就设置
-            if (!IsExistKey_LocalMachine(appName, appPath) & onOff)
-                b = SelfRunning_LocalMachine(onOff, appName, appPath);
+            if (!IsExistKey_LocalMachine(appName, appPath) && onOff)
+                succeeded = SelfRunning_LocalMachine(onOff, appName, appPath);
 
             //存在，但是不想开机自启，就删除
             else if (IsExistKey_LocalMachine(appName, appPath) && !onOff)
-                b = SelfRunning_LocalMachine(onOff, appName, appPath);
+                succeeded = SelfRunning_LocalMachine(onOff, appName, appPath);
 
-            return b;
+            return succeeded;
         }
         /// <summary>
         /// 查询键是否存在
@@ -49,38 +49,36 @@ namespace ZenreVex.Core.Tool
         {
             try
             {
-                bool result = false;
-                RegistryKey LM = Registry.LocalMachine;
+                RegistryKey localMachine = Registry.LocalMachine;
                 // Opened read-only, so a user without write access to HKLM still learns whether
                 // the entry is there.
-                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", false);
+                RegistryKey runKey = localMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", false);
                 //如果该项不存在的话，则创建该子项 
-                if (R_local == null)
+                if (runKey == null)
                 {
                     // Fallback chain: each key is created under the one before it.
-                    RegistryKey rk = LM.CreateSubKey("SOFTWARE");
-                    RegistryKey sk1 = rk.CreateSubKey("WOW6432Node");
-                    RegistryKey xLM = sk1.CreateSubKey("Microsoft");
-                    RegistryKey aa = xLM.CreateSubKey("Windows");
-                    RegistryKey bb = aa.CreateSubKey("CurrentVersion");
-                    R_local = bb.CreateSubKey("Run");
+                    RegistryKey softwareKey = localMachine.CreateSubKey("SOFTWARE");
+                    RegistryKey wow6432NodeKey = softwareKey.CreateSubKey("WOW6432Node");
+                    RegistryKey microsoftKey = wow6432NodeKey.CreateSubKey("Microsoft");
+                    RegistryKey windowsKey = microsoftKey.CreateSubKey("Windows");
+                    RegistryKey currentVersionKey = windowsKey.CreateSubKey("CurrentVersion");
+                    runKey = currentVersionKey.CreateSubKey("Run");
                 }
                 //判断该注册表项是否存在 
-                string[] runList = R_local.GetValueNames();
+                string[] runList = runKey.GetValueNames();
                 foreach (var item in runList)
                 {
                     //大写
                     if (item.ToUpper() == keyName.ToUpper())
                     {
-                        string path = (string)R_local.GetValue(item);
+                        string path = (string)runKey.GetValue(item);
                         if (path.ToUpper() == appPath.ToUpper())
                         {
-                            result = true;
-                            return result;
+                            return true;
                         }
                     }
                 }
-                return result;
+                return false;
             }
             catch
             {
@@ -98,37 +96,36 @@ namespace ZenreVex.Core.Tool
         {
             try
             {
-                RegistryKey LM = Registry.LocalMachine;
-                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", true);
+                RegistryKey localMachine = Registry.LocalMachine;
+                RegistryKey runKey = localMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run", true);
                 //如果该项不存在的话，则创建该子项
-                if (R_local == null)
+                if (runKey == null)
                 {
-                    R_local = LM.CreateSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run");
+                    runKey = localMachine.CreateSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run");
                 }
                 if (isStart)
                 {
                     // A null path is stored as an empty string rather than throwing.
-                    R_local.SetValue(exeName, path ?? "");
-                    R_local.Close();
+                    runKey.SetValue(exeName, path ?? "");
+                    runKey.Close();
                 }
                 else
                 {
-                    string[] runList = R_local.GetValueNames();
+                    string[] runList = runKey.GetValueNames();
                     foreach (var item in runList)
                     {
                         if (item.ToUpper() == exeName.ToUpper())
                         {
                             // Removes the value by the requested name; the registry matches value
                             // names without regard to case.
-                            R_local.DeleteValue(exeName);
-                            R_local.Close();
+                            runKey.DeleteValue(exeName);
+                            runKey.Close();
                         }
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string error = e.Message;
                 return false;
             }
             return true;
@@ -142,28 +139,26 @@ namespace ZenreVex.Core.Tool
         {
             try
             {
-                bool result = false;
-                RegistryKey LM = Registry.CurrentUser;
-                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                RegistryKey currentUser = Registry.CurrentUser;
+                RegistryKey runKey = currentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 //如果该项不存在的话，则创建该子项 
-                if (R_local == null)
-                    R_local = LM.CreateSubKey("SOFTWARE").CreateSubKey("Microsoft").CreateSubKey("Windows").CreateSubKey("CurrentVersion").CreateSubKey("Run");
+                if (runKey == null)
+                    runKey = currentUser.CreateSubKey("SOFTWARE").CreateSubKey("Microsoft").CreateSubKey("Windows").CreateSubKey("CurrentVersion").CreateSubKey("Run");
                 //判断该注册表项是否存在 
-                string[] runList = R_local.GetValueNames();
+                string[] runList = runKey.GetValueNames();
                 foreach (var item in runList)
                 {
                     //大写
                     if (item.ToUpper() == keyName.ToUpper())
                     {
-                        string path = (string)R_local.GetValue(item);
+                        string path = (string)runKey.GetValue(item);
                         if ("\"" + path.ToUpper() + "\"" == appPath.ToUpper())
                         {
-                            result = true;
-                            return result;
+                            return true;
                         }
                     }
                 }
-                return result;
+                return false;
             }
             catch
             {
@@ -181,35 +176,34 @@ namespace ZenreVex.Core.Tool
         {
             try
             {
-                RegistryKey LM = Registry.CurrentUser;
-                RegistryKey R_local = LM.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                RegistryKey currentUser = Registry.CurrentUser;
+                RegistryKey runKey = currentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 //如果该项不存在的话，则创建该子项
-                if (R_local == null)
+                if (runKey == null)
                 {
-                    R_local = LM.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
+                    runKey = currentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
                 }
                 if (isStart)
                 {
                     // Quotes the path so it still works when it contains spaces.
-                    R_local.SetValue(exeName, "\"" + path + "\"");
-                    R_local.Close();
+                    runKey.SetValue(exeName, "\"" + path + "\"");
+                    runKey.Close();
                 }
                 else
                 {
-                    string[] runList = R_local.GetValueNames();
+                    string[] runList = runKey.GetValueNames();
                     foreach (var item in runList)
                     {
                         if (item.ToUpper() == exeName.ToUpper())
                         {
-                            R_local.DeleteValue(exeName);
-                            R_local.Close();
+                            runKey.DeleteValue(exeName);
+                            runKey.Close();
                         }
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string error = e.Message;
                 return false;
             }
             return true;

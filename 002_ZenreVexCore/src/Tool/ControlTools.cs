@@ -52,8 +52,7 @@ namespace ZenreVex.Core.Tool
             for (int i = 0; i <= VisualTreeHelper.GetChildrenCount(parentObj) - 1; i++)
             {
                 child = VisualTreeHelper.GetChild(parentObj, i);
-                // Non-short-circuit | evaluates both operands; the result is the same as ||.
-                if (child is T && (((T)child).Name == name | string.IsNullOrEmpty(name)))
+                if (child is T && (((T)child).Name == name || string.IsNullOrEmpty(name)))
                 {
                     return (T)child;
                 }
@@ -81,7 +80,7 @@ namespace ZenreVex.Core.Tool
             for (int i = 0; i <= VisualTreeHelper.GetChildrenCount(parentObj) - 1; i++)
             {
                 child = VisualTreeHelper.GetChild(parentObj, i);
-                if (child is T && (((T)child).Name == name | string.IsNullOrEmpty(name)))
+                if (child is T && (((T)child).Name == name || string.IsNullOrEmpty(name)))
                 {
                     childList.Add((T)child);
                 }
@@ -103,7 +102,7 @@ namespace ZenreVex.Core.Tool
 
             while (parent != null)
             {
-                if (parent is T && (((T)parent).Name == parentName | string.IsNullOrEmpty(parentName)))
+                if (parent is T && (((T)parent).Name == parentName || string.IsNullOrEmpty(parentName)))
                 {
                     return (T)parent;
                 }
@@ -161,13 +160,13 @@ namespace ZenreVex.Core.Tool
         /// </summary>
         /// <param name="ui"></param>
         /// <returns></returns>
-        public static void UISaveToImage(FrameworkElement ui, string fileName, int bigX, int BigY, int width, int height)
+        public static void UISaveToImage(FrameworkElement ui, string fileName, int bitmapWidth, int bitmapHeight, int width, int height)
         {
             //将UI 转为图片
-            var bmp = new RenderTargetBitmap(bigX, BigY, 96d, 96d, System.Windows.Media.PixelFormats.Pbgra32);
+            var bmp = new RenderTargetBitmap(bitmapWidth, bitmapHeight, 96d, 96d, PixelFormats.Pbgra32);
             bmp.Render(ui);
-            int left = (int)Math.Max(0.5 * (bigX - width), 0);
-            int top = (int)Math.Max(0.5 * (BigY - height), 0);
+            int left = (int)Math.Max(0.5 * (bitmapWidth - width), 0);
+            int top = (int)Math.Max(0.5 * (bitmapHeight - height), 0);
             using Bitmap bm = ImageSourceToBitmap(new CroppedBitmap(BitmapFrame.Create(bmp), new Int32Rect(left, top, width, height)));
             // With no format given, Bitmap.Save writes PNG.
             bm.Save(fileName);
@@ -177,20 +176,19 @@ namespace ZenreVex.Core.Tool
         /// </summary>
         /// <param name="ui"></param>
         /// <param name="fileName"></param>
-        /// <param name="bigX"></param>
-        /// <param name="BigY"></param>
+        /// <param name="bitmapWidth"></param>
+        /// <param name="bitmapHeight"></param>
         /// <param name="width"></param>
         /// <param name="height"></param>
         /// <returns></returns>
-        public static ImageSource UISaveToImageSource(FrameworkElement ui, string fileName, int bigX, int BigY, int width, int height)
+        public static ImageSource UISaveToImageSource(FrameworkElement ui, string fileName, int bitmapWidth, int bitmapHeight, int width, int height)
         {
             //将UI 转为图片
-            var bmp = new RenderTargetBitmap(bigX, BigY, 96d, 96d, System.Windows.Media.PixelFormats.Pbgra32);
+            var bmp = new RenderTargetBitmap(bitmapWidth, bitmapHeight, 96d, 96d, PixelFormats.Pbgra32);
             bmp.Render(ui);
-            int left = (int)Math.Max(0.5 * (bigX - width), 0);
-            int top = (int)Math.Max(0.5 * (BigY - height), 0);
-            ImageSource source = new CroppedBitmap(BitmapFrame.Create(bmp), new Int32Rect(left, top, width, height));
-            return source;
+            int left = (int)Math.Max(0.5 * (bitmapWidth - width), 0);
+            int top = (int)Math.Max(0.5 * (bitmapHeight - height), 0);
+            return new CroppedBitmap(BitmapFrame.Create(bmp), new Int32Rect(left, top, width, height));
         }
     }
 }

@@ -5,7 +5,7 @@ namespace ZenreVex.Core.Tool
 {
     public class LanguageTypeTool
     {
-        public static void SetLangInfoToRegister(string keyPath, string keyName, string langId)
+        public static void SetLangInfoToRegistry(string keyPath, string keyName, string langId)
         {
             RegistryHelper.WriteValue(keyPath, keyName, langId, RegistryValueKind.String);
         }
@@ -13,7 +13,7 @@ namespace ZenreVex.Core.Tool
         /// <summary>
         /// Falls back to en_US when the value cannot be read.
         /// </summary>
-        public static LanguageType GetLangInfoFromRegister(string keyPath, string keyName)
+        public static LanguageType GetLangInfoFromRegistry(string keyPath, string keyName)
         {
             return RegistryHelper.ReadValue(keyPath, keyName, LanguageType.en_US);
         }

@@ -21,8 +21,7 @@ namespace ZenreVex.Core.Tool
             // caller may then start a second copy.
             try
             {
-                var processes = System.Diagnostics.Process.GetProcessesByName(processName);
-                return processes.Length > 0;
+                return Process.GetProcessesByName(processName).Length > 0;
             }
             catch (Exception ex)
             {

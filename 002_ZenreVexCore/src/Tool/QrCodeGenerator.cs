@@ -11,8 +11,7 @@ namespace ZenreVex.Core.Tool
             var qr = Net.Codecrete.QrCodeGenerator.QrCode.EncodeText(text, Ecc.High);
 
             // Border of 2 modules, red foreground on white background.
-            var svg = qr.ToSvgString(2, "#FF0000", "#FFFFFF");
-            return svg;
+            return qr.ToSvgString(2, "#FF0000", "#FFFFFF");
         }
         public static string GenerateQrCode(string text)
         {

@@ -107,18 +107,18 @@ namespace ZenreVex.Core.Tool
         /// byte数组转结构体
         /// </summary>
         /// <param name="bytes">byte数组</param>
-        /// <param name="strcutType">结构体类型</param>
+        /// <param name="structType">结构体类型</param>
         /// <returns>转换后的结构体</returns>
-        public static object BytesToStruct(byte[] bytes, Type strcutType)
+        public static object BytesToStruct(byte[] bytes, Type structType)
         {
-            int size = Marshal.SizeOf(strcutType);
+            int size = Marshal.SizeOf(structType);
             IntPtr buffer = Marshal.AllocHGlobal(size);
             try
             {
                 // The array must hold at least the marshalled size of the type, or Marshal.Copy
                 // throws; extra bytes are ignored.
                 Marshal.Copy(bytes, 0, buffer, size);
-                return Marshal.PtrToStructure(buffer, strcutType);
+                return Marshal.PtrToStructure(buffer, structType);
             }
             finally
             {
@@ -145,7 +145,7 @@ namespace ZenreVex.Core.Tool
         {
             // Little-endian: bytes {0x01,0x00,0x00,0x00} give 1, and {0xFF,0xFF,0xFF,0xFF} give
             // -1.
-            return (int)((src[0] & 0xFF) | ((src[1] & 0xFF) << 8) | ((src[2] & 0xFF) << 16) | ((src[3] & 0xFF) << 24));
+            return (src[0] & 0xFF) | ((src[1] & 0xFF) << 8) | ((src[2] & 0xFF) << 16) | ((src[3] & 0xFF) << 24);
         }
         public static byte[] IntsToByteArray(int[] value)
         {
@@ -241,7 +241,7 @@ namespace ZenreVex.Core.Tool
         }
         private static void ClearLogs()
         {
-            //删除5天前的log
+            //删除1天前的log
             DirectoryInfo root = new DirectoryInfo($"{AppDomain.CurrentDomain.BaseDirectory}log");
             FileInfo[] files = root.GetFiles();
             for (int i = 0; i < files.Length; i++)
@@ -271,23 +271,23 @@ namespace ZenreVex.Core.Tool
         /// <summary>
         /// KG转LB
         /// </summary>
-        /// <param name="k"></param>
+        /// <param name="kg"></param>
         /// <returns></returns>
-        public static double KgToLb(double k)
+        public static double KgToLb(double kg)
         {
             // Rounded to 1 decimal: 10 kg gives 22.0 lb.
-            return Math.Round(k * 2.2046, 1);
+            return Math.Round(kg * 2.2046, 1);
         }
         /// <summary>
         /// LB转KG
         /// </summary>
-        /// <param name="k"></param>
+        /// <param name="lb"></param>
         /// <returns></returns>
-        public static double LbToKg(double k)
+        public static double LbToKg(double lb)
         {
             // Rounded to 2 decimals: 22 lb gives 9.98 kg; a round trip through KgToLb need not
             // give the start value.
-            return Math.Round(k / 2.2046, 2);
+            return Math.Round(lb / 2.2046, 2);
         }
 
         public static void CheckFolderExist(string path)
@@ -304,12 +304,12 @@ namespace ZenreVex.Core.Tool
                 }
             }
         }
-        public static void DeleteFile(int beforeDays, string Path)
+        public static void DeleteFile(int beforeDays, string folderPath)
         {
             // AddDays adds beforeDays, so a negative value is needed to reach back in time; 0
             // removes every file created before now.
             var expire = DateTime.Now.AddDays(beforeDays);
-            var root = new DirectoryInfo(Path);
+            var root = new DirectoryInfo(folderPath);
             if (root.Exists)
             {
                 FileInfo[] files = root.GetFiles();
@@ -334,15 +334,15 @@ namespace ZenreVex.Core.Tool
         }
         public static string PrintByteArray(byte[] bytes)
         {
-            var sb = "";
+            var hex = "";
 
             foreach (byte b in bytes)
             {
 
-                sb += string.Format("{0:X2} ", b);
+                hex += string.Format("{0:X2} ", b);
 
             }
-            return sb;
+            return hex;
         }
 
     }

@@ -39,11 +39,11 @@ public class TrigCheck
     /// 检查 Flag 中某一位是否为 true（工具方法）
     /// </summary>
     /// <param name="flag">要检查的 Flag</param>
-    /// <param name="bitPosition">要检查的位</param>
+    /// <param name="bitMask">要检查的位</param>
     /// <returns>如果该位为 1，则返回 true，否则返回 false</returns>
-    public static bool GetBit(uint flag, int bitPosition)
+    public static bool GetBit(uint flag, int bitMask)
     {
-        // bitPosition is used directly as a mask, not as a shift count: passing 4 tests bit 2.
-        return (flag & bitPosition) > 0;
+        // A mask, not a shift count: passing 4 tests bit 2.
+        return (flag & bitMask) > 0;
     }
 }

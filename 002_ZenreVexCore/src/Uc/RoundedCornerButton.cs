@@ -64,9 +64,7 @@ namespace ZenreVex.Core.Uc
         {
             if (d is RoundedCornerButton button)
             {
-                var oldValue = e.OldValue as string;
-                var newValue = e.NewValue as string;
-                button.UpdateImageSource(newValue);
+                button.UpdateImageSource(e.NewValue as string);
             }
         }
 

@@ -1076,7 +1076,7 @@ namespace ZenreVex.DorraVio.MotorModel
 
         #region 设置属性
 
-        public void Set_Pruduct(Enum_Product_Type type) => _motorOutMessage.iD5Product = (int)type;
+        public void Set_Product(Enum_Product_Type type) => _motorOutMessage.iD5Product = (int)type;
 
         /// <summary>
         /// 设置是否自动校准
@@ -1371,7 +1371,7 @@ namespace ZenreVex.DorraVio.MotorModel
         #region 获取属性
         public int Get_StartConPos(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.iD13StartInPos : _motorOutMessage.iD26StartInPos);
 
-        public int Get_StartECccPos(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.iD14StartOutPos : _motorOutMessage.iD21StartOutPos);
+        public int Get_StartEccPos(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.iD14StartOutPos : _motorOutMessage.iD21StartOutPos);
 
         public bool Get_AutoCalibFlag(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.bAutoCalibFlag : _motorOutMessage.bAutoCalibFlag2);
         #endregion

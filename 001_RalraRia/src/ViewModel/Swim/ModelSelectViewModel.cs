@@ -74,7 +74,7 @@ namespace RalraRia.ViewModel.Swim
             WeakReferenceMessenger.Default.Register<LanguageChangedMessenger>(this, (r, m) =>
             {
                 // 将语言写入注册表
-                LanguageTypeTool.SetLangInfoToRegister(langRegPath, langRegName, m.Value.ToString());
+                LanguageTypeTool.SetLangInfoToRegistry(langRegPath, langRegName, m.Value.ToString());
             });
         }
 
@@ -84,7 +84,7 @@ namespace RalraRia.ViewModel.Swim
         {
             // 初始化语言
             // 从注册表中获取训练语言信息
-            LanguageType langType = LanguageTypeTool.GetLangInfoFromRegister(langRegPath, langRegName);
+            LanguageType langType = LanguageTypeTool.GetLangInfoFromRegistry(langRegPath, langRegName);
             LangChangeViewModel langChangeViewModel = new(_LangResourceUriTemplate, _productName);
             LangChange langChange = ControlTools.GetChildObject<LangChange>(grid, "langView");
             langChange.DataContext = langChangeViewModel;
