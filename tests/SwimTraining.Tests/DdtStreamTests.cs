@@ -33,10 +33,10 @@ public class DdtStreamTests
     private static DDTSettingsDataModel AllEnabled() => new()
     {
         MId = 1, Type = 2, McMode = 3, RetrievalForce = 10, PullForce = 25, Isokinetic = 7,
-        OriginPos = 8, BirdPos = 9, EleasRadio = 30, ResetPullCount = 1,
+        OriginPos = 8, BirdPos = 9, ElasticRatio = 30, ResetPullCount = 1,
         MId_Enable = true, Type_Enable = true, McMode_Enable = true, RetrievalForce_Enable = true,
-        PullForce_Enable = true, IsoRadio_Enable = true, OrignPos_Enable = true, BirdPos_Enable = true,
-        EleasRadio_Enable = true, ResetPullCount_Enable = true,
+        PullForce_Enable = true, Isokinetic_Enable = true, OriginPos_Enable = true, BirdPos_Enable = true,
+        ElasticRatio_Enable = true, ResetPullCount_Enable = true,
     };
 
     // Forces go out as kg * 2 (radius) in 0.01 units, uint16 little-endian:
@@ -69,7 +69,7 @@ public class DdtStreamTests
         handler.UpdateSendData(new DDTSettingsDataModel
         {
             MId = 99, Type = 99, McMode = 99, RetrievalForce = 99, PullForce = 50, Isokinetic = 99,
-            OriginPos = 99, BirdPos = 99, EleasRadio = 99, ResetPullCount = 99, PullForce_Enable = true,
+            OriginPos = 99, BirdPos = 99, ElasticRatio = 99, ResetPullCount = 99, PullForce_Enable = true,
         });
         var stream = new TimeoutMemoryStream();
         handler.Stream = stream;

@@ -60,7 +60,7 @@ public sealed class HistoryStoreTests : IDisposable
     {
         var session = Session(0, 2 * Chunk + 5000);
 
-        _db.SaveTainingHistoryAsync(session, 100);
+        _db.SaveTrainingHistoryAsync(session, 100);
 
         Assert.Equal(1, _db.GetHistoryCount());
         Assert.Equal(new[] { Chunk, Chunk, 5000 }, ChunkLengths());
@@ -84,7 +84,7 @@ public sealed class HistoryStoreTests : IDisposable
         var middle = Session(20);
         foreach (var s in new[] { older, newest, oldest, middle })
         {
-            _db.SaveTainingHistoryAsync(s, 100);
+            _db.SaveTrainingHistoryAsync(s, 100);
         }
 
         Assert.Equal(new[] { newest.guid, middle.guid }, Page(2, 0));
@@ -100,8 +100,8 @@ public sealed class HistoryStoreTests : IDisposable
     {
         var kept = Session(0);
         var gone = Session(10, Chunk + 10);
-        _db.SaveTainingHistoryAsync(kept, 100);
-        _db.SaveTainingHistoryAsync(gone, 100);
+        _db.SaveTrainingHistoryAsync(kept, 100);
+        _db.SaveTrainingHistoryAsync(gone, 100);
 
         _db.DeleteRecord(gone.guid.ToString());
 
@@ -120,17 +120,17 @@ public sealed class HistoryStoreTests : IDisposable
         var s4 = Session(4);
         foreach (var s in new[] { s2, s4, s3 })
         {
-            _db.SaveTainingHistoryAsync(s, 3);
+            _db.SaveTrainingHistoryAsync(s, 3);
         }
         Assert.Equal(3, _db.GetHistoryCount());
 
         // The session just saved counts: an older one than all kept is dropped at once.
-        _db.SaveTainingHistoryAsync(Session(1), 3);
+        _db.SaveTrainingHistoryAsync(Session(1), 3);
         Assert.Equal(new[] { s4.guid, s3.guid, s2.guid }, Page(10, 0));
 
         // Two sessions over the limit go together, with all their chunk rows.
         var s5 = Session(5, Chunk + 10);
-        _db.SaveTainingHistoryAsync(s5, 2);
+        _db.SaveTrainingHistoryAsync(s5, 2);
         Assert.Equal(new[] { s5.guid, s4.guid }, Page(10, 0));
         Assert.Equal(3, RowCount());
     }

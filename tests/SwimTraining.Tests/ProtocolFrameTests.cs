@@ -225,9 +225,9 @@ public class ProtocolFrameTests
             iD16inertiaCompensationLevel = 1016, iD17ElasticRatio = 1017, iD18ResistanceRatio = 1018,
             iD19EccSpeedLevel = 1019,
             iD21StrengthIn = 1021, iD22StrengthOut = 1022, iD23SpeedIn = 1023, iD24SpeedOut = 1024,
-            iD25TrainingMode = 1025, iD26StartInPos = 1026, iD21StartOutPos = 1027, iD22PlanCount = 1028,
-            iD23inertiaCompensationLevel = 1029, iD24ElasticRatio = 1030, iD25ResistanceRatio = 1031,
-            iD26EccSpeedLevel = 1032,
+            iD25TrainingMode = 1025, iD26StartInPos = 1026, iD27StartOutPos = 1027, iD28PlanCount = 1028,
+            iD29inertiaCompensationLevel = 1029, iD30ElasticRatio = 1030, iD31ResistanceRatio = 1031,
+            iD32EccSpeedLevel = 1032,
         };
 
         // The driver writes 140 bytes: 33 slots and zero padding.

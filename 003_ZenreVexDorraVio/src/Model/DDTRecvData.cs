@@ -90,11 +90,11 @@ namespace ZenreVex.DorraVio.Model
         /// <summary>
         /// M2速度
         /// </summary>
-        short s12_m1Spped = 0;
+        short s12_m1Speed = 0;
         public short M1Speed
         {
-            get { return s12_m1Spped; }
-            set { s12_m1Spped = value; }
+            get { return s12_m1Speed; }
+            set { s12_m1Speed = value; }
         }
         /// <summary>
         /// M2拉力次数
@@ -195,7 +195,7 @@ namespace ZenreVex.DorraVio.Model
 
             Buffer.BlockCopy(buffer, 12, tempBuffer, 0, 2);
             if (BitConverter.IsLittleEndian) { Array.Reverse(tempBuffer); }
-            s12_m1Spped = (short)(BitConverter.ToInt16(tempBuffer, 0) * radiusFactor);
+            s12_m1Speed = (short)(BitConverter.ToInt16(tempBuffer, 0) * radiusFactor);
 
             Buffer.BlockCopy(buffer, 14, tempBuffer, 0, 2);
             if (BitConverter.IsLittleEndian) { Array.Reverse(tempBuffer); }
@@ -246,7 +246,7 @@ namespace ZenreVex.DorraVio.Model
                 $"M1_PullNum:               {b8_m0PullNum,-40} {Environment.NewLine}" +
                 $"M1_ErrorCode:             {b9_m0ErrorCode,-40} {Environment.NewLine}" +
                 $"M2_Force:                 {f10_m1Force,-40} {Environment.NewLine}" +
-                $"M2_Speed:                 {s12_m1Spped,-40} {Environment.NewLine}" +
+                $"M2_Speed:                 {s12_m1Speed,-40} {Environment.NewLine}" +
                 $"M2_Distance:              {us14_m1Distance,-40} {Environment.NewLine}" +
                 $"M2_PullNum:               {b16_m1PullNum,-40} {Environment.NewLine}" +
                 $"Mos1_Temp:                {b17_driverTemp,-40} {Environment.NewLine}" +

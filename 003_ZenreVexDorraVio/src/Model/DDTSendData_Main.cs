@@ -83,16 +83,16 @@ namespace ZenreVex.DorraVio.Model
             if (data.McMode_Enable) { B2_McMode = data.McMode; }
             if (data.RetrievalForce_Enable) { US34_RetrievalForce = data.RetrievalForce; }
             if (data.PullForce_Enable) { US56_PullForce = data.PullForce; }
-            if (data.IsoRadio_Enable) { B7_IsokineticRatio = data.Isokinetic; }
-            if (data.OrignPos_Enable) { B8_resv = data.OriginPos; }
+            if (data.Isokinetic_Enable) { B7_IsokineticRatio = data.Isokinetic; }
+            if (data.OriginPos_Enable) { B8_resv = data.OriginPos; }
             if (data.BirdPos_Enable) { B9_resv = data.BirdPos; }
-            if (data.EleasRadio_Enable) { B10_ElasticRatio = data.EleasRadio; }
+            if (data.ElasticRatio_Enable) { B10_ElasticRatio = data.ElasticRatio; }
             if (data.ResetPullCount_Enable) { B11_ResetPullCount = data.ResetPullCount; }
         }
 
         public byte[] GetWriteBytes()
         {
-            byte[] tempBytes = new byte[2];
+            byte[] tempBytes;
             int dataLength = 3;
             List<byte> bs = new List<byte>(dataLength);
             // SetCount sizes the list to three bytes so the span can write the first three entries

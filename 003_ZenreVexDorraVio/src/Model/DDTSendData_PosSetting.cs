@@ -80,10 +80,10 @@ namespace ZenreVex.DorraVio.Model
             // The force values are limited to one byte here.
             if (data.RetrievalForce_Enable) { B3_RetrievalForce = (byte)Math.Min(byte.MaxValue, data.RetrievalForce); }
             if (data.PullForce_Enable) { B4_PullForce = (byte)Math.Min(byte.MaxValue, data.PullForce); }
-            if (data.IsoRadio_Enable) { B5_IsokineticRatio = data.Isokinetic; }
-            if (data.OrignPos_Enable) { B6_OriginPos = data.OriginPos; }
+            if (data.Isokinetic_Enable) { B5_IsokineticRatio = data.Isokinetic; }
+            if (data.OriginPos_Enable) { B6_OriginPos = data.OriginPos; }
             if (data.BirdPos_Enable) { B7_BirdPos = data.BirdPos; }
-            if (data.EleasRadio_Enable) { B8_ElasticRatio = data.EleasRadio; }
+            if (data.ElasticRatio_Enable) { B8_ElasticRatio = data.ElasticRatio; }
         }
 
         public byte[] GetWriteBytes()

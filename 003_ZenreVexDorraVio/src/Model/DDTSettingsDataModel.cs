@@ -53,7 +53,7 @@ namespace ZenreVex.DorraVio.Model
         /// 弹性比例
         /// </summary>
         [ObservableProperty]
-        private byte eleasRadio;
+        private byte elasticRatio;
 
         [ObservableProperty]
         private byte resetPullCount;
@@ -78,22 +78,22 @@ namespace ZenreVex.DorraVio.Model
         private bool pullForce_Enable;
 
         /// <summary>
-        /// Gates Isokinetic, not a field of the same name.
+        /// Gates Isokinetic.
         /// </summary>
         [ObservableProperty]
-        private bool isoRadio_Enable;
+        private bool isokinetic_Enable;
 
         /// <summary>
-        /// Gates OriginPos, even though the flag's spelling differs from the property's.
+        /// Gates OriginPos.
         /// </summary>
         [ObservableProperty]
-        private bool orignPos_Enable;
+        private bool originPos_Enable;
 
         [ObservableProperty]
         private bool birdPos_Enable;
 
         [ObservableProperty]
-        private bool eleasRadio_Enable;
+        private bool elasticRatio_Enable;
 
         [ObservableProperty]
         private bool resetPullCount_Enable;
@@ -125,11 +125,11 @@ namespace ZenreVex.DorraVio.Model
             {
                 data.PullForce = PullForce;
             }
-            if (IsoRadio_Enable)
+            if (Isokinetic_Enable)
             {
                 data.Isokinetic = Isokinetic;
             }
-            if (OrignPos_Enable)
+            if (OriginPos_Enable)
             {
                 data.OriginPos = OriginPos;
             }
@@ -137,9 +137,9 @@ namespace ZenreVex.DorraVio.Model
             {
                 data.BirdPos = BirdPos;
             }
-            if (EleasRadio_Enable)
+            if (ElasticRatio_Enable)
             {
-                data.EleasRadio = EleasRadio;
+                data.ElasticRatio = ElasticRatio;
             }
             if (ResetPullCount_Enable)
             {
@@ -159,10 +159,10 @@ namespace ZenreVex.DorraVio.Model
                 (McMode_Enable ? $"McMode:{this.McMode}{Environment.NewLine}" : "") +
                 (RetrievalForce_Enable ? $"RetrievalForce:{this.RetrievalForce}{Environment.NewLine}" : "") +
                 (PullForce_Enable ? $"PullForce:{this.PullForce}{Environment.NewLine}" : "") +
-                (IsoRadio_Enable ? $"IsoRadio:{this.Isokinetic}{Environment.NewLine}" : "") +
-                (OrignPos_Enable ? $"Reserved:{this.OriginPos}{Environment.NewLine}" : "") +
+                (Isokinetic_Enable ? $"IsoRadio:{this.Isokinetic}{Environment.NewLine}" : "") +
+                (OriginPos_Enable ? $"Reserved:{this.OriginPos}{Environment.NewLine}" : "") +
                 (BirdPos_Enable ? $"ResetPullNum:{this.BirdPos}{Environment.NewLine}" : "") +
-                (EleasRadio_Enable ? $"EleasRadio:{this.EleasRadio}{Environment.NewLine}" : "") +
+                (ElasticRatio_Enable ? $"EleasRadio:{this.ElasticRatio}{Environment.NewLine}" : "") +
                 (ResetPullCount_Enable ? $"ResetPullCount:{this.ResetPullCount}{Environment.NewLine}" : "");
         }
 

@@ -13,8 +13,8 @@ namespace ZenreVex.DorraVio.Model
         private readonly int timeout;
 
         private const int ReadLength = 24;
-        private const int WriteLenght = 10;
-        private const int strengnthFactor = 50;
+        private const int WriteLength = 10;
+        private const int strengthFactor = 50;
 
         public Stream Stream { get => stream; set => stream = value; }
 
@@ -103,8 +103,8 @@ namespace ZenreVex.DorraVio.Model
             SendData_PosSetting.B2_McMode = SendData_Main.B2_McMode;
             // Forces are scaled down by 50 and truncated to fit one byte, for example 230 becomes
             // 4. Values of 12800 or more wrap around in the byte cast.
-            SendData_PosSetting.B3_RetrievalForce = (byte)(SendData_Main.US34_RetrievalForce / strengnthFactor);
-            SendData_PosSetting.B4_PullForce = (byte)(SendData_Main.US56_PullForce / strengnthFactor);
+            SendData_PosSetting.B3_RetrievalForce = (byte)(SendData_Main.US34_RetrievalForce / strengthFactor);
+            SendData_PosSetting.B4_PullForce = (byte)(SendData_Main.US56_PullForce / strengthFactor);
 
             SendData_PosSetting.B5_IsokineticRatio = SendData_Main.B7_IsokineticRatio;
             SendData_PosSetting.B8_ElasticRatio = SendData_Main.B10_ElasticRatio;

@@ -133,7 +133,7 @@ namespace ZenreVex.DorraVio.MotorModel
         private bool _bSpeedAdd;
         private bool _bSpeedReduce;
         private bool _bStrengthAdd;
-        private bool _bStrengthResuce;
+        private bool _bStrengthReduce;
         private bool _bPullEnable;
         private bool _bSetStartOut;
         private bool _bSetStartInEnd;
@@ -236,8 +236,8 @@ namespace ZenreVex.DorraVio.MotorModel
             get => (iD1_ControlWord & _D1b5_StrengthMinus) > 0;
             set
             {
-                _bStrengthResuce = value;
-                if (_bStrengthResuce)
+                _bStrengthReduce = value;
+                if (_bStrengthReduce)
                 {
                     iD1_ControlWord |= _D1b5_StrengthMinus;
                 }
@@ -527,8 +527,8 @@ namespace ZenreVex.DorraVio.MotorModel
             get => (iD2_ControlWord & _D2b13_OrigSetFinished) > 0;
             set
             {
-                _bSetOrigFinished = value;
-                if (_bSetOrigFinished)
+                _bSetOrigFinished2 = value;
+                if (_bSetOrigFinished2)
                 {
                     iD2_ControlWord |= _D2b13_OrigSetFinished;
                 }
@@ -868,8 +868,8 @@ namespace ZenreVex.DorraVio.MotorModel
         public int iD11_CoastOut { get; set; }
         public int iD12_PosIn { get; set; }
         public int iD13_PosOut { get; set; }
-        public int iD14_EnergeIn { get; set; }
-        public int iD15_EnergeOut { get; set; }
+        public int iD14_EnergyIn { get; set; }
+        public int iD15_EnergyOut { get; set; }
         public int iD16_CountPlan { get; set; }
         public int iD17_PullIn { get; set; }
         public int iD18_RFD { get; set; }
@@ -889,8 +889,8 @@ namespace ZenreVex.DorraVio.MotorModel
         public int iD27_CoastOut { get; set; }
         public int iD28_PosIn { get; set; }
         public int iD29_PosOut { get; set; }
-        public int iD30_EnergeIn { get; set; }
-        public int iD31_EnergeOut { get; set; }
+        public int iD30_EnergyIn { get; set; }
+        public int iD31_EnergyOut { get; set; }
         public int iD32_CountPlan { get; set; }
         public int iD33_PullIn { get; set; }
         public int iD34_RFD { get; set; }
@@ -908,8 +908,7 @@ namespace ZenreVex.DorraVio.MotorModel
             // The frame must decode to at least 37 ints, D0 to D36. With four bytes per int, that
             // is 148 bytes. A shorter frame makes the datas[36] read throw
             // IndexOutOfRangeException.
-            int[] datas = new int[buffer.Length / 4];
-            datas = ToolClass.bytesToIntArray(buffer);
+            int[] datas = ToolClass.bytesToIntArray(buffer);
 
             // The header is stored before it is checked. After a rejected frame, iD0_Header shows
             // the bad value while every other field keeps its previous value.
@@ -947,9 +946,9 @@ namespace ZenreVex.DorraVio.MotorModel
 
                 this.iD13_PosOut = datas[13];
 
-                this.iD14_EnergeIn = datas[14];
+                this.iD14_EnergyIn = datas[14];
 
-                this.iD15_EnergeOut = datas[15];
+                this.iD15_EnergyOut = datas[15];
 
                 this.iD16_CountPlan = datas[16];
 
@@ -982,9 +981,9 @@ namespace ZenreVex.DorraVio.MotorModel
 
                 this.iD29_PosOut = datas[29];
 
-                this.iD30_EnergeIn = datas[30];
+                this.iD30_EnergyIn = datas[30];
 
-                this.iD31_EnergeOut = datas[31];
+                this.iD31_EnergyOut = datas[31];
 
                 this.iD32_CountPlan = datas[32];
 
@@ -1016,42 +1015,42 @@ namespace ZenreVex.DorraVio.MotorModel
         /// not listed, and any enum that is not Enum_Motor_Control_Bit_Type. A caller that ORs in a
         /// 0 result changes nothing.
         /// </summary>
-        public int GetControlBitMask(Enum contorlBitType)
+        public int GetControlBitMask(Enum controlBitType)
         {
-            int contorlBitMask = 0;
-            if (contorlBitType is Enum_Motor_Control_Bit_Type)
+            int controlBitMask = 0;
+            if (controlBitType is Enum_Motor_Control_Bit_Type)
             {
-                switch ((Enum_Motor_Control_Bit_Type)contorlBitType)
+                switch ((Enum_Motor_Control_Bit_Type)controlBitType)
                 {
                     case Enum_Motor_Control_Bit_Type.In:
                         break;
                     case Enum_Motor_Control_Bit_Type.Out:
                         break;
                     case Enum_Motor_Control_Bit_Type.PullEnable:
-                        contorlBitMask = _D1b6_PullEnable;
+                        controlBitMask = _D1b6_PullEnable;
                         break;
                     case Enum_Motor_Control_Bit_Type.SpeedMinus:
-                        contorlBitMask = _D1b3_SpeedMinus;
+                        controlBitMask = _D1b3_SpeedMinus;
                         break;
                     case Enum_Motor_Control_Bit_Type.SpeedAdd:
-                        contorlBitMask = _D1b2_SpeedAdd;
+                        controlBitMask = _D1b2_SpeedAdd;
                         break;
                     case Enum_Motor_Control_Bit_Type.StrengthAdd:
-                        contorlBitMask = _D1b4_StrengthAdd;
+                        controlBitMask = _D1b4_StrengthAdd;
                         break;
                     case Enum_Motor_Control_Bit_Type.StrengthMinus:
-                        contorlBitMask = _D1b5_StrengthMinus;
+                        controlBitMask = _D1b5_StrengthMinus;
                         break;
                     // GroupIndexCleared maps to bit 15, the same bit that bSetCountPlanFinished
                     // writes.
                     case Enum_Motor_Control_Bit_Type.GroupIndexCleared:
-                        contorlBitMask = _D1b15_ResetCountPlanFinished;
+                        controlBitMask = _D1b15_ResetCountPlanFinished;
                         break;
                     default:
                         break;
                 }
             }
-            return contorlBitMask;
+            return controlBitMask;
         }
 
         /// <summary>
@@ -1071,7 +1070,7 @@ namespace ZenreVex.DorraVio.MotorModel
                 d1.TS = Enum_Rt_Data_Type.Con;
                 // Scales by 0.1 and takes the absolute value after rounding, so a negative raw
                 // value shows as positive. For example, -1234 gives 123.4.
-                d1.En = (float)Math.Abs(Math.Round(iD14_EnergeIn * 0.1, 2));
+                d1.En = (float)Math.Abs(Math.Round(iD14_EnergyIn * 0.1, 2));
                 // Scales by 0.1 and divides by gValue. For example, a raw 980 gives 98.0 / 9.8 =
                 // 10.0.
                 d1.St = (float)Math.Round((iD17_PullIn * 0.1) / gValue, 2);
@@ -1082,7 +1081,7 @@ namespace ZenreVex.DorraVio.MotorModel
             else if (!bIn && bOut)
             {
                 d1.TS = Enum_Rt_Data_Type.Ecc;
-                d1.En = (float)Math.Abs(Math.Round(iD15_EnergeOut * 0.1, 2));
+                d1.En = (float)Math.Abs(Math.Round(iD15_EnergyOut * 0.1, 2));
                 d1.St = (float)Math.Round((iD19_PullOut * 0.1) / gValue, 2);
                 d1.Ti = (float)Math.Round((iD11_CoastOut * 10.0f) / 1000.0f, 2);
             }
@@ -1109,14 +1108,14 @@ namespace ZenreVex.DorraVio.MotorModel
             if (bIn2 && !bOut2)
             {
                 d2.TS = Enum_Rt_Data_Type.Con;
-                d2.En = (float)Math.Abs(Math.Round(iD30_EnergeIn * 0.1, 2));
+                d2.En = (float)Math.Abs(Math.Round(iD30_EnergyIn * 0.1, 2));
                 d2.St = (float)Math.Round((iD33_PullIn * 0.1) / gValue, 2);
                 d2.Ti = (float)Math.Round((iD26_CoastIn * 10.0f) / 1000.0f, 2);
             }
             else if (!bIn2 && bOut2)
             {
                 d2.TS = Enum_Rt_Data_Type.Ecc;
-                d2.En = (float)Math.Abs(Math.Round(iD31_EnergeOut * 0.1, 2));
+                d2.En = (float)Math.Abs(Math.Round(iD31_EnergyOut * 0.1, 2));
                 d2.St = (float)Math.Round((iD35_PullOut * 0.1) / gValue, 2);
                 d2.Ti = (float)Math.Round((iD27_CoastOut * 10.0f) / 1000.0f, 2);
             }
@@ -1154,8 +1153,8 @@ namespace ZenreVex.DorraVio.MotorModel
                 $"M1_CoastOut:                 {iD11_CoastOut}{Environment.NewLine}" +
                 $"M1_PosIn:                    {iD12_PosIn}{Environment.NewLine}" +
                 $"M1_PosOut:                   {iD13_PosOut}{Environment.NewLine}" +
-                $"M1_EnergeIn:                 {iD14_EnergeIn}{Environment.NewLine}" +
-                $"M1_EnergeOut:                {iD15_EnergeOut}{Environment.NewLine}" +
+                $"M1_EnergeIn:                 {iD14_EnergyIn}{Environment.NewLine}" +
+                $"M1_EnergeOut:                {iD15_EnergyOut}{Environment.NewLine}" +
                 $"M1_CountPlan:                {iD16_CountPlan}{Environment.NewLine}" +
                 $"M1_PullIn:                   {iD17_PullIn}{Environment.NewLine}" +
                 $"M1_RFD:                      {iD18_RFD}{Environment.NewLine}" +
@@ -1171,17 +1170,13 @@ namespace ZenreVex.DorraVio.MotorModel
                 $"M2_CoastOut:                 {iD27_CoastOut}{Environment.NewLine}" +
                 $"M2_PosIn:                    {iD28_PosIn}{Environment.NewLine}" +
                 $"M2_PosOut:                   {iD29_PosOut}{Environment.NewLine}" +
-                $"M2_EnergeIn:                 {iD30_EnergeIn}{Environment.NewLine}" +
-                $"M2_EnergeOut:                {iD31_EnergeOut}{Environment.NewLine}" +
+                $"M2_EnergeIn:                 {iD30_EnergyIn}{Environment.NewLine}" +
+                $"M2_EnergeOut:                {iD31_EnergyOut}{Environment.NewLine}" +
                 $"M2_CountPlan:                {iD32_CountPlan}{Environment.NewLine}" +
                 $"M2_PullIn:                   {iD33_PullIn}{Environment.NewLine}" +
                 $"M2_RFD:                      {iD34_RFD}{Environment.NewLine}" +
                 $"M2_PullOut:                  {iD35_PullOut}{Environment.NewLine}" +
                 $"M2_ReadPos:                  {iD36_RealPos}{Environment.NewLine}{Environment.NewLine}";
-
-            // This short summary is built but never returned. The method returns only
-            // strPC2Device.
-            string strTemp = $"In:{bIn},Out:{bOut},Speed:{iD22_Speed},Torque:{iD23_Torque},Power:{iD24_Power}";
 
             return strPC2Device;
         }

@@ -51,7 +51,7 @@ namespace ZenreVex.DorraVio.MotorModel
         /// </summary>
         private bool _bSysMode = true;
         private bool _bInertiaCompensationFlag = true;
-        private bool _bStartPositionFlag;
+        private bool _bAutoCalibFlag;
         private bool _bTestMode_Strength;
         private bool _bTestMode_Speed;
         private bool _bPause;
@@ -118,14 +118,14 @@ namespace ZenreVex.DorraVio.MotorModel
         }
 
         /// <summary>
-        /// The setter stores its value in _bStartPositionFlag, but the getter, like all the others,
+        /// The setter stores its value in _bAutoCalibFlag, but the getter, like all the others,
         /// reads the D1b4 bit from the word.
         /// </summary>
         public bool bAutoCalibFlag
         {
             get => (_iD1ControlInt & _D1b4_AutoCalibFlag) > 0;
-            set { _bStartPositionFlag = value;
-                if (_bStartPositionFlag)
+            set { _bAutoCalibFlag = value;
+                if (_bAutoCalibFlag)
                     _iD1ControlInt |= _D1b4_AutoCalibFlag;
                 else
                     _iD1ControlInt &= ~ _D1b4_AutoCalibFlag;
@@ -237,7 +237,7 @@ namespace ZenreVex.DorraVio.MotorModel
         /// after D1.
         /// </summary>
         private int _iD2ControlInt;
-        [Description("Control Word D1b0")]
+        [Description("Control Word D2b0")]
         private int _D2b0_Start = 0x01;//D2b0 Start/I/O Light
         private int _D2b1_End = 0x02;//D2b1End
         private int _D2b2_SysMode = 0x04;//D2b2
@@ -624,11 +624,11 @@ namespace ZenreVex.DorraVio.MotorModel
             set => _iD16inertiaCompensationLevel=value;
         }
 
-        private int _D17iElasticRatio=3;
+        private int _iD17ElasticRatio=3;
         public int iD17ElasticRatio
         {
-            get => _D17iElasticRatio;
-            set => _D17iElasticRatio=value;
+            get => _iD17ElasticRatio;
+            set => _iD17ElasticRatio=value;
         }
 
         private int _iD18ResistanceRatio=3;
@@ -693,52 +693,51 @@ namespace ZenreVex.DorraVio.MotorModel
         }
 
         /// <summary>
-        /// Despite the D21 in its name, this value is packed into slot D27, after iD26StartInPos.
+        /// Packed into slot D27, after iD26StartInPos.
         /// </summary>
-        private int _iD21StartOutPos=2000;
-        public int iD21StartOutPos
+        private int _iD27StartOutPos=2000;
+        public int iD27StartOutPos
         {
-            get => _iD21StartOutPos;
-            set => _iD21StartOutPos=value;
+            get => _iD27StartOutPos;
+            set => _iD27StartOutPos=value;
         }
 
         /// <summary>
-        /// Packed into slot D28. The names of this and the following M2 members reuse M1-range
-        /// numbers, but their slots run from D28 to D32.
+        /// Packed into slot D28. The following M2 members take the slots after it, up to D32.
         /// </summary>
-        private int _iD22PlanCount;
-        public int iD22PlanCount
+        private int _iD28PlanCount;
+        public int iD28PlanCount
         {
-            get => _iD22PlanCount;
-            set => _iD22PlanCount=value;
+            get => _iD28PlanCount;
+            set => _iD28PlanCount=value;
         }
 
-        private int _iD23inertiaCompensationLevel=3;
-        public int iD23inertiaCompensationLevel
+        private int _iD29inertiaCompensationLevel=3;
+        public int iD29inertiaCompensationLevel
         {
-            get => _iD23inertiaCompensationLevel;
-            set => _iD23inertiaCompensationLevel=value;
+            get => _iD29inertiaCompensationLevel;
+            set => _iD29inertiaCompensationLevel=value;
         }
 
-        private int _D24iElasticRatio=3;
-        public int iD24ElasticRatio
+        private int _iD30ElasticRatio=3;
+        public int iD30ElasticRatio
         {
-            get => _D24iElasticRatio;
-            set => _D24iElasticRatio=value;
+            get => _iD30ElasticRatio;
+            set => _iD30ElasticRatio=value;
         }
 
-        private int _iD25ResistanceRatio=3;
-        public int iD25ResistanceRatio
+        private int _iD31ResistanceRatio=3;
+        public int iD31ResistanceRatio
         {
-            get => _iD25ResistanceRatio;
-            set => _iD25ResistanceRatio=value;
+            get => _iD31ResistanceRatio;
+            set => _iD31ResistanceRatio=value;
         }
 
-        private int _iD26EccSpeedLevel=3;
-        public int iD26EccSpeedLevel
+        private int _iD32EccSpeedLevel=3;
+        public int iD32EccSpeedLevel
         {
-            get => _iD26EccSpeedLevel;
-            set => _iD26EccSpeedLevel=value;
+            get => _iD32EccSpeedLevel;
+            set => _iD32EccSpeedLevel=value;
         }
         #endregion
 
@@ -791,13 +790,13 @@ namespace ZenreVex.DorraVio.MotorModel
 
             writeBytes.AddRange(System.BitConverter.GetBytes(iD25TrainingMode));//D25
             writeBytes.AddRange(System.BitConverter.GetBytes(iD26StartInPos));//D26
-            // This is where iD21StartOutPos lands, at slot D27 and byte offset 108.
-            writeBytes.AddRange(System.BitConverter.GetBytes(iD21StartOutPos));//D27
-            writeBytes.AddRange(System.BitConverter.GetBytes(iD22PlanCount));//D28
-            writeBytes.AddRange(System.BitConverter.GetBytes(iD23inertiaCompensationLevel));//D29
-            writeBytes.AddRange(System.BitConverter.GetBytes(iD24ElasticRatio));//D30
-            writeBytes.AddRange(System.BitConverter.GetBytes(iD25ResistanceRatio));//D31
-            writeBytes.AddRange(System.BitConverter.GetBytes(iD26EccSpeedLevel));//D32
+            // Slot D27 is at byte offset 108.
+            writeBytes.AddRange(System.BitConverter.GetBytes(iD27StartOutPos));//D27
+            writeBytes.AddRange(System.BitConverter.GetBytes(iD28PlanCount));//D28
+            writeBytes.AddRange(System.BitConverter.GetBytes(iD29inertiaCompensationLevel));//D29
+            writeBytes.AddRange(System.BitConverter.GetBytes(iD30ElasticRatio));//D30
+            writeBytes.AddRange(System.BitConverter.GetBytes(iD31ResistanceRatio));//D31
+            writeBytes.AddRange(System.BitConverter.GetBytes(iD32EccSpeedLevel));//D32
 
 
             // The padding is added only when the requested size is larger than the frame. For
@@ -816,9 +815,8 @@ namespace ZenreVex.DorraVio.MotorModel
         /// </summary>
         public override string ToString()
         {
-            // The lines labelled StartPositionFlag show bAutoCalibFlag and bAutoCalibFlag2. The
-            // M2_StartOutPos line shows iD21StartOutPos, which is the D27 value.
-            return $@"PC->Device{Environment.NewLine}M1_ControlWord:              {iD1ControlInt}{Environment.NewLine}          Start:                  {bStart}{Environment.NewLine}          End:                    {bStop}{Environment.NewLine}          SysMode:                {bSysMode}{Environment.NewLine}          InertiaCompensationFlag:{bInertiaCompensationFlag}{Environment.NewLine}          StartPositionFlag:      {bAutoCalibFlag}{Environment.NewLine}          TestMode_Strength:      {bTestMode_Strength}{Environment.NewLine}          TestMode_Speed:         {bTestMode_Speed}{Environment.NewLine}          Pause:                  {bPause}{Environment.NewLine}          StartInEnd:             {bStartInEnd}{Environment.NewLine}          StartOutEnd:            {bStartOutEnd}{Environment.NewLine}          TestModePower:          {bTestMode_Power}{Environment.NewLine}          SetOrig:                {bSetOrig}{Environment.NewLine}          SetMotorOrig            {bSetMotorOrig}{Environment.NewLine}          ResetCountPlan          {bResetCountPlan}{Environment.NewLine}M2_ControlWord:              {iD2ControlInt}{Environment.NewLine}          Start:                  {bStart2}{Environment.NewLine}          End:                    {bStop2}{Environment.NewLine}          SysMode:                {bSysMode2}{Environment.NewLine}          InertiaCompensationFlag:{bInertiaCompensationFlag2}{Environment.NewLine}          StartPositionFlag:      {bAutoCalibFlag2}{Environment.NewLine}          TestMode_Strength:      {bTestMode_Strength2}{Environment.NewLine}          TestMode_Speed:         {bTestMode_Speed2}{Environment.NewLine}          Pause:                  {bPause2}{Environment.NewLine}          StartInEnd:             {bStartInEnd2}{Environment.NewLine}          StartOutEnd:            {bStartOutEnd2}{Environment.NewLine}          TestModePower:          {bTestMode_Power2}{Environment.NewLine}          SetOrig:                {bSetOrig2}{Environment.NewLine}          SetMotorOrig            {bSetMotorOrig2}{Environment.NewLine}          ResetCountPlan          {bResetCountPlan2}{Environment.NewLine}-----------Product--------------------------{Environment.NewLine}Product:                           {iD5Product}{Environment.NewLine}-----------M1--------------------------{Environment.NewLine}M1_StrengthIn:               {iD8StrengthIn}{Environment.NewLine}M1_StrengthOut:              {iD9StrengthOut}{Environment.NewLine}M1_SpeedIn:                  {iD10SpeedIn}{Environment.NewLine}M1_SpeedOut:                 {iD11SpeedOut}{Environment.NewLine}M1_TrainingMode:             {iD12TrainingMode}{Environment.NewLine}M1_StartInPos:               {iD13StartInPos}{Environment.NewLine}M1_StartOutPos:              {iD14StartOutPos}{Environment.NewLine}M1_PlanCount:                {iD15PlanCount}{Environment.NewLine}M1_InertiaCompensationLevel: {iD16inertiaCompensationLevel}{Environment.NewLine}M1_ElasticRatio:             {iD17ElasticRatio}{Environment.NewLine}M1_ResistanceRatio:          {iD18ResistanceRatio}{Environment.NewLine}M1_SpeedLevel:               {iD19EccSpeedLevel}{Environment.NewLine}-----------M2--------------------------{Environment.NewLine}M2_StrengthIn:               {iD21StrengthIn}{Environment.NewLine}M2_StrengthOut:              {iD22StrengthOut}{Environment.NewLine}M2_SpeedIn:                  {iD23SpeedIn}{Environment.NewLine}M2_SpeedOut:                 {iD24SpeedOut}{Environment.NewLine}M2_TrainingMode:             {iD25TrainingMode}{Environment.NewLine}M2_StartInPos:               {iD26StartInPos}{Environment.NewLine}M2_StartOutPos:              {iD21StartOutPos}{Environment.NewLine}M2_PlanCount:                {iD22PlanCount}{Environment.NewLine}M2_InertiaCompensationLevel: {iD23inertiaCompensationLevel}{Environment.NewLine}M2_ElasticRatio:             {iD24ElasticRatio}{Environment.NewLine}M2_ResistanceRatio:          {iD25ResistanceRatio}{Environment.NewLine}M2_SpeedLevel:               {iD26EccSpeedLevel}{Environment.NewLine}";
+            // The lines labelled StartPositionFlag show bAutoCalibFlag and bAutoCalibFlag2.
+            return $@"PC->Device{Environment.NewLine}M1_ControlWord:              {iD1ControlInt}{Environment.NewLine}          Start:                  {bStart}{Environment.NewLine}          End:                    {bStop}{Environment.NewLine}          SysMode:                {bSysMode}{Environment.NewLine}          InertiaCompensationFlag:{bInertiaCompensationFlag}{Environment.NewLine}          StartPositionFlag:      {bAutoCalibFlag}{Environment.NewLine}          TestMode_Strength:      {bTestMode_Strength}{Environment.NewLine}          TestMode_Speed:         {bTestMode_Speed}{Environment.NewLine}          Pause:                  {bPause}{Environment.NewLine}          StartInEnd:             {bStartInEnd}{Environment.NewLine}          StartOutEnd:            {bStartOutEnd}{Environment.NewLine}          TestModePower:          {bTestMode_Power}{Environment.NewLine}          SetOrig:                {bSetOrig}{Environment.NewLine}          SetMotorOrig            {bSetMotorOrig}{Environment.NewLine}          ResetCountPlan          {bResetCountPlan}{Environment.NewLine}M2_ControlWord:              {iD2ControlInt}{Environment.NewLine}          Start:                  {bStart2}{Environment.NewLine}          End:                    {bStop2}{Environment.NewLine}          SysMode:                {bSysMode2}{Environment.NewLine}          InertiaCompensationFlag:{bInertiaCompensationFlag2}{Environment.NewLine}          StartPositionFlag:      {bAutoCalibFlag2}{Environment.NewLine}          TestMode_Strength:      {bTestMode_Strength2}{Environment.NewLine}          TestMode_Speed:         {bTestMode_Speed2}{Environment.NewLine}          Pause:                  {bPause2}{Environment.NewLine}          StartInEnd:             {bStartInEnd2}{Environment.NewLine}          StartOutEnd:            {bStartOutEnd2}{Environment.NewLine}          TestModePower:          {bTestMode_Power2}{Environment.NewLine}          SetOrig:                {bSetOrig2}{Environment.NewLine}          SetMotorOrig            {bSetMotorOrig2}{Environment.NewLine}          ResetCountPlan          {bResetCountPlan2}{Environment.NewLine}-----------Product--------------------------{Environment.NewLine}Product:                           {iD5Product}{Environment.NewLine}-----------M1--------------------------{Environment.NewLine}M1_StrengthIn:               {iD8StrengthIn}{Environment.NewLine}M1_StrengthOut:              {iD9StrengthOut}{Environment.NewLine}M1_SpeedIn:                  {iD10SpeedIn}{Environment.NewLine}M1_SpeedOut:                 {iD11SpeedOut}{Environment.NewLine}M1_TrainingMode:             {iD12TrainingMode}{Environment.NewLine}M1_StartInPos:               {iD13StartInPos}{Environment.NewLine}M1_StartOutPos:              {iD14StartOutPos}{Environment.NewLine}M1_PlanCount:                {iD15PlanCount}{Environment.NewLine}M1_InertiaCompensationLevel: {iD16inertiaCompensationLevel}{Environment.NewLine}M1_ElasticRatio:             {iD17ElasticRatio}{Environment.NewLine}M1_ResistanceRatio:          {iD18ResistanceRatio}{Environment.NewLine}M1_SpeedLevel:               {iD19EccSpeedLevel}{Environment.NewLine}-----------M2--------------------------{Environment.NewLine}M2_StrengthIn:               {iD21StrengthIn}{Environment.NewLine}M2_StrengthOut:              {iD22StrengthOut}{Environment.NewLine}M2_SpeedIn:                  {iD23SpeedIn}{Environment.NewLine}M2_SpeedOut:                 {iD24SpeedOut}{Environment.NewLine}M2_TrainingMode:             {iD25TrainingMode}{Environment.NewLine}M2_StartInPos:               {iD26StartInPos}{Environment.NewLine}M2_StartOutPos:              {iD27StartOutPos}{Environment.NewLine}M2_PlanCount:                {iD28PlanCount}{Environment.NewLine}M2_InertiaCompensationLevel: {iD29inertiaCompensationLevel}{Environment.NewLine}M2_ElasticRatio:             {iD30ElasticRatio}{Environment.NewLine}M2_ResistanceRatio:          {iD31ResistanceRatio}{Environment.NewLine}M2_SpeedLevel:               {iD32EccSpeedLevel}{Environment.NewLine}";
         }
     }
 }

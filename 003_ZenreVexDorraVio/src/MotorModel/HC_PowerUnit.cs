@@ -30,7 +30,7 @@ namespace ZenreVex.DorraVio.MotorModel
         private const int _readLength = 148;
         private const int _writeLength = 140;
         private bool _start = true;
-        private Enum_Motor_Event_Type _lsatConnectEvent;
+        private Enum_Motor_Event_Type _lastConnectEvent;
         private TcpClient _tcpClient = new TcpClient();
         private NetworkStream _stream = null!;
         private object _writeObject = new object();
@@ -70,12 +70,12 @@ namespace ZenreVex.DorraVio.MotorModel
 
         private bool _BtnSpeedAdd_PreviousState_RTrig;
         private bool _BtnSpeedAdd_PreviousState_FTrig;
-        private bool _BtnSpeedResuce_PreviousState_RTrig;
-        private bool _BtnSpeedResuce_PreviousState_FTrig;
+        private bool _BtnSpeedReduce_PreviousState_RTrig;
+        private bool _BtnSpeedReduce_PreviousState_FTrig;
         private bool _BtnStrengthAdd_PreviousState_RTrig;
         private bool _BtnStrengthAdd_PreviousState_FTrig;
-        private bool _BtnStrengthResuce_PreviousState_RTrig;
-        private bool _BtnStrengthResuce_PreviousState_FTrig;
+        private bool _BtnStrengthReduce_PreviousState_RTrig;
+        private bool _BtnStrengthReduce_PreviousState_FTrig;
         private bool _BtnPullEnable_PreviousState_RTrig;
         private bool _BtnPullEnable_PreviousState_FTrig;
 
@@ -126,7 +126,7 @@ namespace ZenreVex.DorraVio.MotorModel
                 return;
 
             LogHelper.Debug($"MotorID:{message.MotorId}," +
-            $"ALARMINFO:{((Enum_Motor_Alarm)(int)message.ErrorCode).ToString()}");
+            $"ALARMINFO:{((Enum_Motor_Alarm)message.ErrorCode).ToString()}");
             Application.Current.Dispatcher.Invoke(() => MotorAlarmEventHandler?.Invoke(this, message));
         }
 
@@ -161,43 +161,42 @@ namespace ZenreVex.DorraVio.MotorModel
         }
 
         /// <summary>
-        /// Despite the local name, this returns true on a falling edge, when the button goes from
-        /// pressed to released.
+        /// Returns true on a falling edge, when the button goes from pressed to released.
         /// </summary>
         public bool BtnSpeedAdd_Detect_FTrig(bool currentState)
         {
-            bool isRisingEdge = false;
+            bool isFallingEdge = false;
 
             if (!currentState && _BtnSpeedAdd_PreviousState_FTrig)
-                isRisingEdge = true;
+                isFallingEdge = true;
 
             _BtnSpeedAdd_PreviousState_FTrig = currentState;
 
-            return isRisingEdge;
+            return isFallingEdge;
         }
 
         public bool BtnSpeedReduce_Detect_RTrig(bool currentState)
         {
             bool isRisingEdge = false;
 
-            if (currentState && !_BtnSpeedResuce_PreviousState_RTrig)
+            if (currentState && !_BtnSpeedReduce_PreviousState_RTrig)
                 isRisingEdge = true;
 
-            _BtnSpeedResuce_PreviousState_RTrig = currentState;
+            _BtnSpeedReduce_PreviousState_RTrig = currentState;
 
             return isRisingEdge;
         }
 
         public bool BtnSpeedReduce_Detect_FTrig(bool currentState)
         {
-            bool isRisingEdge = false;
+            bool isFallingEdge = false;
 
-            if (!currentState && _BtnSpeedResuce_PreviousState_FTrig)
-                isRisingEdge = true;
+            if (!currentState && _BtnSpeedReduce_PreviousState_FTrig)
+                isFallingEdge = true;
 
-            _BtnSpeedResuce_PreviousState_FTrig = currentState;
+            _BtnSpeedReduce_PreviousState_FTrig = currentState;
 
-            return isRisingEdge;
+            return isFallingEdge;
         }
 
         public bool BtnStrengthAdd_Detect_RTrig(bool currentState)
@@ -214,38 +213,38 @@ namespace ZenreVex.DorraVio.MotorModel
 
         public bool BtnStrengthAdd_Detect_FTrig(bool currentState)
         {
-            bool isRisingEdge = false;
+            bool isFallingEdge = false;
 
             if (!currentState && _BtnStrengthAdd_PreviousState_FTrig)
-                isRisingEdge = true;
+                isFallingEdge = true;
 
             _BtnStrengthAdd_PreviousState_FTrig = currentState;
 
-            return isRisingEdge;
+            return isFallingEdge;
         }
 
-        public bool BtnStrengthResuce_Detect_RTrig(bool currentState)
+        public bool BtnStrengthReduce_Detect_RTrig(bool currentState)
         {
             bool isRisingEdge = false;
 
-            if (currentState && !_BtnStrengthResuce_PreviousState_RTrig)
+            if (currentState && !_BtnStrengthReduce_PreviousState_RTrig)
                 isRisingEdge = true;
 
-            _BtnStrengthResuce_PreviousState_RTrig = currentState;
+            _BtnStrengthReduce_PreviousState_RTrig = currentState;
 
             return isRisingEdge;
         }
 
-        public bool BtnStrengthResuce_Detect_FTrig(bool currentState)
+        public bool BtnStrengthReduce_Detect_FTrig(bool currentState)
         {
-            bool isRisingEdge = false;
+            bool isFallingEdge = false;
 
-            if (!currentState && _BtnStrengthResuce_PreviousState_FTrig)
-                isRisingEdge = true;
+            if (!currentState && _BtnStrengthReduce_PreviousState_FTrig)
+                isFallingEdge = true;
 
-            _BtnStrengthResuce_PreviousState_FTrig = currentState;
+            _BtnStrengthReduce_PreviousState_FTrig = currentState;
 
-            return isRisingEdge;
+            return isFallingEdge;
         }
 
         public bool BtnPullEnable_Detect_RTrig(bool currentState)
@@ -262,14 +261,14 @@ namespace ZenreVex.DorraVio.MotorModel
 
         public bool BtnPullEnable_Detect_FTrig(bool currentState)
         {
-            bool isRisingEdge = false;
+            bool isFallingEdge = false;
 
             if (!currentState && _BtnPullEnable_PreviousState_FTrig)
-                isRisingEdge = true;
+                isFallingEdge = true;
 
             _BtnPullEnable_PreviousState_FTrig = currentState;
 
-            return isRisingEdge;
+            return isFallingEdge;
         }
 
         /// <summary>
@@ -431,7 +430,7 @@ namespace ZenreVex.DorraVio.MotorModel
                         connectedFlag = false;
 
                         Console.WriteLine($"isonline:{isOnline},isTimeOut:{isTimeOut}");
-                        SendConnectionMessage(Enum_Motor_Event_Type.Motor_Disconnect, ref _lsatConnectEvent);
+                        SendConnectionMessage(Enum_Motor_Event_Type.Motor_Disconnect, ref _lastConnectEvent);
 
                         Disconnect();
                         if (!Reset())
@@ -452,7 +451,7 @@ namespace ZenreVex.DorraVio.MotorModel
                         if (readData.iD0_Header == 0x7F7F7F7F)
                         {
                             LogHelper.Trace(readData.ToString());
-                            SendConnectionMessage(Enum_Motor_Event_Type.Motor_Connect, ref _lsatConnectEvent);
+                            SendConnectionMessage(Enum_Motor_Event_Type.Motor_Connect, ref _lastConnectEvent);
                             UpdateMotorPosInfo(readData);
                             AddRealDataToQueue(readData);
                             UpdateAlarmInfo(readData);
@@ -570,8 +569,8 @@ namespace ZenreVex.DorraVio.MotorModel
                 NewPullStart(motorId);
             }
 
-            // risingCheck is armed by a Start sample and cleared here, so Ecc_Rising_Check fires
-            // at most once per pull, on the first EndAccMax after a Start.
+            // risingCheck is armed by a Con sample and cleared here, so EccStarted fires
+            // at most once per pull, on the first Ecc sample after a Con one.
             if (risingCheck && rtData.TS == Enum_Rt_Data_Type.Ecc) // Maximum eccentric force
             {
                 risingCheck = false;
@@ -723,8 +722,8 @@ namespace ZenreVex.DorraVio.MotorModel
         }
 
         /// <summary>
-        /// The exit timer keeps being refreshed while a motor is Running. After Set_ExitTraining
-        /// changes it to Existing, the timer counts from the last frame in which it was Running.
+        /// The exit timer keeps being refreshed while a motor is Training. After Set_ExitTraining
+        /// changes it to ExitTraiing, the timer counts from the last frame in which it was Training.
         /// </summary>
         private void UpdateMotorStatus(HC_In_Message message)
         {
@@ -811,16 +810,16 @@ namespace ZenreVex.DorraVio.MotorModel
             // does not yet report it; "Act" means the controller now reports the commanded mode.
             // The value 100 is the exit command, and 0 is outside both ranges, so neither triggers
             // calibration handling.
-            var mode1_SetStatuts = data.iD9_TrainingMode != _motorOutMessage.iD12TrainingMode && _motorOutMessage.iD12TrainingMode > 0 && _motorOutMessage.iD12TrainingMode < 100;
-            var mode2_SetStatuts = data.iD25_TrainingMode != _motorOutMessage.iD25TrainingMode && _motorOutMessage.iD25TrainingMode > 0 && _motorOutMessage.iD25TrainingMode < 100;
-            var mode1_ActStatuts = data.iD9_TrainingMode == _motorOutMessage.iD12TrainingMode && _motorOutMessage.iD12TrainingMode > 0 && _motorOutMessage.iD12TrainingMode < 100;
-            var mode2_ActStatuts = data.iD25_TrainingMode == _motorOutMessage.iD25TrainingMode && _motorOutMessage.iD25TrainingMode > 0 && _motorOutMessage.iD25TrainingMode < 100;
+            var mode1_SetStatus = data.iD9_TrainingMode != _motorOutMessage.iD12TrainingMode && _motorOutMessage.iD12TrainingMode > 0 && _motorOutMessage.iD12TrainingMode < 100;
+            var mode2_SetStatus = data.iD25_TrainingMode != _motorOutMessage.iD25TrainingMode && _motorOutMessage.iD25TrainingMode > 0 && _motorOutMessage.iD25TrainingMode < 100;
+            var mode1_ActStatus = data.iD9_TrainingMode == _motorOutMessage.iD12TrainingMode && _motorOutMessage.iD12TrainingMode > 0 && _motorOutMessage.iD12TrainingMode < 100;
+            var mode2_ActStatus = data.iD25_TrainingMode == _motorOutMessage.iD25TrainingMode && _motorOutMessage.iD25TrainingMode > 0 && _motorOutMessage.iD25TrainingMode < 100;
 
 
-            // While the mode is being set, the motor stays Prepare and calibration advances one
+            // While the mode is being set, the motor stays EnterTraining and calibration advances one
             // step per frame. The bits are read from _motorInMessage, which ReadData has just
             // replaced with this same frame.
-            if (mode1_SetStatuts)
+            if (mode1_SetStatus)
             {
                 _motor1Status = Enum_Motor_Status.EnterTraining;
 
@@ -832,7 +831,7 @@ namespace ZenreVex.DorraVio.MotorModel
                (Enum_Motor_WorkMode)_motorOutMessage.iD12TrainingMode, (Enum_Motor_WorkMode)data.iD9_TrainingMode);
                 //电机切换上电系统工作模式, 判断PLC下发的模式命令与当前执行的上电系统模式是否相同,来触发不同的校准逻辑
             }
-            else if (mode1_ActStatuts && _motor1Status == Enum_Motor_Status.EnterTraining)
+            else if (mode1_ActStatus && _motor1Status == Enum_Motor_Status.EnterTraining)
             {
                 step1 = 0;
                 _motor1Status = Enum_Motor_Status.Training;
@@ -846,7 +845,7 @@ namespace ZenreVex.DorraVio.MotorModel
             }
 
 
-            if (mode2_SetStatuts)
+            if (mode2_SetStatus)
             {
                 _motor2Status = Enum_Motor_Status.EnterTraining;
 
@@ -857,7 +856,7 @@ namespace ZenreVex.DorraVio.MotorModel
                 _motorOutMessage.bAutoCalibFlag2, calibFinished2,
                 (Enum_Motor_WorkMode)_motorOutMessage.iD25TrainingMode, (Enum_Motor_WorkMode)data.iD25_TrainingMode);
             }
-            else if (mode2_ActStatuts && _motor2Status == Enum_Motor_Status.EnterTraining)
+            else if (mode2_ActStatus && _motor2Status == Enum_Motor_Status.EnterTraining)
             {
                 step2 = 0;
                 _motor2Status = Enum_Motor_Status.Training;
@@ -1244,7 +1243,7 @@ namespace ZenreVex.DorraVio.MotorModel
             if (MotorId == Enum_Motor_Index_Flag.Motor1)
                 _motorOutMessage.iD18ResistanceRatio = level;
             else
-                _motorOutMessage.iD25ResistanceRatio = level;
+                _motorOutMessage.iD31ResistanceRatio = level;
         }
 
         /// <summary>
@@ -1256,7 +1255,7 @@ namespace ZenreVex.DorraVio.MotorModel
             if (MotorId == Enum_Motor_Index_Flag.Motor1)
                 _motorOutMessage.iD17ElasticRatio = level;
             else
-                _motorOutMessage.iD24ElasticRatio = level;
+                _motorOutMessage.iD30ElasticRatio = level;
         }
 
         /// <summary>
@@ -1268,7 +1267,7 @@ namespace ZenreVex.DorraVio.MotorModel
             if (MotorId == Enum_Motor_Index_Flag.Motor1)
                 _motorOutMessage.iD19EccSpeedLevel = level;
             else
-                _motorOutMessage.iD26EccSpeedLevel = level;
+                _motorOutMessage.iD32EccSpeedLevel = level;
         }
 
         /// <summary>
@@ -1338,7 +1337,7 @@ namespace ZenreVex.DorraVio.MotorModel
             {
                 _motorOutMessage.bStartOutEnd2 = isFinished;
                 if (isFinished)
-                    _motorOutMessage.iD21StartOutPos = pos;
+                    _motorOutMessage.iD27StartOutPos = pos;
             }
         }
 
@@ -1371,7 +1370,7 @@ namespace ZenreVex.DorraVio.MotorModel
         #region 获取属性
         public int Get_StartConPos(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.iD13StartInPos : _motorOutMessage.iD26StartInPos);
 
-        public int Get_StartEccPos(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.iD14StartOutPos : _motorOutMessage.iD21StartOutPos);
+        public int Get_StartEccPos(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.iD14StartOutPos : _motorOutMessage.iD27StartOutPos);
 
         public bool Get_AutoCalibFlag(Enum_Motor_Index_Flag motorId) => (motorId == Enum_Motor_Index_Flag.Motor1 ? _motorOutMessage.bAutoCalibFlag : _motorOutMessage.bAutoCalibFlag2);
         #endregion

@@ -451,7 +451,7 @@ namespace RalraRia.ViewModel.Swim
 
                     // The flag is only cleared if this call returns without throwing, so a failed
                     // save leaves the button active for another try.
-                    dbContent.SaveTainingHistoryAsync(data, 100);
+                    dbContent.SaveTrainingHistoryAsync(data, 100);
                     SaveButtonEnable = false;
                     WeakReferenceMessenger.Default.Send<GlobalNoticeMessage>(new GlobalNoticeMessage((string)(Application.Current.Resources["Notice_SavedSuccess"]!)));
                 }

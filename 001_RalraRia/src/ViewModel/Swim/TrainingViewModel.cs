@@ -1445,7 +1445,7 @@ namespace RalraRia.ViewModel.Swim
                 history.pointData = Newtonsoft.Json.JsonConvert.SerializeObject(pointData);
                 history.startTrainingTime = TrainingData.LastTrainingStartTime;
                 history.stopTrainingTime = DateTime.Now;
-                db.SaveTainingHistoryAsync(history, 100);
+                db.SaveTrainingHistoryAsync(history, 100);
                 WeakReferenceMessenger.Default.Send(new GlobalNoticeMessage((string)Application.Current.Resources["Notice_SavedSuccess"]));
             }
             catch (Exception ex)

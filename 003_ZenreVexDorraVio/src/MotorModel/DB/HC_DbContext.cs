@@ -14,10 +14,10 @@ namespace ZenreVex.DorraVio.MotorModel.DB
     /// </summary>
     public class HC_DbContext : DbContextBase
     {
-        private static string _dbConnectionString;
+        private static string _dbFilePath;
         private HC_DbContext(string dbFilePath)
         {
-            _dbConnectionString = dbFilePath;
+            _dbFilePath = dbFilePath;
             // The second argument asks SQLite-net to store DateTime values as ticks, which keeps
             // ordering by startTrainingTime chronological.
             _db = new SQLiteAsyncConnection(dbFilePath,true);
@@ -39,7 +39,7 @@ namespace ZenreVex.DorraVio.MotorModel.DB
         /// Creates the instance on first call; later calls return the same object, and the database
         /// path is fixed to the application folder.
         /// </summary>
-        public static new HC_DbContext GetInstance()
+        public static HC_DbContext GetInstance()
         {
             if (uniqueInstance == null)
             {
@@ -66,16 +66,15 @@ namespace ZenreVex.DorraVio.MotorModel.DB
         /// mapped fields and guid. Example: 65000 characters gives three rows, indexes 0, 1 and 2,
         /// holding 30000, 30000 and 5000 characters.
         /// </summary>
-        public void SaveTainingHistoryAsync(HC_TrainingHistory ob, int maxLength)
+        public void SaveTrainingHistoryAsync(HC_TrainingHistory history, int maxLength)
         {
-            HC_TrainingHistory_DTO data = new HC_TrainingHistory_DTO();
             // When the length is an exact multiple of 30000, the loop still runs one more time and
             // writes an empty final chunk, for example 60000 characters gives three rows.
-            int loopDatacount = ob.pointData.Length / 30000;
-            string realTimeData = ob.pointData;
-            int length = ob.pointData.Length; //总长
+            int loopDatacount = history.pointData.Length / 30000;
+            string realTimeData = history.pointData;
+            int length = history.pointData.Length; //总长
             int currLength = 0;//当前长度
-            data = mapper.Map<HC_TrainingHistory_DTO>(ob);
+            HC_TrainingHistory_DTO data = mapper.Map<HC_TrainingHistory_DTO>(history);
             for (int i = 0; i <= loopDatacount; i++)
             {
                 currLength = length > 30000 ? 30000 : length;
