@@ -75,12 +75,12 @@ namespace RalraRia.View.Swim
 
 
             // 1、保存各个控件为图片   
-            SaveGirdToImage(printGrid_header, printGridParent_header, HeaderDataPath);
+            SaveGridToImage(printGrid_header, printGridParent_header, HeaderDataPath);
             // The file names are fixed, so each click overwrites the previous images; all four
             // must be on disk before SavePdf embeds them.
-            SaveGirdToImage(printGrid_Table1, printGridParent_Table1, Table1DataPath);
-            SaveGirdToImage(printGrid_Table2, printGridParent_Table2, Table2DataPath);
-            SaveGirdToImage(pringGrid_Chart, pringGridParent_chart, ChartDataPath);
+            SaveGridToImage(printGrid_Table1, printGridParent_Table1, Table1DataPath);
+            SaveGridToImage(printGrid_Table2, printGridParent_Table2, Table2DataPath);
+            SaveGridToImage(printGrid_Chart, printGridParent_Chart, ChartDataPath);
 
 
             // 2、保存Excel和PDF文档
@@ -103,7 +103,6 @@ namespace RalraRia.View.Swim
         private String SavePdf(String path)
         {
             PrintViewModel vm = (PrintViewModel)DataContext;
-            Paragraph par = new Paragraph(new Text("\n"));
             PdfDocument pdf = new PdfDocument(new PdfWriter(path));
             pdf.SetDefaultPageSize(PageSize.A4);
             Document document = new Document(pdf);
@@ -191,9 +190,7 @@ namespace RalraRia.View.Swim
 
             vm.HttpExcelFilePath = SendFileToCloud(path);
 
-            String resultPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\ReportTempFolder" + "\\Report" + DateTime.Now.ToString("yyyy-MM-dd HHmmssff-2") + ".xlsx";
-
-            return resultPath;
+            return Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\ReportTempFolder" + "\\Report" + DateTime.Now.ToString("yyyy-MM-dd HHmmssff-2") + ".xlsx";
         }
 
         /// <summary>
@@ -235,7 +232,6 @@ namespace RalraRia.View.Swim
         /// </summary>
         private string SendFileToCloud(string filePath) {
             SftpUploader.UploadFile("files.example", 22, Environment.GetEnvironmentVariable("SWIM_REPORT_SFTP_USER"), Environment.GetEnvironmentVariable("SWIM_REPORT_SFTP_PASSWORD"), filePath, "/home/soft/nginx/staticFile/WinPadApp/Swim_Report/");
-            PrintViewModel vm = (PrintViewModel)this.DataContext;
             return "https://files.example/WinPadApp/Swim_Report/" + Path.GetFileName(filePath);
         }
         /// <summary>
@@ -244,14 +240,14 @@ namespace RalraRia.View.Swim
         /// is 800x300. Sizes are ActualWidth and ActualHeight truncated to int, so the grid must
         /// already be laid out.
         /// </summary>
-        private static void SaveGirdToImage(Grid printUI,FrameworkElement parent, String path)
+        private static void SaveGridToImage(Grid printUI,FrameworkElement parent, String path)
         {
             int printUIWidth = (int)printUI.ActualWidth;
             int printUIHeight = (int)printUI.ActualHeight;
-            int bitMapWitdh = (int)(int)Math.Max(printUI.ActualWidth, parent.ActualWidth);
+            int bitmapWidth = (int)Math.Max(printUI.ActualWidth, parent.ActualWidth);
             int bitmapHeight = (int)Math.Max(printUI.ActualHeight, parent.ActualHeight);
 
-            ControlTools.UISaveToImage(printUI, path, bitMapWitdh, bitmapHeight, printUIWidth, printUIHeight);
+            ControlTools.UISaveToImage(printUI, path, bitmapWidth, bitmapHeight, printUIWidth, printUIHeight);
         }
 
         /// <summary>

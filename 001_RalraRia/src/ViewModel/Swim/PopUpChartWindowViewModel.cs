@@ -1,10 +1,10 @@
 /*
  * Builds a two-series column chart of peak power for a pop-up window. The constructor sets up the
  * X and Y axes and creates two empty point collections. It wraps each collection in its own column
- * series, then copies the caller's left and right points into them. Because each series holds its
+ * series, then copies the caller's right and left points into them. Because each series holds its
  * collection by reference, those additions are what the chart draws. If the longer side has more
  * points than the default X window holds, the window moves to the end and horizontal zoom and pan
- * is enabled; otherwise zoom is turned off. Clicking a left-side bar restores the default window
+ * is enabled; otherwise zoom is turned off. Clicking a right-side bar restores the default window
  * when the view has been panned left of it.
  */
 using System.Collections.Generic;
@@ -39,7 +39,7 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         private const double barchartMinLimit = -0.2;
         private const double barchartMaxLimit = 10.6;
-        private string YAxisName = "";
+        private string seriesNameKey = "";
         [ObservableProperty]
         private ObservableCollection<ISeries> barchartSeries = new ObservableCollection<ISeries>();
         [ObservableProperty]
@@ -55,23 +55,23 @@ namespace RalraRia.ViewModel.Swim
         [ObservableProperty]
         private Axis[] barchartYAxes;
         [ObservableProperty]
-        private ObservableCollection<ObservablePoint> showDataLeftCollection;
-        [ObservableProperty]
         private ObservableCollection<ObservablePoint> showDataRightCollection;
+        [ObservableProperty]
+        private ObservableCollection<ObservablePoint> showDataLeftCollection;
         /// <summary>
         /// Builds one column series that draws the given collection directly, so later additions to
         /// that collection appear in the chart. The series name is looked up in the application
-        /// resources under YAxisName, and isLeft picks the colour. Only the left series gets the
-        /// click handler, so clicking a right-side bar does nothing.
+        /// resources under seriesNameKey, and isRight picks the colour. Only the right series gets the
+        /// click handler, so clicking a left-side bar does nothing.
         /// </summary>
-        private void AddDataPointToSeries(bool isLeft,ObservableCollection<ISeries> series, ObservableCollection<ObservablePoint> points)
+        private void AddDataPointToSeries(bool isRight,ObservableCollection<ISeries> series, ObservableCollection<ObservablePoint> points)
         {
-            string Names = (string)(App.Current.Resources[YAxisName]);
-            string colorCode = isLeft ? Color1Code : Color2Code;
+            string seriesName = (string)(App.Current.Resources[seriesNameKey]);
+            string colorCode = isRight ? Color1Code : Color2Code;
 
-            var ColumnSerie = new ColumnSeries<ObservablePoint>
+            var columnSeries = new ColumnSeries<ObservablePoint>
             {
-                Name = Names,
+                Name = seriesName,
                 Values = points,
                 Stroke = new SolidColorPaint(SKColors.Transparent),  // 数据点样式
                 Rx = 5,
@@ -84,17 +84,17 @@ namespace RalraRia.ViewModel.Swim
                 DataLabelsPaint = new SolidColorPaint(SKColor.Parse(colorCode)),
                 Fill = new SolidColorPaint(SKColor.Parse(colorCode))
         };
-            if (isLeft)
+            if (isRight)
             {
-                ColumnSerie.ChartPointPointerDown += ColumnSerie_ChartPointPointerDown;
+                columnSeries.ChartPointPointerDown += ColumnSeries_ChartPointPointerDown;
             }
-            series.Add(ColumnSerie);
+            series.Add(columnSeries);
         }
 
         /// <summary>
-        /// Runs when a bar in the left series is pressed.
+        /// Runs when a bar in the right series is pressed.
         /// </summary>
-        private void ColumnSerie_ChartPointPointerDown(IChartView chart, ChartPoint<ObservablePoint, RoundedRectangleGeometry, LabelGeometry> point)
+        private void ColumnSeries_ChartPointPointerDown(IChartView chart, ChartPoint<ObservablePoint, RoundedRectangleGeometry, LabelGeometry> point)
         {
             // 设置绑定属性
             if (BarchartXAxes[0].MinLimit < barchartMinLimit)
@@ -102,17 +102,11 @@ namespace RalraRia.ViewModel.Swim
                 BarchartXAxes[0].MinLimit = barchartMinLimit;
                 BarchartXAxes[0].MaxLimit = barchartMaxLimit;
             }
-            var value = point?.Visual;
-            if (value == null)
-            {
-                return;
-            }
-            var CurrentIndex = point.Model.X;
         }
 
         /// <summary>
-        /// showData must hold at least two collections: index 0 is the left side and index 1 the
-        /// right. With fewer, AddBarPointToChart throws when it indexes them.
+        /// showData must hold at least two collections: index 0 is the right side and index 1 the
+        /// left. With fewer, AddBarPointToChart throws when it indexes them.
         /// </summary>
         public PopUpChartWindowViewModel(string showDataType,List<ObservableCollection<ObservablePoint>> showData)
         {
@@ -137,13 +131,13 @@ namespace RalraRia.ViewModel.Swim
                 }
             };
             // The series are named by the data shown: PeakPower, PeakSpeed or StrokeDist.
-            YAxisName = "TrainingView_Popup_" + showDataType;
+            seriesNameKey = "TrainingView_Popup_" + showDataType;
             // The collections must exist before AddDataPointToSeries, because each series keeps
             // the instance it is given.
-            ShowDataLeftCollection = new ObservableCollection<ObservablePoint>();
             ShowDataRightCollection = new ObservableCollection<ObservablePoint>();
-            AddDataPointToSeries(true, BarchartSeries, ShowDataLeftCollection);
-            AddDataPointToSeries(false, BarchartSeries, ShowDataRightCollection);
+            ShowDataLeftCollection = new ObservableCollection<ObservablePoint>();
+            AddDataPointToSeries(true, BarchartSeries, ShowDataRightCollection);
+            AddDataPointToSeries(false, BarchartSeries, ShowDataLeftCollection);
             // Starts from the default window, which AddBarPointToChart may shift to the newest
             // points.
             BarchartXAxes[0].MinLimit = barchartMinLimit;
@@ -158,25 +152,25 @@ namespace RalraRia.ViewModel.Swim
         private void AddBarPointToChart(List<ObservableCollection<ObservablePoint>> showData)
         {
             
-            foreach(var leftValue in showData[0])
-            {
-                ShowDataLeftCollection.Add(leftValue);
-            }
-
-            foreach (var rightValue in showData[1])
+            foreach(var rightValue in showData[0])
             {
                 ShowDataRightCollection.Add(rightValue);
             }
+
+            foreach (var leftValue in showData[1])
+            {
+                ShowDataLeftCollection.Add(leftValue);
+            }
             // Uses the longer of the two lists, since the window must cover whichever side has
             // more bars.
-            int maxValue = (showData[0].Count > showData[1].Count) ? showData[0].Count:showData[1].Count;
-            if (maxValue > barchartMaxLimit)
+            int maxPointCount = (showData[0].Count > showData[1].Count) ? showData[0].Count:showData[1].Count;
+            if (maxPointCount > barchartMaxLimit)
             {
                 // The window keeps its 10.8-unit width but ends at the point count. With 15
                 // points, MinLimit = 15 - 10.6 - 0.2 = 4.2 and MaxLimit = 15. With 11 points, the
                 // window runs from 0.2 to 11.
-                BarchartXAxes[0].MinLimit = maxValue - barchartMaxLimit + barchartMinLimit;
-                BarchartXAxes[0].MaxLimit = maxValue;
+                BarchartXAxes[0].MinLimit = maxPointCount - barchartMaxLimit + barchartMinLimit;
+                BarchartXAxes[0].MaxLimit = maxPointCount;
                 BarchartZooMode = ZoomAndPanMode.X;
             }
             else

@@ -303,33 +303,33 @@ namespace RalraRia.ViewModel.Swim
 
                 // TrainingData must hold a swim model with both motor lists set; motor 1 feeds
                 // Motor1Table and motor 2 feeds Motor2Table.
-                Model.Swim.Swim_TrainingDataModel tr = (Model.Swim.Swim_TrainingDataModel)TrainingData;
-                CaleTableData(tr.Motor1_Data, Motor1Table);
-                CaleTableData(tr.Motor2_Data, Motor2Table);
+                Model.Swim.Swim_TrainingDataModel swimData = (Model.Swim.Swim_TrainingDataModel)TrainingData;
+                CalcTableData(swimData.Motor1_Data, Motor1Table);
+                CalcTableData(swimData.Motor2_Data, Motor2Table);
 
-                FillPowerChartLineData(tr.Motor1_Data, m1_chartHistoryData_power);
-                FillPowerChartLineData(tr.Motor2_Data, m2_chartHistoryData_power);
-                FillSpeedChartLineData(tr.Motor1_Data, m1_chartHistoryData_speed);
-                FillSpeedChartLineData(tr.Motor2_Data, m2_chartHistoryData_speed);
+                FillPowerChartLineData(swimData.Motor1_Data, m1_chartHistoryData_power);
+                FillPowerChartLineData(swimData.Motor2_Data, m2_chartHistoryData_power);
+                FillSpeedChartLineData(swimData.Motor1_Data, m1_chartHistoryData_speed);
+                FillSpeedChartLineData(swimData.Motor2_Data, m2_chartHistoryData_speed);
 
                 // Motor 1 strokes take the first colour and motor 2 strokes the second, adding one
                 // line per stroke to each chart.
-                foreach (var doot in m1_chartHistoryData_power)
+                foreach (var stroke in m1_chartHistoryData_power)
                 {
-                    AddDataPointToSeries(StrengthTimeChartSeries, doot.Value, true);
+                    AddDataPointToSeries(StrengthTimeChartSeries, stroke.Value, true);
                 }
-                foreach (var doot in m2_chartHistoryData_power)
+                foreach (var stroke in m2_chartHistoryData_power)
                 {
-                    AddDataPointToSeries(StrengthTimeChartSeries, doot.Value, false);
+                    AddDataPointToSeries(StrengthTimeChartSeries, stroke.Value, false);
                 }
 
-                foreach (var doot in m1_chartHistoryData_speed)
+                foreach (var stroke in m1_chartHistoryData_speed)
                 {
-                    AddDataPointToSeries(SpeedTimeChartSeries, doot.Value, true);
+                    AddDataPointToSeries(SpeedTimeChartSeries, stroke.Value, true);
                 }
-                foreach (var doot in m2_chartHistoryData_speed)
+                foreach (var stroke in m2_chartHistoryData_speed)
                 {
-                    AddDataPointToSeries(SpeedTimeChartSeries, doot.Value, false);
+                    AddDataPointToSeries(SpeedTimeChartSeries, stroke.Value, false);
                 }
             }
             catch (Exception ex)
@@ -346,7 +346,7 @@ namespace RalraRia.ViewModel.Swim
         /// displacement figures. Example: three strokes averaging 120, 100 and 90 power give
         /// TotalPower 310, MaxPower 120 and AttePower (120 − 90) / 120 = 0.25.
         /// </summary>
-        private void CaleTableData(List<CleanDeviceData> motorData, Model.Swim.PrintTableData showData)
+        private void CalcTableData(List<CleanDeviceData> motorData, Model.Swim.PrintTableData showData)
         {
             // An empty list, such as for an unused motor, leaves the table at its defaults.
             if (motorData.Count == 0)
@@ -355,17 +355,17 @@ namespace RalraRia.ViewModel.Swim
             }
             // Splits samples by isCon, so each stroke has an isCon true group and an isCon false
             // group under the same count.
-            var showGroup_con = motorData.Where(o => o.isCon == true).GroupBy(o => o.count);
-            var showGroup_dis = motorData.Where(o => o.isCon == false).GroupBy(o => o.count);
+            var conStrokes = motorData.Where(o => o.isCon).GroupBy(o => o.count);
+            var nonConStrokes = motorData.Where(o => !o.isCon).GroupBy(o => o.count);
 
-            var avgSpeed = showGroup_con.Select(g => g.Average(i => i.speed));
-            // Per-stroke average of speed × 9.8 × strength. Despite its name it holds averages,
-            // and every power figure below is derived from it.
-            var sumStrength = showGroup_con.Select(g => g.Average((i => i.speed * 9.8 * i.strength)));
-            var sumDisp = showGroup_con.Select(g => g.Max(i => i.disp));
+            var avgSpeedPerStroke = conStrokes.Select(g => g.Average(i => i.speed));
+            // Per-stroke average of speed × 9.8 × strength; every power figure below is derived
+            // from it.
+            var avgPowerPerStroke = conStrokes.Select(g => g.Average((i => i.speed * 9.8 * i.strength)));
+            var maxDispPerStroke = conStrokes.Select(g => g.Max(i => i.disp));
 
             // Lowest per-stroke power; it is used only for AttePower.
-            var mmax_speed = (float)sumStrength.Min();
+            var minPower = (float)avgPowerPerStroke.Min();
             // Counts distinct count values across both isCon groups, so a stroke is counted even
             // if it has only one phase.
             showData.PullCount = motorData.GroupBy(o => o.count).Count();
@@ -374,20 +374,19 @@ namespace RalraRia.ViewModel.Swim
             showData.PullFreq = motorData.Count > 0 ? (motorData.Count / motorData.Sum(o => o.timeFlag) * 60) : 0;
             // For each isCon false stroke, takes the timeFlag of its last sample in list order and
             // adds them up. Example: strokes ending at 1.5 and 1.8 give 3.3.
-            float sum = showGroup_dis.Select(o => o.LastOrDefault().timeFlag).Sum();
-            showData.PullTimes = sum;
+            showData.PullTimes = nonConStrokes.Select(o => o.LastOrDefault().timeFlag).Sum();
 
             // Sum of each stroke's largest disp.
-            showData.TotalDisp = sumDisp.Sum(x => x);
-            showData.TotalPower = (float)sumStrength.Sum(x => x);
-            showData.AvgSpeed = avgSpeed.Average(x => x);
-            showData.MaxPower = (float)sumStrength.Max(x => x);
-            showData.AttePower = (showData.MaxPower - mmax_speed) / showData.MaxPower;
+            showData.TotalDisp = maxDispPerStroke.Sum(x => x);
+            showData.TotalPower = (float)avgPowerPerStroke.Sum(x => x);
+            showData.AvgSpeed = avgSpeedPerStroke.Average(x => x);
+            showData.MaxPower = (float)avgPowerPerStroke.Max(x => x);
+            showData.AttePower = (showData.MaxPower - minPower) / showData.MaxPower;
             // Relative spread of the per-stroke average speeds. Example: a highest of 1.2 and a
             // lowest of 0.9 give (1.2 − 0.9) / 1.2 = 0.25.
-            showData.AtteSpeed = (avgSpeed.Max(x => x) - avgSpeed.Min(x => x)) / avgSpeed.Max(x => x);
+            showData.AtteSpeed = (avgSpeedPerStroke.Max(x => x) - avgSpeedPerStroke.Min(x => x)) / avgSpeedPerStroke.Max(x => x);
             // Same spread formula, applied to the per-stroke maximum disp.
-            showData.AtteDisp = (sumDisp.Max(x => x) - sumDisp.Min(x => x)) / sumDisp.Max(x => x);
+            showData.AtteDisp = (maxDispPerStroke.Max(x => x) - maxDispPerStroke.Min(x => x)) / maxDispPerStroke.Max(x => x);
         }
 
         [RelayCommand]
@@ -414,8 +413,8 @@ namespace RalraRia.ViewModel.Swim
             {
                 try
                 {
-                    var dbContent = ZenreVex.DorraVio.MotorModel.DB.HC_DbContext.GetInstance();
-                    var ss = (Model.Swim.Swim_TrainingDataModel)TrainingData;
+                    var dbContext = ZenreVex.DorraVio.MotorModel.DB.HC_DbContext.GetInstance();
+                    var swimData = (Model.Swim.Swim_TrainingDataModel)TrainingData;
 
                     // Merges both motors into one row. MaxPower and maxSpeed take the larger isCon
                     // true maximum of the two motors, with MaxPower rounded to one decimal.
@@ -426,24 +425,24 @@ namespace RalraRia.ViewModel.Swim
                     var data = new HC_TrainingHistory()
                     {
                         guid = Guid.NewGuid(),
-                        modeName = ss.LastWorkMode,
+                        modeName = swimData.LastWorkMode,
                         userId = 0,
-                        MaxPower = Math.Round(Math.Max(ss.Motor1_Data.Count > 0 ? ss.Motor1_Data.Where(o => o.isCon == true).Select(o => o.power).Max() : 0, ss.Motor2_Data.Count > 0 ? ss.Motor2_Data.Where(o => o.isCon == true).Select(o => o.power).Max() : 0), 1),
-                        maxSpeed = Math.Max(ss.Motor1_Data.Count > 0 ? ss.Motor1_Data.Where(o => o.isCon == true).Select(o => o.speed).Max() : 0, ss.Motor2_Data.Count > 0 ? ss.Motor2_Data.Where(o => o.isCon == true).Select(o => o.speed).Max() : 0),
+                        MaxPower = Math.Round(Math.Max(swimData.Motor1_Data.Count > 0 ? swimData.Motor1_Data.Where(o => o.isCon).Select(o => o.power).Max() : 0, swimData.Motor2_Data.Count > 0 ? swimData.Motor2_Data.Where(o => o.isCon).Select(o => o.power).Max() : 0), 1),
+                        maxSpeed = Math.Max(swimData.Motor1_Data.Count > 0 ? swimData.Motor1_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0, swimData.Motor2_Data.Count > 0 ? swimData.Motor2_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0),
                         TimeCount = TimeSpan.FromSeconds(Math.Max(
-            ss.Motor1_Data.Count > 0 ? ss.Motor1_Data
+            swimData.Motor1_Data.Count > 0 ? swimData.Motor1_Data
                 .GroupBy(o => o.count)
                 .Select(group => group.OrderByDescending(item => item.timeFlag).First().timeFlag)
                 .Sum() : 0,
-            ss.Motor2_Data.Count > 0 ? ss.Motor2_Data
+            swimData.Motor2_Data.Count > 0 ? swimData.Motor2_Data
                 .GroupBy(o => o.count)
                 .Select(group => group.OrderByDescending(item => item.timeFlag).First().timeFlag)
                 .Sum() : 0)),
-                        pullCount = Math.Max(ss.Motor1_Data.Count > 0 ? ss.Motor1_Data.GroupBy(o => o.count).Count() : 0, ss.Motor2_Data.Count > 0 ? ss.Motor2_Data.GroupBy(o => o.count).Count() : 0),
+                        pullCount = Math.Max(swimData.Motor1_Data.Count > 0 ? swimData.Motor1_Data.GroupBy(o => o.count).Count() : 0, swimData.Motor2_Data.Count > 0 ? swimData.Motor2_Data.GroupBy(o => o.count).Count() : 0),
                         pointData = Newtonsoft.Json.JsonConvert.SerializeObject(new List<List<CleanDeviceData>>()
                         {
-                        ss.Motor1_Data,
-                        ss.Motor2_Data
+                        swimData.Motor1_Data,
+                        swimData.Motor2_Data
                         }),
                         startTrainingTime = TrainingData.LastTrainingStartTime,
                         stopTrainingTime = DateTime.Now,
@@ -451,7 +450,7 @@ namespace RalraRia.ViewModel.Swim
 
                     // The flag is only cleared if this call returns without throwing, so a failed
                     // save leaves the button active for another try.
-                    dbContent.SaveTrainingHistoryAsync(data, 100);
+                    dbContext.SaveTrainingHistoryAsync(data, 100);
                     SaveButtonEnable = false;
                     WeakReferenceMessenger.Default.Send<GlobalNoticeMessage>(new GlobalNoticeMessage((string)(Application.Current.Resources["Notice_SavedSuccess"]!)));
                 }
@@ -488,14 +487,14 @@ namespace RalraRia.ViewModel.Swim
         }
 
         /// <summary>
-        /// Appends one line for one stroke. isMotor0 is true for motor 1 and selects Color1Code,
+        /// Appends one line for one stroke. isMotor1 is true for motor 1 and selects Color1Code,
         /// otherwise Color2Code. Every line gets the same HistogramECC name, so legend entries
         /// repeat per stroke.
         /// </summary>
-        private void AddDataPointToSeries(ObservableCollection<ISeries> series, ObservableCollection<ObservablePoint> points, bool isMotor0)
+        private void AddDataPointToSeries(ObservableCollection<ISeries> series, ObservableCollection<ObservablePoint> points, bool isMotor1)
         {
             var name = (string)(Application.Current.Resources["HistogramECC"]!);
-            string strokeColor = isMotor0 ? Color1Code : Color2Code;
+            string strokeColor = isMotor1 ? Color1Code : Color2Code;
 
             // The line has no area fill, and small markers in the same colour as the line.
             series.Add(new LiveChartsCore.SkiaSharpView.LineSeries<ObservablePoint>

@@ -1,5 +1,5 @@
 /*
- * Runs the swim training screen for two motor-driven arms. MOTOR_1 maps to the right side and
+ * Runs the swim training screen for two motor-driven arms. Motor1 maps to the right side and
  * every other motor id to the left. Live samples and motor events arrive through PowerUnit
  * handlers. Each sample is stored in a per-arm list, updates the real-time panel and extends the
  * current stroke's power, speed and distance lines. A pull-end event then computes totals,
@@ -54,7 +54,7 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         private const string PrimaryColorHexCode = "#FFFFFF";
         /// <summary>
-        /// Resource keys for the bar-chart toggle button text: ReflushShowBarchartContent shows the
+        /// Resource keys for the bar-chart toggle button text: RefreshShowBarchartContent shows the
         /// hide key while the bar chart is visible and the show key while it is hidden.
         /// </summary>
         private const string showBarchartTitle = "Training_Chart_ShowBarchart";
@@ -176,11 +176,11 @@ namespace RalraRia.ViewModel.Swim
         [ObservableProperty]
         private double maxEccSpeedLevel = 1d;
         /// <summary>
-        /// Set when each motor reports EXIT_TRAINING_SUCCESS. The screen leaves only once both
+        /// Set when each motor reports ExitTrainingModeSuccess. The screen leaves only once both
         /// flags are true, whichever motor answers first.
         /// </summary>
-        private bool motor1ExitSuccessed = false;
-        private bool motor2ExitSuccessed = false;
+        private bool motor1ExitSucceeded = false;
+        private bool motor2ExitSucceeded = false;
         /// <summary>
         /// 衰减数据区域
         /// </summary>
@@ -279,7 +279,7 @@ namespace RalraRia.ViewModel.Swim
         /// <summary>
         /// 右手的当前次数的图表信息Data点集合(动力值)
         /// </summary>
-        private List<ObservableCollection<ObservablePoint>> motrRight_listOnePullChartHistoryData = new List<ObservableCollection<ObservablePoint>>()
+        private List<ObservableCollection<ObservablePoint>> motorRight_listOnePullChartHistoryData = new List<ObservableCollection<ObservablePoint>>()
         {
             new ObservableCollection<ObservablePoint>(),new ObservableCollection<ObservablePoint>(),new ObservableCollection<ObservablePoint>()
         };
@@ -606,7 +606,7 @@ namespace RalraRia.ViewModel.Swim
                 // Goes through the setters so both row heights raise change notifications, then
                 // sets the toggle button text to match the restored bar-chart state.
                 SetChart2Visible(IsBarChartVisibility);
-                ReflushShowBarchartContent();
+                RefreshShowBarchartContent();
             }
             catch (Exception ex)
             {
@@ -653,7 +653,7 @@ namespace RalraRia.ViewModel.Swim
         }
 
         /// <summary>
-        /// Dispatches motor events. In every two-way branch, MOTOR_1 goes to the right-side state
+        /// Dispatches motor events. In every two-way branch, Motor1 goes to the right-side state
         /// and any other id to the left. Level up and down events go through the property setters,
         /// so the change handlers clamp them and send them to the motors.
         /// </summary>
@@ -662,9 +662,9 @@ namespace RalraRia.ViewModel.Swim
             switch (e.type)
             {
                 case Enum_Motor_Event_Type.ExitTrainingModeSuccess:
-                    if (e.MotorId == Enum_Motor_Index_Flag.Motor1) motor1ExitSuccessed = true;
-                    else motor2ExitSuccessed = true;
-                    if (motor1ExitSuccessed && motor2ExitSuccessed)
+                    if (e.MotorId == Enum_Motor_Index_Flag.Motor1) motor1ExitSucceeded = true;
+                    else motor2ExitSucceeded = true;
+                    if (motor1ExitSucceeded && motor2ExitSucceeded)
                     {
                         // With no samples from either arm there is nothing to print, so the screen
                         // returns to mode selection. Otherwise the print type is set and the
@@ -695,8 +695,8 @@ namespace RalraRia.ViewModel.Swim
                     WeakReferenceMessenger.Default.Send(new GlobalNoticeMessage(WaitMessage));
                     WaitEnterViewShow = false;
                     break;
-                // PULL_START clears the arm's live stroke lines. The previous stroke must
-                // therefore already have been archived and turned into bars by PULL_END.
+                // OnePullStarted clears the arm's live stroke lines. The previous stroke must
+                // therefore already have been archived and turned into bars by OnePullFinished.
                 case Enum_Motor_Event_Type.OnePullStarted:
                     //新的一次动作开始了!需要清除画板上当前的路径图
                     NewPullStart(e.MotorId);
@@ -712,7 +712,7 @@ namespace RalraRia.ViewModel.Swim
                         OnePullEnd(e.MotorId, RtData.Motor_Left, Motor2Data, ref motor2TimeCount);
                     }
                     break;
-                // ECC_START adds the elapsed time of the phase just finished to that arm's time
+                // EccStarted adds the elapsed time of the phase just finished to that arm's time
                 // offset. Later non-ECC samples then continue along the same x axis instead of
                 // restarting at zero.
                 case Enum_Motor_Event_Type.EccStarted:
@@ -762,14 +762,14 @@ namespace RalraRia.ViewModel.Swim
         private void NewTrainingDataRecv(Enum_Motor_Index_Flag motorId, RtReadData data)
         {
             LogHelper.Debug(data.ToString());
-            ///解析出数据来
-            ///首先以离心时间为基准做累计
+            //解析出数据来
+            //首先以离心时间为基准做累计
             float sumTime = motorId == Enum_Motor_Index_Flag.Motor1 ? (float)motor1ChartConTimeCount : (float)motor2ChartConTimeCount;
 
             // Samples of type Con keep their own time and are flagged isCon; all other samples are
             // shifted by sumTime. Example: the Con phase ends at 1.2 s, EccStarted adds 1.2 to the
             // offset, and a following sample with Ti 0.3 gets timeFlag 1.5.
-            CleanDeviceData rtData = new CleanDeviceData()
+            CleanDeviceData sample = new CleanDeviceData()
             {
                 motorId = motorId,
                 disp = data.Pos,
@@ -785,16 +785,16 @@ namespace RalraRia.ViewModel.Swim
             // belong to the same side, or totals and averages would mix arms.
             var rtMainModel = motorId == Enum_Motor_Index_Flag.Motor1 ? RtData.Motor_Right : RtData.Motor_Left;
             var motorData = motorId == Enum_Motor_Index_Flag.Motor1 ? Motor1Data : Motor2Data;
-            CleanDataRecv(rtData, rtMainModel, motorData);
+            CleanDataRecv(sample, rtMainModel, motorData);
             // Only isCon samples are kept as the arm's last message; samples of the other type
             // never replace it.
-            if (motorId == Enum_Motor_Index_Flag.Motor1 && rtData.isCon)
+            if (motorId == Enum_Motor_Index_Flag.Motor1 && sample.isCon)
             {
-                this.motor1LastMessage = rtData;
+                this.motor1LastMessage = sample;
             }
-            if (motorId == Enum_Motor_Index_Flag.Motor2 && rtData.isCon)
+            if (motorId == Enum_Motor_Index_Flag.Motor2 && sample.isCon)
             {
-                this.motor2LastMessage = rtData;
+                this.motor2LastMessage = sample;
             }
         }
         /// <summary>
@@ -829,7 +829,7 @@ namespace RalraRia.ViewModel.Swim
         /// <param name="motorId"></param>
         /// <param name="motorRtData"></param>
         /// <param name="motorData"></param>
-        private void OnePullEnd(Enum_Motor_Index_Flag motorId, Motor_Rt_Data motorRtData, List<CleanDeviceData> motorData, ref double timeCountTemp)
+        private void OnePullEnd(Enum_Motor_Index_Flag motorId, Motor_Rt_Data motorRtData, List<CleanDeviceData> motorData, ref double totalTimeCount)
         {
             //其实更新的数据都有了来源
             //1，累计峰值动力
@@ -841,12 +841,12 @@ namespace RalraRia.ViewModel.Swim
             if (motorId == Enum_Motor_Index_Flag.Motor1)
             {
                 //当前数据是右手的数据
-                UiData2(ref _rightTempData, Motor1Data);
+                UpdateAttenuationAndRatio(ref _rightTempData, Motor1Data);
             }
             else
             {
                 //当前数据是左手的数据
-                UiData2(ref _leftTempData, Motor2Data);
+                UpdateAttenuationAndRatio(ref _leftTempData, Motor2Data);
             }
             //上方界面的图表更新
             UpdateUIData();
@@ -855,18 +855,18 @@ namespace RalraRia.ViewModel.Swim
             // Before this point, TotalPower has gained the highest isCon power of the stroke
             // identified by the last sample's count (0 if there is none), and TotalDisp the
             // distance of that stroke's last isCon sample. Archiving and bars both read the live
-            // lines, so they must run before the next PULL_START clears them. Each adds exactly
+            // lines, so they must run before the next OnePullStarted clears them. Each adds exactly
             // one entry per stroke, so archive key k and bar x = k name the same stroke.
             AddBarPointToChart(motorId == Enum_Motor_Index_Flag.Motor1);
 
             // TimeFlag only covers the current stroke, so its final value is added to the running
             // set time. Example: strokes ending at 1.5 s and 1.7 s give 3.2 s. With Count 10 and
             // 30 s accumulated, Freq is 10 / 0.5 = 20 strokes per minute.
-            timeCountTemp += motorRtData.TimeFlag.TotalSeconds;
+            totalTimeCount += motorRtData.TimeFlag.TotalSeconds;
             // Shows the accumulated set time until the next sample, whose CleanDataRecv call
             // writes the per-stroke time into TimeFlag again.
-            motorRtData.TimeFlag = FloatToTS(timeCountTemp);
-            motorRtData.Freq = (float)(motorRtData.Count / (timeCountTemp / 60));
+            motorRtData.TimeFlag = FloatToTS(totalTimeCount);
+            motorRtData.Freq = (float)(motorRtData.Count / (totalTimeCount / 60));
         }
         /// <summary>
         /// 离心开始
@@ -912,30 +912,30 @@ namespace RalraRia.ViewModel.Swim
         /// the last sample's count, using isCon samples only. rtTemp is passed by ref so the
         /// updates land in the caller's field.
         /// </summary>
-        private void UiData2(ref Rt_Temp_Data rtTemp, List<CleanDeviceData> MotorData)
+        private void UpdateAttenuationAndRatio(ref Rt_Temp_Data rtTemp, List<CleanDeviceData> MotorData)
         {
 
             var PullIndex = MotorData.LastOrDefault().count;
-            var allDataForOnePull = MotorData.Where(o => o.count == PullIndex && o.isCon).Select(o => o.strength * 9.8 * o.speed);
-            var avgSpeedDataFor4Pull = MotorData.Where(o => o.count == PullIndex && o.isCon).Select(o => o.speed);
+            var powersForOnePull = MotorData.Where(o => o.count == PullIndex && o.isCon).Select(o => o.strength * 9.8 * o.speed);
+            var speedsForOnePull = MotorData.Where(o => o.count == PullIndex && o.isCon).Select(o => o.speed);
             // Unlike power and speed, distance takes the maximum over every isCon sample of the
             // whole set, not just this stroke.
             var max_disp = MotorData.Where(o => o.isCon).Select(o => o.disp).Max();
-            var avg1 = allDataForOnePull.Average();
-            var avg2 = avgSpeedDataFor4Pull.Average();
+            var avgPower = powersForOnePull.Average();
+            var avgSpeed = speedsForOnePull.Average();
             //当前的数据和上一次数据的对比
             // An arm's first stroke has no earlier average to compare with, so it shows 0.
-            Attenuation.Atte_Power = rtTemp.AvgPower == 0 ? 0 : (float)((avg1 - rtTemp.AvgPower) / rtTemp.AvgPower) * 100;
-            Attenuation.Atte_Speed = rtTemp.AvgSpeed == 0 ? 0 : (float)((avg2 - rtTemp.AvgSpeed) / rtTemp.AvgSpeed) * 100;
-            Attenuation.Atte_Disp = rtTemp.AvgDisp == 0 ? 0 : (float)((max_disp - rtTemp.AvgDisp) / rtTemp.AvgDisp) * 100;
+            Attenuation.Atte_Power = rtTemp.AvgPower == 0 ? 0 : (float)((avgPower - rtTemp.AvgPower) / rtTemp.AvgPower) * 100;
+            Attenuation.Atte_Speed = rtTemp.AvgSpeed == 0 ? 0 : (avgSpeed - rtTemp.AvgSpeed) / rtTemp.AvgSpeed * 100;
+            Attenuation.Atte_Disp = rtTemp.AvgDisp == 0 ? 0 : (max_disp - rtTemp.AvgDisp) / rtTemp.AvgDisp * 100;
             //更新上次数据的值
-            rtTemp.AvgPower = (rtTemp.AvgPower + avg1) / 2;
-            rtTemp.PullMaxPower = allDataForOnePull.Max();
-            rtTemp.AvgSpeed = (rtTemp.AvgSpeed + avgSpeedDataFor4Pull.Average()) / 2;
-            rtTemp.PullMaxSpeed = avgSpeedDataFor4Pull.Max();
+            rtTemp.AvgPower = (rtTemp.AvgPower + avgPower) / 2;
+            rtTemp.PullMaxPower = powersForOnePull.Max();
+            rtTemp.AvgSpeed = (rtTemp.AvgSpeed + avgSpeed) / 2;
+            rtTemp.PullMaxSpeed = speedsForOnePull.Max();
             //低潮高潮比值
             RatioValue.PowerRatio = ((float)(rtTemp.PullMaxPower / rtTemp.AvgPower)) * 100;
-            RatioValue.SpeedRatio = ((float)(rtTemp.PullMaxSpeed / rtTemp.AvgSpeed)) * 100;
+            RatioValue.SpeedRatio = rtTemp.PullMaxSpeed / rtTemp.AvgSpeed * 100;
             // Updated last, so Atte_Disp above compared against the value from before this stroke.
             rtTemp.AvgDisp = (rtTemp.AvgDisp + max_disp) / 2;
         }
@@ -949,9 +949,9 @@ namespace RalraRia.ViewModel.Swim
             Compare.Compare_Power = _rightTempData.AvgPower == 0 ? 0 : (float)(_leftTempData.AvgPower / _rightTempData.AvgPower) * 100;
             // Left over right as a percentage: left 90 and right 100 give 90, and values above 100
             // mean the left side is higher.
-            Compare.Compare_Speed = _rightTempData.AvgSpeed == 0 ? 0 : (float)(_leftTempData.AvgSpeed / _rightTempData.AvgSpeed) * 100;
-            Compare.Compare_Disp = _rightTempData.AvgDisp == 0 ? 0 : (float)(_leftTempData.AvgDisp / _rightTempData.AvgDisp) * 100;
-            Compare.Compare_TotalPower = RtData.Motor_Right.TotalPower == 0 ? 0 : (float)(RtData.Motor_Left.TotalPower / RtData.Motor_Right.TotalPower) * 100;
+            Compare.Compare_Speed = _rightTempData.AvgSpeed == 0 ? 0 : _leftTempData.AvgSpeed / _rightTempData.AvgSpeed * 100;
+            Compare.Compare_Disp = _rightTempData.AvgDisp == 0 ? 0 : _leftTempData.AvgDisp / _rightTempData.AvgDisp * 100;
+            Compare.Compare_TotalPower = RtData.Motor_Right.TotalPower == 0 ? 0 : RtData.Motor_Left.TotalPower / RtData.Motor_Right.TotalPower * 100;
         }
 
         #endregion
@@ -1016,11 +1016,9 @@ namespace RalraRia.ViewModel.Swim
         {
             //当前界面的显示与隐藏取反
             SetChart2Visible(!isBarChartVisibility);
-            ReflushShowBarchartContent();
-
-            return;
+            RefreshShowBarchartContent();
         }
-        private void ReflushShowBarchartContent()
+        private void RefreshShowBarchartContent()
         {
             ShowBarchartContent = (string)Application.Current.Resources[isBarChartVisibility ? hideBarchartTitle : showBarchartTitle];
         }
@@ -1037,7 +1035,7 @@ namespace RalraRia.ViewModel.Swim
             // Collections are cleared in place rather than replaced. The series built below and
             // any view bindings keep pointing at the same objects.
             motorLeft_chartHistoryData.Clear();
-            foreach (var obj in motrRight_listOnePullChartHistoryData)
+            foreach (var obj in motorRight_listOnePullChartHistoryData)
             {
                 obj.Clear();
             }
@@ -1066,43 +1064,43 @@ namespace RalraRia.ViewModel.Swim
         /// <param name="series"></param>
         /// <param name="points"></param>
         /// <param name="isChartData">是上方的图表显示,还是下方的图表显示</param>
-        /// <param name="isMotor0">是不是右手的,是的话顶掉之前的点</param>
+        /// <param name="isMotorRight">是不是右手的,是的话顶掉之前的点</param>
         private void AddDataPointToSeries(ObservableCollection<ISeries> series,
             ObservableCollection<ObservablePoint> points,
             bool isChartData,
-            bool isMotor0
+            bool isMotorRight
             )
         {
             // Line and column series all take their legend name from this one resource key.
-            string barchart1Name = (string)Application.Current.Resources["HistogramECC"];
+            string seriesName = (string)Application.Current.Resources["HistogramECC"];
             if (isChartData)
             {
                 //上方图表中的数据
-                string color1 = isMotor0 ? Color1Code : Color2Code;
+                string colorCode = isMotorRight ? Color1Code : Color2Code;
 
                 series.Add(
                      new LineSeries<ObservablePoint>
                      {
-                         Name = barchart1Name,
+                         Name = seriesName,
                          Values = points,
                          Fill = null,
                          LineSmoothness = 5,
-                         Stroke = new SolidColorPaint(SKColor.Parse(color1),2.0f ),
+                         Stroke = new SolidColorPaint(SKColor.Parse(colorCode),2.0f ),
                          GeometrySize = 2.0,
-                         GeometryStroke = new SolidColorPaint(SKColor.Parse(color1))
+                         GeometryStroke = new SolidColorPaint(SKColor.Parse(colorCode))
                          {
                              StrokeThickness = 1
                          },
-                         GeometryFill = new SolidColorPaint(SKColor.Parse(color1))
+                         GeometryFill = new SolidColorPaint(SKColor.Parse(colorCode))
                      });
             }
             else
             {
                 //下方柱图中得数据
-                string color1 = isMotor0 ? Color1Code : Color2Code;
+                string colorCode = isMotorRight ? Color1Code : Color2Code;
                 ColumnSeries<ObservablePoint>? columnSerie = new ColumnSeries<ObservablePoint>
                 {
-                    Name = barchart1Name,
+                    Name = seriesName,
                     Values = points,
                     Stroke = new SolidColorPaint(SKColors.Transparent),
                     Rx = 5,
@@ -1112,12 +1110,12 @@ namespace RalraRia.ViewModel.Swim
                     Padding = 3,
                     DataLabelsPosition = DataLabelsPosition.Right,
                     DataLabelsPadding = new LiveChartsCore.Drawing.Padding(0, 0, 0, 0),
-                    DataLabelsPaint = new SolidColorPaint(SKColor.Parse(color1)),
-                    Fill = new SolidColorPaint(SKColor.Parse(color1))
+                    DataLabelsPaint = new SolidColorPaint(SKColor.Parse(colorCode)),
+                    Fill = new SolidColorPaint(SKColor.Parse(colorCode))
                 };
                 // Clearing on the right series lets the right-then-left call order rebuild the bar
                 // chart from scratch. Only the right series gets the click handler.
-                if (isMotor0)
+                if (isMotorRight)
                 {
                     //右手顶掉之前的点
                     series.Clear();
@@ -1161,32 +1159,32 @@ namespace RalraRia.ViewModel.Swim
 
             // The archived points go into collections of their own, so the live lines of a stroke
             // in progress keep their samples for its archive and bars.
-            var targetUiData1 = new ObservableCollection<ObservablePoint>();
-            var targetUiData2 = new ObservableCollection<ObservablePoint>();
+            var rightPoints = new ObservableCollection<ObservablePoint>();
+            var leftPoints = new ObservableCollection<ObservablePoint>();
 
             // Index k is looked up while it does not exceed the number of archived strokes.
             // Archive keys run from 1 to Count, so every bar number in that range is found.
-            var historyData1 = motorRight_chartHistoryData.Count >= index ? motorRight_chartHistoryData[index][chartdataIndex] : null;
-            var historyData2 = motorLeft_chartHistoryData.Count >= index ? motorLeft_chartHistoryData[index][chartdataIndex] : null;
+            var rightHistory = motorRight_chartHistoryData.Count >= index ? motorRight_chartHistoryData[index][chartdataIndex] : null;
+            var leftHistory = motorLeft_chartHistoryData.Count >= index ? motorLeft_chartHistoryData[index][chartdataIndex] : null;
 
-            if (historyData1 != null)
+            if (rightHistory != null)
             {
-                foreach (var Point_Data in historyData1)
+                foreach (var point in rightHistory)
                 {
-                    targetUiData1.Add(Point_Data);
+                    rightPoints.Add(point);
                 }
             }
-            if (historyData2 != null)
+            if (leftHistory != null)
             {
-                foreach (var Point_Data in historyData2)
+                foreach (var point in leftHistory)
                 {
-                    targetUiData2.Add(Point_Data);
+                    leftPoints.Add(point);
                 }
             }
-            // The upper chart shows them until the next PULL_START puts the live lines back.
+            // The upper chart shows them until the next OnePullStarted puts the live lines back.
             ChartSeries.Clear();
-            AddDataPointToSeries(ChartSeries, targetUiData1, true, true);
-            AddDataPointToSeries(ChartSeries, targetUiData2, true, false);
+            AddDataPointToSeries(ChartSeries, rightPoints, true, true);
+            AddDataPointToSeries(ChartSeries, leftPoints, true, false);
             archivedStrokeShown = true;
         }
 
@@ -1194,19 +1192,19 @@ namespace RalraRia.ViewModel.Swim
         /// 向图上添加点
         /// 这个方法内适合做UI更新
         /// </summary>
-        /// <param name="rtData"></param>
-        private void AddChartPointToChart(CleanDeviceData rtData)
+        /// <param name="sample"></param>
+        private void AddChartPointToChart(CleanDeviceData sample)
         {
 
             // Each arm keeps three live lines in a fixed order used throughout the class: 0 power,
             // 1 speed, 2 distance. Power is speed × strength × 9.8, and x is the sample time
             // rounded to two decimals.
-            var targetUiData = rtData.motorId == Enum_Motor_Index_Flag.Motor1 ? this.motrRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData;
+            var targetUiData = sample.motorId == Enum_Motor_Index_Flag.Motor1 ? this.motorRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData;
 
-            var x = Math.Round((double)rtData.timeFlag, 2);
-            var y = (double)((rtData.speed) * rtData.strength * 9.8);
-            var ySpeed = (double)(rtData.speed);
-            var yDisp = (double)rtData.disp;
+            var x = Math.Round((double)sample.timeFlag, 2);
+            var y = sample.speed * sample.strength * 9.8;
+            var ySpeed = (double)(sample.speed);
+            var yDisp = (double)sample.disp;
             targetUiData[0].Add(new ObservablePoint(x, y));
             targetUiData[1].Add(new ObservablePoint(x, ySpeed));
             targetUiData[2].Add(new ObservablePoint(x, yDisp));
@@ -1220,13 +1218,13 @@ namespace RalraRia.ViewModel.Swim
             var motor_barchartPeakPowerPoint = isMotorRight ? this.MotorRight_barchartPeakPowerPoint : this.MotorLeft_barchartPeakPowerPoint;
             var motor_barchartPeakSpeedPoint = isMotorRight ? this.MotorRight_barchartPeakSpeedPoint : this.MotorLeft_barchartPeakSpeedPoint;
             var motor_barchartStrokeDistPoint = isMotorRight ? this.MotorRight_barchartStrokeDistPoint : this.MotorLeft_barchartStrokeDistPoint;
-            var targetUiData0 = isMotorRight ? this.motrRight_listOnePullChartHistoryData[0] : this.motorLeft_listOnePullChartHistoryData[0];
-            var targetUiData1 = isMotorRight ? this.motrRight_listOnePullChartHistoryData[1] : this.motorLeft_listOnePullChartHistoryData[1];
-            var targetUiData2 = isMotorRight ? this.motrRight_listOnePullChartHistoryData[2] : this.motorLeft_listOnePullChartHistoryData[2];
+            var powerLine = isMotorRight ? this.motorRight_listOnePullChartHistoryData[0] : this.motorLeft_listOnePullChartHistoryData[0];
+            var speedLine = isMotorRight ? this.motorRight_listOnePullChartHistoryData[1] : this.motorLeft_listOnePullChartHistoryData[1];
+            var distLine = isMotorRight ? this.motorRight_listOnePullChartHistoryData[2] : this.motorLeft_listOnePullChartHistoryData[2];
             //添加峰值动力点
-            var y = Math.Round((double)targetUiData0.Where(o => o.Y >= 0).Select(o => o.Y).Max(), 0);
-            var ySpeed = Math.Round((double)targetUiData1.Where(o => o.Y >= 0).Select(o => o.Y).Max(), 2);
-            var yStrokeDist = Math.Round((double)targetUiData2.Where(o => o.Y >= 0).Select(o => o.Y).Max(), 2);
+            var y = Math.Round((double)powerLine.Where(o => o.Y >= 0).Select(o => o.Y).Max(), 0);
+            var ySpeed = Math.Round((double)speedLine.Where(o => o.Y >= 0).Select(o => o.Y).Max(), 2);
+            var yStrokeDist = Math.Round((double)distLine.Where(o => o.Y >= 0).Select(o => o.Y).Max(), 2);
             // Count + 1 numbers the bars 1, 2, 3 and so on per arm. The three collections grow
             // together, so their x values always match.
             var x = motor_barchartPeakPowerPoint.Count + 1;
@@ -1265,11 +1263,11 @@ namespace RalraRia.ViewModel.Swim
         private void NewPullResetChart(bool isMotorRight)
         {
             //清除当前的正在画线
-            foreach (var historyDatas in isMotorRight ? this.motrRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData)
+            foreach (var liveLine in isMotorRight ? this.motorRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData)
             {
                 // Clears only the chosen arm's three live lines; the other arm's current stroke
                 // stays drawn.
-                historyDatas.Clear();
+                liveLine.Clear();
             }
         }
         /// <summary>
@@ -1279,11 +1277,10 @@ namespace RalraRia.ViewModel.Swim
         {
             //向历次位置移动
             var targetHistoryData = isMotorRight ? this.motorRight_chartHistoryData : this.motorLeft_chartHistoryData;
-            var targetUiData = isMotorRight ? this.motrRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData;
+            var targetUiData = isMotorRight ? this.motorRight_listOnePullChartHistoryData : this.motorLeft_listOnePullChartHistoryData;
             // Keys are 1-based and follow pull-end order. CopyNew makes independent points, so
-            // clearing the live lines at the next PULL_START leaves the archive intact.
-            int count = targetHistoryData.Count + 1;
-            targetHistoryData.Add(count, CopyNew(targetUiData));
+            // clearing the live lines at the next OnePullStarted leaves the archive intact.
+            targetHistoryData.Add(targetHistoryData.Count + 1, CopyNew(targetUiData));
         }
 
         /// <summary>
@@ -1295,13 +1292,12 @@ namespace RalraRia.ViewModel.Swim
             // 0 picks the power lines and 1 the speed lines of both arms.
             int dataIndex = showPower ? 0 : 1;
             //修改图表Y轴上的文字
-            string yAxisName = showPower ? (string)Application.Current.Resources["Training_Chart_YAxisName_Power"] : (string)Application.Current.Resources["Training_Chart_YAxisName_Speed"];
-            ChartYAxes[0].Name = yAxisName;
+            ChartYAxes[0].Name = showPower ? (string)Application.Current.Resources["Training_Chart_YAxisName_Power"] : (string)Application.Current.Resources["Training_Chart_YAxisName_Speed"];
 
             // Series are rebuilt around the existing live collections. After a switch, the current
             // stroke's other quantity appears at once with the points already recorded.
             ChartSeries.Clear();
-            AddDataPointToSeries(ChartSeries, this.motrRight_listOnePullChartHistoryData[dataIndex], true, true);
+            AddDataPointToSeries(ChartSeries, this.motorRight_listOnePullChartHistoryData[dataIndex], true, true);
             AddDataPointToSeries(ChartSeries, this.motorLeft_listOnePullChartHistoryData[dataIndex], true, false);
 
 
@@ -1348,7 +1344,7 @@ namespace RalraRia.ViewModel.Swim
         private void CloseSure()
         {
             // Sends the exit command to both motors and shows the wait overlay. The view changes
-            // only after EXIT_TRAINING_SUCCESS has arrived from both, in
+            // only after ExitTrainingModeSuccess has arrived from both, in
             // PowerUnit_MotorControlEventHandler.
             PowerUnit.Set_ExitTraining(Enum_Motor_Index_Flag.Motor1);
             PowerUnit.Set_ExitTraining(Enum_Motor_Index_Flag.Motor2);
@@ -1423,7 +1419,7 @@ namespace RalraRia.ViewModel.Swim
                 // samples as 0. The larger arm value is stored, and power is rounded to one
                 // decimal.
                 history.MaxPower = Math.Round(Math.Max(data.Motor1_Data.Count > 0 ? data.Motor1_Data.Where(o => o.isCon).Select(o => o.power).Max() : 0, data.Motor2_Data.Count > 0 ? data.Motor2_Data.Where(o => o.isCon).Select(o => o.power).Max() : 0), 1);
-                history.maxSpeed = (double)Math.Max(data.Motor1_Data.Count > 0 ? data.Motor1_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0, data.Motor2_Data.Count > 0 ? data.Motor2_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0);
+                history.maxSpeed = Math.Max(data.Motor1_Data.Count > 0 ? data.Motor1_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0, data.Motor2_Data.Count > 0 ? data.Motor2_Data.Where(o => o.isCon).Select(o => o.speed).Max() : 0);
                 // A stroke's last timeFlag is its whole length, because the samples after the pull
                 // carry the pull's time as their offset; the strokes' lengths are summed per arm.
                 float timeCount = Math.Max(
@@ -1468,7 +1464,7 @@ namespace RalraRia.ViewModel.Swim
             // starts blank.
             RtData.ClearData();
             RatioValue.PowerRatio = 0;
-            ratioValue.SpeedRatio = 0;
+            RatioValue.SpeedRatio = 0;
             Attenuation.Atte_Power = 0;
             Attenuation.Atte_Speed = 0;
             Attenuation.Atte_Disp = 0;
@@ -1527,9 +1523,7 @@ namespace RalraRia.ViewModel.Swim
 
                 // Points created in this class always carry both X and Y, so the null-forgiving
                 // reads hold for them.
-                var oldX = (double)(item.X!.Value);
-                var oldY = (double)(item.Y!.Value);
-                result.Add(new ObservablePoint() { X = oldX, Y = oldY });
+                result.Add(new ObservablePoint() { X = item.X!.Value, Y = item.Y!.Value });
             }
 
             return result;
@@ -1607,7 +1601,7 @@ namespace RalraRia.ViewModel.Swim
         #endregion
         /// <summary>
         /// The generated setter calls this only when the value actually changed. Example: with a
-        /// max of 10, BOATING_UP at 10 sets 11, which is clamped back to 10. That assignment runs
+        /// max of 10, Btn_StrengthAdded at 10 sets 11, which is clamped back to 10. That assignment runs
         /// this handler again, which sends 10, and the outer call then sends 10 a second time.
         /// </summary>
         partial void OnBoatingLevelChanged(double value)
@@ -1624,7 +1618,7 @@ namespace RalraRia.ViewModel.Swim
         }
 
         /// <summary>
-        /// Clamps in the same way as OnBoatingLevelChanged, so ECC_SPEED_UP and ECC_SPEED_DOWN
+        /// Clamps in the same way as OnBoatingLevelChanged, so Btn_SpeedAdded and Btn_SpeedReduced
         /// events can never move the level outside the configured range.
         /// </summary>
         partial void OnEccSpeedLevelChanged(double value)
