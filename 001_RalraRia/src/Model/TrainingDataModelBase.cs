@@ -65,13 +65,13 @@ public partial class TrainingDataModelBase : ObservableObject
             userConfigFilePath = value;
             // The value is joined to the application base directory by plain string concatenation,
             // so it is treated as a path relative to that directory.
-            string fileParh = AppDomain.CurrentDomain.BaseDirectory + value;
-            LogHelper.Error("读取用户配置地址:" + Environment.NewLine + fileParh);
-            if (fileParh != null && fileParh != string.Empty && File.Exists(fileParh))
+            string filePath = AppDomain.CurrentDomain.BaseDirectory + value;
+            LogHelper.Error("读取用户配置地址:" + Environment.NewLine + filePath);
+            if (filePath != null && filePath != string.Empty && File.Exists(filePath))
             {
                 try
                 {
-                    string txt = ToolClass.ReadStringFromFile(fileParh);
+                    string txt = ToolClass.ReadStringFromFile(filePath);
                     // JSON text of null leaves PanelConfig null, which GetPanelParams treats as
                     // having no config.
                     PanelConfig = JsonConvert.DeserializeObject<List<TrainingModeConfig>>(txt);
@@ -84,7 +84,7 @@ public partial class TrainingDataModelBase : ObservableObject
                     LogHelper.Error("读取用户配置错误:" + Environment.NewLine + ex.Message);
                 }
             }
-            LogHelper.Error("读取用户配置 目录不存在:" + Environment.NewLine + fileParh);
+            LogHelper.Error("读取用户配置 目录不存在:" + Environment.NewLine + filePath);
         }
     }
 

@@ -21,12 +21,12 @@ namespace RalraRia.Pdf;
 
 public class MyEventHandler : IEventHandler
 {
-    public void HandleEvent(Event even)
+    public void HandleEvent(Event pdfEvent)
     {
         PdfFont pdfFont = PdfFontFactory.CreateFont("C:/Windows/Fonts/simsun.ttc,1", "Identity-H");
         // Expects a PdfDocumentEvent; any other event type makes this cast throw
         // InvalidCastException.
-        PdfDocumentEvent pdfDocumentEvent = (PdfDocumentEvent)even;
+        PdfDocumentEvent pdfDocumentEvent = (PdfDocumentEvent)pdfEvent;
         PdfDocument pdfDocument = pdfDocumentEvent.GetDocument();
         PdfPage page = pdfDocumentEvent.GetPage();
         int pageNumber = pdfDocument.GetPageNumber(page);
@@ -101,11 +101,11 @@ public class PdfHeaderFooter
             // Anchor points sit halfway into each margin. For a 595 by 842 page with 36-point
             // margins, centre x is 297.5, left x is 18 and right x is 577, while header y is 824
             // and footer y is 18.
-            float num = width / 2f;
-            float num2 = leftMargin / 2f;
-            float num3 = width - rightMargin / 2f;
-            float y = height - topMargin / 2f;
-            float num4 = bottomMargin / 2f;
+            float centerX = width / 2f;
+            float leftX = leftMargin / 2f;
+            float rightX = width - rightMargin / 2f;
+            float headerY = height - topMargin / 2f;
+            float footerY = bottomMargin / 2f;
             // The footer logo is loaded again for every page and is placed by layout margins (500
             // left, 750 top) rather than by coordinates.
             Image image = new Image(ImageDataFactory.Create(FooterLogoPath));
@@ -114,20 +114,18 @@ public class PdfHeaderFooter
             // page content.
             PdfStream contentStream = page.GetLastContentStream();
             PdfResources resources = page.GetResources();
-            PdfDocument document2 = page.GetDocument();
-            PdfCanvas pdfCanvas = new PdfCanvas(contentStream, resources, document2);
+            PdfCanvas pdfCanvas = new PdfCanvas(contentStream, resources, page.GetDocument());
             Canvas canvas = new Canvas(pdfCanvas, mediaBox);
             canvas.SetFont(font).SetFontSize(7f).SetBold();
-            PdfFormXObject xObject = new PdfFormXObject(new Rectangle(0f, 0f, 20f, 20f));
-            pdfCanvas.AddXObject(xObject);
+            pdfCanvas.AddXObject(new PdfFormXObject(new Rectangle(0f, 0f, 20f, 20f)));
             canvas.Add(image);
             // A null text is printed as "/", so every slot shows something.
-            canvas.ShowTextAligned(HeaderTitle ?? "/", num, y, TextAlignment.CENTER);
-            canvas.ShowTextAligned(HeaderRText ?? "/", num3, y, TextAlignment.RIGHT);
-            canvas.ShowTextAligned(FooterLText ?? "/", num2, num4, TextAlignment.LEFT);
-            canvas.ShowTextAligned(FooterTitle ?? "/", num, num4, TextAlignment.CENTER);
+            canvas.ShowTextAligned(HeaderTitle ?? "/", centerX, headerY, TextAlignment.CENTER);
+            canvas.ShowTextAligned(HeaderRText ?? "/", rightX, headerY, TextAlignment.RIGHT);
+            canvas.ShowTextAligned(FooterLText ?? "/", leftX, footerY, TextAlignment.LEFT);
+            canvas.ShowTextAligned(FooterTitle ?? "/", centerX, footerY, TextAlignment.CENTER);
             // The right-hand footer shows the page counter, so page 3 of 10 prints "3 / 10".
-            canvas.ShowTextAligned($"{i} / {numberOfPages}", num3, num4, TextAlignment.RIGHT);
+            canvas.ShowTextAligned($"{i} / {numberOfPages}", rightX, footerY, TextAlignment.RIGHT);
             // Closing the canvas and releasing the PdfCanvas finish this page's drawing before the
             // next page opens its own.
             canvas.Close();

@@ -37,7 +37,7 @@ namespace RalraRia.ViewModel
         /// </summary>
         static readonly List<String> _LangKeys = new List<String>() { "en_us", "zh_cn" };
         SolidColorBrush _selectedColorBrush = new SolidColorBrush();
-        SolidColorBrush _unSelectedColorBursh = new SolidColorBrush();
+        SolidColorBrush _unselectedColorBrush = new SolidColorBrush();
         public LangChangeViewModel(String urlPath, String product)
         {
             _LangResourceUriTemplate = urlPath;
@@ -46,7 +46,7 @@ namespace RalraRia.ViewModel
             // PrimaryColor must hold a Color, or this cast throws; it marks the active language's
             // button.
             _selectedColorBrush.Color = (Color)Application.Current.Resources["PrimaryColor"];
-            _unSelectedColorBursh.Color = Colors.White;
+            _unselectedColorBrush.Color = Colors.White;
             // The messenger keeps only a weak reference to this view model, so the registration
             // alone does not keep it alive.
             WeakReferenceMessenger.Default.Register<LanguageLoadMessenger>(this, (r, m) =>
@@ -86,7 +86,7 @@ namespace RalraRia.ViewModel
         {
             ApplyLanguage(_LangResourceUriTemplate, _productName, "zh_cn");
             CnColor = _selectedColorBrush;
-            UsColor = _unSelectedColorBursh;
+            UsColor = _unselectedColorBrush;
             WeakReferenceMessenger.Default.Send(new LanguageChangedMessenger(LanguageType.zh_CN));
             WeakReferenceMessenger.Default.Send(new SaveConfigToFileMessenger(true));
         }
@@ -95,14 +95,14 @@ namespace RalraRia.ViewModel
         {
             ApplyLanguage(_LangResourceUriTemplate, _productName, "en_us");
             UsColor = _selectedColorBrush;
-            CnColor = _unSelectedColorBursh;
+            CnColor = _unselectedColorBrush;
             WeakReferenceMessenger.Default.Send(new LanguageChangedMessenger(LanguageType.en_US));
             WeakReferenceMessenger.Default.Send(new SaveConfigToFileMessenger(true));
         }
-        static void ApplyLanguage(String packUriTemplate, String swType, String langName)
+        static void ApplyLanguage(String packUriTemplate, String productName, String langName)
         {
             ResourceDictionary mergedTarget = Application.Current.Resources;
-            var packUri = string.Format(packUriTemplate, swType, langName);
+            var packUri = string.Format(packUriTemplate, productName, langName);
             // The old language dictionaries are removed before the new one is added, so the merged
             // resources hold only one language's keys.
             RemoveLangThemes();

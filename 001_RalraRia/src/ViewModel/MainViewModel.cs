@@ -175,13 +175,13 @@ namespace RalraRia.ViewModel
                 _ErrorCheckTimer.Interval = TimeSpan.FromMilliseconds(1000);
                 _ErrorCheckTimer.Tick += _ErrorCheckTimer_Tick;
 
-                // The database and the motor must exist before UsedSavedSettings, which reads one
+                // The database and the motor must exist before ApplySavedSettings, which reads one
                 // and writes to the other.
                 InitDbContext();
                 InitMotor();
 
                 
-                UsedSavedSettings();
+                ApplySavedSettings();
                 GoTargetView(EnumUcType.ModelSelectView);
             }
             catch (Exception e)
@@ -213,13 +213,13 @@ namespace RalraRia.ViewModel
             // Connection settings for the power unit are read from a JSON file in the application
             // folder and passed unchanged to Start.
             string path = AppDomain.CurrentDomain.BaseDirectory + @"\Assets\DeviceConnection.json";
-            string jsonTemp = ToolClass.ReadStringFromFile(path);
+            string connectionJson = ToolClass.ReadStringFromFile(path);
             hc_PowerUnit = new HC_PowerUnit();
             // Both handlers are attached before Start, so events raised while the unit starts are
             // not missed.
             hc_PowerUnit.MotorControlEventHandler += Hc_ControlEventHandler;
             hc_PowerUnit.MotorAlarmEventHandler += Hc_PowerUnit_MotorAlarmEventHandler;
-            hc_PowerUnit.Start(jsonTemp);
+            hc_PowerUnit.Start(connectionJson);
         }
 
         /// <summary>
@@ -233,8 +233,8 @@ namespace RalraRia.ViewModel
             {
                 ErrorCode = e.ErrorCode;
                 List<string> errorDesc = new List<string>();
-                List<Enum_Motor_Alarm> lstErrorCode = AnalyzeErrorCode(ErrorCode, false);
-                foreach (var item in lstErrorCode)
+                List<Enum_Motor_Alarm> alarms = AnalyzeErrorCode(ErrorCode, false);
+                foreach (var item in alarms)
                 {
                     errorDesc.Add((string)System.Windows.Application.Current.Resources[GetErrorDescription(item)]);
                 }
@@ -243,7 +243,7 @@ namespace RalraRia.ViewModel
         }
 
         /// <summary>
-        /// Only restart and stop change DeviceOnline; all other event types are ignored.
+        /// Only Motor_Connect and Motor_Disconnect change DeviceOnline; all other event types are ignored.
         /// </summary>
         private void Hc_ControlEventHandler(object sender, MotorControlEvent e)
         {
@@ -298,7 +298,7 @@ namespace RalraRia.ViewModel
         {
             if (args.Error == null)
             {
-                TrainingData.HaveNewVersion = args.IsUpdateAvailable ? true : false;
+                TrainingData.HaveNewVersion = args.IsUpdateAvailable;
                 updateArgs = args;
                 // 在检查更新时，不再弹出烦人的窗口，而是通过显示菜单栏的图片变色来提示用户有无新版本，在点击菜单栏的图片的时候再弹出更新界面
                 if (TrainingData.EngineeringMode)
@@ -313,7 +313,7 @@ namespace RalraRia.ViewModel
         {
             dbContext = HC_DbContext.GetInstance();
         }
-        private void UsedSavedSettings()
+        private void ApplySavedSettings()
         {
             // Copies the saved start positions and auto-calibration flags of both motors into the
             // power unit. It therefore needs InitMotor to have run.
@@ -438,7 +438,7 @@ namespace RalraRia.ViewModel
                 _commonDataContext.PowerUnit = hc_PowerUnit;
                 _commonDataContext.SubscribeMotorMessage();
 
-                ((System.Windows.FrameworkElement)_commonUserControl).DataContext = _commonDataContext;
+                _commonUserControl.DataContext = _commonDataContext;
 
 
 
@@ -460,14 +460,13 @@ namespace RalraRia.ViewModel
             // Type.GetType with a name that has no assembly only searches the calling assembly and
             // the core library. An empty or unknown name gives null, which shows a notice and
             // throws to ChangeUcView.
-            Type formType = Type.GetType(path);
-            if (formType == null)
+            Type type = Type.GetType(path);
+            if (type == null)
             {
                 AddShowGlobalNoticeMessage((string)System.Windows.Application.Current.Resources["Notice_PageLoadError"]);
                 throw new ArgumentException("实例化对象出错:" + path);
             }
-            object form = Activator.CreateInstance(formType);
-            return form;
+            return Activator.CreateInstance(type);
         }
 
         #endregion

@@ -5,9 +5,9 @@ public class MotorActPosEvent
     public Enum_Motor_Index_Flag MotorId { get; set; }
 
     /// <summary>
-    /// Carries a motor's zero reference and a position value together.
+    /// Carries a motor's real position and its real Con position.
     /// </summary>
-    public int MotorZero { get; set; }
+    public int MotorPos { get; set; }
     public int ConPos { get; set; } 
 
 }

@@ -116,7 +116,7 @@ namespace ZenreVex.DorraVio.MotorModel
             if (MotorActPosEventHandler == null)
                 return;
             LogHelper.Trace($"MotorID:{message.MotorId} ," + Environment.NewLine +
-                $"CONPOS:{message.ConPos} MotorPos:{message.MotorZero}");
+                $"CONPOS:{message.ConPos} MotorPos:{message.MotorPos}");
             Application.Current.Dispatcher.Invoke(() => MotorActPosEventHandler?.Invoke(this, message));
         }
 
@@ -972,11 +972,11 @@ namespace ZenreVex.DorraVio.MotorModel
         {
             if (!message.bIn && !message.bOut)
             {
-                PublishActPosMessage(new MotorActPosEvent { MotorId = Enum_Motor_Index_Flag.Motor1, MotorZero = message.iD20_RealPos, ConPos = message.iD5_RealConPos });
+                PublishActPosMessage(new MotorActPosEvent { MotorId = Enum_Motor_Index_Flag.Motor1, MotorPos = message.iD20_RealPos, ConPos = message.iD5_RealConPos });
             }
             if (!message.bIn2 && !message.bOut2)
             {
-                PublishActPosMessage(new MotorActPosEvent { MotorId = Enum_Motor_Index_Flag.Motor2, MotorZero = message.iD36_RealPos, ConPos = message.iD21_RealConPos });
+                PublishActPosMessage(new MotorActPosEvent { MotorId = Enum_Motor_Index_Flag.Motor2, MotorPos = message.iD36_RealPos, ConPos = message.iD21_RealConPos });
             }
         }
 

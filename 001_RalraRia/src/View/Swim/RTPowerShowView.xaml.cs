@@ -24,13 +24,13 @@ namespace RalraRia.View.Swim
         /// Scale height in pixels and the power that maps to its top; power outside 0..1200 maps
         /// outside 0..470.
         /// </summary>
-        const int totalPiex = 470;
+        const int totalPixels = 470;
         const int maxPower = 1200;
         public RTPowerShowView()
         {
             InitializeComponent();
             // Starts at the bottom, which matches the position for the default RTPower of 0.
-            CurrentY = 470;
+            CurrentY = totalPixels;
         }
         public static readonly DependencyProperty RTPowerProperty =
                 DependencyProperty.Register("RTPower", typeof(double), typeof(RTPowerShowView), new PropertyMetadata((double)0, OnActPowerChanged));
@@ -55,7 +55,7 @@ namespace RalraRia.View.Swim
             // Starting from the current value lets a new reading carry on from wherever the marker
             // is now.
             uc._startY = uc.CurrentY;
-            uc._targetY = powerToCanvsTop((double)e.NewValue);
+            uc._targetY = powerToCanvasTop((double)e.NewValue);
             uc.StartAnimation();
         }
         void StartAnimation()
@@ -76,9 +76,9 @@ namespace RalraRia.View.Swim
         /// <summary>
         /// Example: a power of 600 gives 470 - 600 / 1200 * 470 = 235, the middle of the scale.
         /// </summary>
-        static double powerToCanvsTop(double power)
+        static double powerToCanvasTop(double power)
         {
-            return totalPiex - power / maxPower * totalPiex;
+            return totalPixels - power / maxPower * totalPixels;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace RalraRia.ViewModel.Swim
         IPowerUnit _powerUnit;
 
 
-        Enum_Motor_Index_Flag _index;
+        Enum_Motor_Index_Flag _motorId;
 
         /// <summary>
         /// Live position shown on the panel, refreshed only by the position event handler below.
@@ -39,7 +39,7 @@ namespace RalraRia.ViewModel.Swim
                 SetProperty(ref conStartPoint, value);
                 if (_powerUnit != null)
                 {
-                    _powerUnit.Set_StartPos(_index, (int)value);
+                    _powerUnit.Set_StartPos(_motorId, (int)value);
                 }
             }
         }
@@ -53,7 +53,7 @@ namespace RalraRia.ViewModel.Swim
                 SetProperty(ref isAutoCalib, value);
                 if (_powerUnit != null)
                 {
-                    _powerUnit.Set_Auto_Calib(_index, value);
+                    _powerUnit.Set_Auto_Calib(_motorId, value);
                 }
             }
         }
@@ -65,9 +65,9 @@ namespace RalraRia.ViewModel.Swim
         public HCSettingPanelViewModel(IPowerUnit powerUnit, Enum_Motor_Index_Flag motorId)
         {
             this._powerUnit = powerUnit;
-            this._index = motorId;
-            ConStartPoint = _powerUnit.Get_StartConPos(_index);
-            IsAutoCalib = _powerUnit.Get_AutoCalibFlag(_index);
+            this._motorId = motorId;
+            ConStartPoint = _powerUnit.Get_StartConPos(_motorId);
+            IsAutoCalib = _powerUnit.Get_AutoCalibFlag(_motorId);
             SubscribeMotorMessage();
         }
         /// <summary>
@@ -76,9 +76,9 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         private void PowerUnit_MotorActPosEventHandler(object? sender, ZenreVex.Core.MotorModel.MotorActPosEvent e)
         {
-            if (e.MotorId == _index)
+            if (e.MotorId == _motorId)
             {
-                MotorConRealPos = e.MotorZero;
+                MotorConRealPos = e.MotorPos;
             }
         }
         ~HCSettingPanelViewModel()
@@ -92,7 +92,7 @@ namespace RalraRia.ViewModel.Swim
             {
                 return;
             }
-            _powerUnit.Set_MotorZero(_index);
+            _powerUnit.Set_MotorZero(_motorId);
         }
         [RelayCommand]
         void SetConZero()
@@ -101,7 +101,7 @@ namespace RalraRia.ViewModel.Swim
             {
                 return;
             }
-            _powerUnit.Set_ConZero(_index);
+            _powerUnit.Set_ConZero(_motorId);
         }
         /// <summary>
         /// Public so the owner can detach the handler itself; the finalizer calls it too.

@@ -56,7 +56,7 @@ namespace RalraRia.ViewModel.Swim
         /// <summary>
         /// Rebuilds the page whenever ViewLoadCommand executes.
         /// </summary>
-        void ViewLoad(Grid gird)
+        void ViewLoad(Grid grid)
         {
             InitPageShow();
         }
@@ -141,7 +141,7 @@ namespace RalraRia.ViewModel.Swim
         {
             // Divides as doubles so Ceiling rounds up a partial page: 12 records at 5 per page
             // give 2.4 and a PageCount of 3.
-            double d = (double)this.dbContext.GetHistoryCount() / (double)pageShowCount;
+            double d = (double)this.dbContext.GetHistoryCount() / pageShowCount;
 
             this.PageCount = (int)System.Math.Ceiling(d);
             PageCheck();

@@ -55,7 +55,7 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         private bool motor1EnterTrainingFlag = false;
         /// <summary>
-        /// These flags are set by ConnectSuccess events and cleared when a mode is started again.
+        /// These flags are set by EnterTrainingModeSuccess events and cleared when a mode is started again.
         /// </summary>
         private bool motor2EnterTrainingFlag = false;
         
@@ -133,8 +133,8 @@ namespace RalraRia.ViewModel.Swim
             switch (e.type)
             {
                 case Enum_Motor_Event_Type.EnterTrainingModeSuccess:
-                    // Any motor id other than FirstMotor counts as the second motor here. For
-                    // example, FirstMotor connects and only flag 1 is set; SecondMotor then
+                    // Any motor id other than Motor1 counts as the second motor here. For
+                    // example, Motor1 connects and only flag 1 is set; Motor2 then
                     // connects, both flags are true, and the view switches.
                     if (e.MotorId == Enum_Motor_Index_Flag.Motor1)
                     {
@@ -144,7 +144,7 @@ namespace RalraRia.ViewModel.Swim
                     {
                         motor2EnterTrainingFlag = true;
                     }
-                    if (motor1EnterTrainingFlag == true && motor2EnterTrainingFlag == true)
+                    if (motor1EnterTrainingFlag && motor2EnterTrainingFlag)
                     {
                         WaitMessage1 = (string)Application.Current.Resources["Notice_EnterSuccess"];
                         WeakReferenceMessenger.Default.Send(new ChangeViewMessage(EnumUcType.TrainingView));
@@ -165,7 +165,7 @@ namespace RalraRia.ViewModel.Swim
                     string calibStatusDescription = e.CalibStatus.GetCachedDescription();
                     if (e.MotorId == Enum_Motor_Index_Flag.Motor1)
                     {
-                        // The FirstMotor message is labelled right and the SecondMotor message
+                        // The Motor1 message is labelled right and the Motor2 message
                         // left. Any other motor id gets no message.
                         WaitMessage1 = "右:" + (string)Application.Current.Resources[calibStatusDescription];
                     }

@@ -103,8 +103,6 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         public override void UnsubscribeMotorMessage()
         {
-            HC_PowerUnit motors = this.PowerUnit;
-
             // Depends on ViewLoad having already created both panel view models; they are
             // unsubscribed before the base class.
             this.motor1SetPanelDC.UnsubscribeMotorMessage();
@@ -115,8 +113,6 @@ namespace RalraRia.ViewModel.Swim
 
         public override void SubscribeMotorMessage()
         {
-            HC_PowerUnit motors = this.PowerUnit;
-
             base.SubscribeMotorMessage();
         }
         #endregion
