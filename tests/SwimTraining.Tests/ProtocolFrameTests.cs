@@ -29,8 +29,8 @@ public class ProtocolFrameTests
     {
         d[10 + o] = 250;   // CoastIn   -> Ti 2.5
         d[11 + o] = 400;   // CoastOut  -> Ti 4.0
-        d[14 + o] = -1234; // EnergeIn  -> En 123.4 (absolute)
-        d[15 + o] = 500;   // EnergeOut -> En 50.0
+        d[14 + o] = -1234; // EnergyIn  -> En 123.4 (absolute)
+        d[15 + o] = 500;   // EnergyOut -> En 50.0
         d[17 + o] = 980;   // PullIn    -> 98.0 / 9.8 = St 10.0
         d[19 + o] = 1960;  // PullOut   -> St 20.0
     }
