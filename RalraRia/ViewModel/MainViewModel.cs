@@ -243,7 +243,8 @@ namespace RalraRia.ViewModel
         }
 
         /// <summary>
-        /// Only Motor_Connect and Motor_Disconnect change DeviceOnline; all other event types are ignored.
+        /// Only Motor_Connect and Motor_Disconnect change DeviceOnline; all other event types are
+        /// ignored.
         /// </summary>
         private void Hc_ControlEventHandler(object sender, MotorControlEvent e)
         {

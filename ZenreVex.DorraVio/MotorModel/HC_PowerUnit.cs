@@ -723,7 +723,8 @@ namespace ZenreVex.DorraVio.MotorModel
 
         /// <summary>
         /// The exit timer keeps being refreshed while a motor is Training. After Set_ExitTraining
-        /// changes it to ExitTraiing, the timer counts from the last frame in which it was Training.
+        /// changes it to ExitTraiing, the timer counts from the last frame in which it was
+        /// Training.
         /// </summary>
         private void UpdateMotorStatus(HC_In_Message message)
         {
@@ -816,8 +817,8 @@ namespace ZenreVex.DorraVio.MotorModel
             var mode2_ActStatus = data.iD25_TrainingMode == _motorOutMessage.iD25TrainingMode && _motorOutMessage.iD25TrainingMode > 0 && _motorOutMessage.iD25TrainingMode < 100;
 
 
-            // While the mode is being set, the motor stays EnterTraining and calibration advances one
-            // step per frame. The bits are read from _motorInMessage, which ReadData has just
+            // While the mode is being set, the motor stays EnterTraining and calibration advances
+            // one step per frame. The bits are read from _motorInMessage, which ReadData has just
             // replaced with this same frame.
             if (mode1_SetStatus)
             {

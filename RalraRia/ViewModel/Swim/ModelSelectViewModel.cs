@@ -55,7 +55,8 @@ namespace RalraRia.ViewModel.Swim
         /// </summary>
         private bool motor1EnterTrainingFlag = false;
         /// <summary>
-        /// These flags are set by EnterTrainingModeSuccess events and cleared when a mode is started again.
+        /// These flags are set by EnterTrainingModeSuccess events and cleared when a mode is
+        /// started again.
         /// </summary>
         private bool motor2EnterTrainingFlag = false;
         

@@ -61,8 +61,8 @@ namespace RalraRia.ViewModel.Swim
         /// <summary>
         /// Builds one column series that draws the given collection directly, so later additions to
         /// that collection appear in the chart. The series name is looked up in the application
-        /// resources under seriesNameKey, and isRight picks the colour. Only the right series gets the
-        /// click handler, so clicking a left-side bar does nothing.
+        /// resources under seriesNameKey, and isRight picks the colour. Only the right series gets
+        /// the click handler, so clicking a left-side bar does nothing.
         /// </summary>
         private void AddDataPointToSeries(bool isRight,ObservableCollection<ISeries> series, ObservableCollection<ObservablePoint> points)
         {

@@ -1601,8 +1601,8 @@ namespace RalraRia.ViewModel.Swim
         #endregion
         /// <summary>
         /// The generated setter calls this only when the value actually changed. Example: with a
-        /// max of 10, Btn_StrengthAdded at 10 sets 11, which is clamped back to 10. That assignment runs
-        /// this handler again, which sends 10, and the outer call then sends 10 a second time.
+        /// max of 10, Btn_StrengthAdded at 10 sets 11, which is clamped back to 10. That assignment
+        /// runs this handler again, which sends 10, and the outer call then sends 10 a second time.
         /// </summary>
         partial void OnBoatingLevelChanged(double value)
         {
